@@ -1,0 +1,81 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.Storage;
+using Microsoft.Xna.Framework.Media;
+using Microsoft.Xna.Framework.Input;
+using Manticore;
+using Manticore.Resource;
+using Manticore.Physics;
+using CoreData2D;
+using Manticore.Debug;
+using Manticore.GUI;
+using Manticore.Objects.Components;
+
+namespace Manticore.Objects.System.Commands
+{
+    // [FUNCTION]
+public class FN_SetGlobal : ICommand
+{
+    private readonly string[] mDesc = new string[]{"SetGlobal [global var], [value]",
+                                        "The name of variable",
+                                        "Value of the variable",
+        };
+
+    /// <summary>
+    /// Stores a global as text whatever its source type; the script always advances, and an
+    /// existing name is set again with the new value.
+    /// </summary>
+    public Manticore.Objects.ScriptCommandDispatcher.Result Execute(ScriptProcessor hostProcessor, Variable[] args)
+    {
+        hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.Advance;
+
+        string varName = args[0].StringOrPropertyValue;
+        string varValue = args[1].StringOrPropertyValue;
+
+        ManticoreEngine.GlobalRunSpace.SetVariable(varName, varValue);
+
+        return ScriptCommandDispatcher.Result.Success;
+    }
+
+    public bool IsValidSyntax(Variable[] args)
+    {
+        if (args.Length != 2)
+        {
+            return false;
+        }
+
+        if (!args[0].ContainsStringOrProperty)
+        {
+            // The message names the first parameter 'GetGlobal', although it is the variable name.
+            ManticoreEngine.Logger.LogScript(CommandName, "FAILED", "Parameter: 'GetGlobal' was not valid");
+            return false;
+        }
+
+        if (!args[1].ContainsStringOrProperty)
+        {
+            ManticoreEngine.Logger.LogScript(CommandName, "FAILED", "Parameter: 'Value' was not valid");
+            return false;
+        }
+
+        return true;
+    }
+
+    public string CommandName
+    {
+        get { return "SetGlobal"; }
+    }
+
+    public string[] ParameterDescriptions
+    {
+        get { return mDesc; }
+    }
+
+    public ScriptCommandDispatcher.CmdType CommandType
+    {
+        get { return ScriptCommandDispatcher.CmdType.Function; }
+    }
+}
+}

@@ -1,0 +1,60 @@
+using Manticore;
+using Manticore.Objects.System;
+
+namespace Ramen.Objects.System.Commands
+{
+    /// <summary>
+    /// Script command taking a time entry id and the name of an output variable.
+    /// </summary>
+    public class FN_GetElapsedTime : ICommand
+    {
+        #region IHotSyntax Members
+        public ScriptCommandDispatcher.Result Execute(ScriptProcessor hostProcessor, Variable[] args)
+        {
+            hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.AdvanceLine;
+            // Both arguments are read, but nothing is written to the output variable.
+            string idname = args[0].StringOrPropertyValue;
+            string outVar = args[1].RawStringValue;
+            return ScriptCommandDispatcher.Result.Success;
+        }
+
+        public bool IsValidSyntax(Variable[] args)
+        {
+            // Exactly two arguments are required, and each must be a string or a property.
+            if (args.Length != 2)
+                return false;
+
+            if (!args[0].ContainsStringOrProperty)
+            {
+                ManticoreEngine.Logger.LogScript(CommandName, "FAILED", "Parameter: 'Time ID' was not valid");
+                return false;
+            }
+
+            if (!args[1].ContainsStringOrProperty)
+            {
+                ManticoreEngine.Logger.LogScript(CommandName, "FAILED", "Parameter: 'Out Var' was not valid");
+                return false;
+            }
+
+            return true;
+        }
+
+        public string CommandName
+        {
+            get { return "GetElapsedTime"; }
+        }
+
+        public string[] ParameterDescriptions
+        {
+            get { return mDesc; }
+        }
+        private readonly string[] mDesc = new string[] { "GetElapsedTime [id], [out var]", "The name of time entry id", "The name of the local variable to write to" };
+
+        public ScriptCommandDispatcher.CmdType CommandType
+        {
+            get { return ScriptCommandDispatcher.CmdType.FromScript; }
+        }
+
+        #endregion
+    }
+}

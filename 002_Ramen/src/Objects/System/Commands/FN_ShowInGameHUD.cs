@@ -1,0 +1,62 @@
+using Manticore;
+using Manticore.Objects;
+using Manticore.Objects.System;
+using Ramen.Objects.System;
+
+namespace Ramen.Objects.System.Commands
+{
+    public class FN_ShowInGameHUD : ICommand
+    {
+        private string[] mDesc = new string[]
+        {
+            "ShowInGameHUD"
+        };
+
+        #region Execution
+
+        public ScriptCommandDispatcher.Result Execute(ScriptProcessor hostProcessor, Variable[] args)
+        {
+            // The script pauses before its next command, giving the HUD a frame to react.
+            hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.PauseNextCommand;
+            
+            // If already in playing mode only visibility is restored; otherwise switching mode is
+            // left to bring the HUD up.
+            if (Globals.HUDManager.Mode == HUDManager.HUDMode.InGamePlaying)
+            {
+                Globals.HUDManager.HUDVisible = true;
+            }
+            else
+            {
+                Globals.HUDManager.SetHUDMode(HUDManager.HUDMode.InGamePlaying);
+            }
+
+            return ScriptCommandDispatcher.Result.Success;
+        }
+
+        public bool IsValidSyntax(Variable[] args)
+        {
+            return true;
+        }
+
+        #endregion
+
+        #region Accessors
+
+        public string CommandName
+        {
+            get { return "ShowInGameHUD"; }
+        }
+
+        public string[] ParameterDescriptions
+        {
+            get { return mDesc; }
+        }
+
+        public ScriptCommandDispatcher.CmdType CommandType
+        {
+            get { return ScriptCommandDispatcher.CmdType.Expression; }
+        }
+
+        #endregion
+    }
+}

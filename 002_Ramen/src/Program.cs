@@ -1,0 +1,16 @@
+ 
+namespace Ramen
+{
+    static class Program
+    {
+        /// <summary>
+        /// Disposing the game through using frees its graphics and content resources once Run
+        /// returns.
+        /// </summary>
+        static void Main(string[] args)
+        {
+            using (GameMain game = new GameMain())
+                game.Run();
+        }
+    }
+}

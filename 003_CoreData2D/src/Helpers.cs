@@ -1,0 +1,21 @@
+using System;
+using Microsoft.Xna.Framework;
+
+namespace CoreData2D
+{
+	public static class Helpers
+	{
+		/// <summary>
+		/// Returns the unsigned angle in degrees, 0 to 180; both vectors are normalized first, so
+		/// only direction matters.
+		/// </summary>
+		public static float FindAngleBetween( Vector2 v1, Vector2 v2 )
+		{
+			v1.Normalize();
+				v2.Normalize();
+
+			return MathHelper.ToDegrees(
+                (float)Math.Acos( Vector2.Dot( v1, v2 ) ) );
+		}
+	}
+} // End of CoreData2D namespace
