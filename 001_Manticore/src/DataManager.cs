@@ -2,7 +2,6 @@
 
 using System;
 using System.Xml.Serialization;
-using Manticore.Logging;
 using Microsoft.Xna.Framework.Storage;
 using Manticore;
 using Microsoft.Xna.Framework;

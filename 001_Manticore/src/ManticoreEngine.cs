@@ -3,11 +3,9 @@ using Manticore.Graphics;
 using Microsoft.Xna.Framework;
 using CoreData2D;
 using Manticore.Objects;
-using Manticore.Misc;
 using Manticore.Level;
 using Manticore.Objects.System;
 using Microsoft.Xna.Framework.Content;
-using Manticore.Xna;
 
 namespace Manticore
 {

@@ -3,8 +3,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Storage;
 
-using Manticore.Graphics.FX;
-using Manticore.Input;
 using Microsoft.Xna.Framework.Input;
 
 namespace Manticore

@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using System.Collections;
-using Manticore.Utilities;
 using Manticore.Level;
 using Manticore.Objects;
-using Manticore.Metrics;
 
 namespace Manticore.Graphics
 {

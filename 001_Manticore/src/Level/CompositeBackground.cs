@@ -47,7 +47,7 @@ namespace Manticore.Level
             {
                 // Only layers in Static mode are updated here; other modes are left to something
                 // else, such as the controller.
-                if (mLayers[i].LayerMode == CompositeBackgroundLayer.ScrollingMode.Static)
+                if (mLayers[i].ScrollingMode == CompositeBackgroundLayer.ScrollMode.Static)
                 {
                     mLayers[i].Update(gameTime, viewport);
                 }

@@ -7,8 +7,6 @@ using Manticore.Graphics;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using System.Xml.Serialization;
-using Manticore.Xna;
-using Manticore.Misc;
 
 namespace Manticore.Level
 {

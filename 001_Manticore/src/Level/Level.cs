@@ -7,7 +7,6 @@ using CoreData2D;
 using Manticore.Graphics;
 using Manticore.Objects;
 using Manticore.Physics;
-using Manticore.Logging;
 
 namespace Manticore.Level
 {

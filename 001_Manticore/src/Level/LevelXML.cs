@@ -3,7 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
 using System.IO;
-using Manticore.Objects.Surface;
+using Manticore.Objects;
+using static Manticore.Objects.Surface;
 
 namespace Manticore.Level
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Manticore.Objects.System;
-using Manticore.Utility;
 using CoreData2D;
 using Manticore.Level;
 using Manticore.Physics;

@@ -4,7 +4,6 @@ using System.Xml.Serialization;
 using Microsoft.Xna.Framework;
 
 using Manticore.Physics;
-using Manticore.Misc;
 
 namespace Manticore.Objects
 {

@@ -4,6 +4,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Manticore.Level;
 using Manticore;
+using CoreData2D;
 
 namespace Manticore.Objects
 {

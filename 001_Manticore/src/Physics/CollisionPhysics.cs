@@ -177,7 +177,7 @@ namespace Manticore.Physics
                     mAttackBox.SetPosition(mHost.Position.X, mHost.Position.Y);
                     mHitBox.SetPosition(mHost.Position.X, mHost.Position.Y);
 
-                    mCollisionBox.Mode = Boxagon2D.BoxMode.WorldSpace;
+                    mCollisionBox.Mode = Boxagon2D.BoxMode.Polygon;
                 }
 
                 mUpdateParity = ManticoreEngine.GOM.UpdateParity;
@@ -226,8 +226,8 @@ namespace Manticore.Physics
 
                     // COLLIDE is set whether or not the boxes meet; callers read Intersecting or
                     // WillCollide first.
-                    mLatestResult.Flags |= (uint)CollisionData.CollisionFlags.COLLIDE;
-                    mLatestResult.Flags2 |= (uint)CollisionData.CollisionFlags.COLLIDE;                
+                    mLatestResult.Flags |= (uint)CollisionData.CollisionFlags.Normal;
+                    mLatestResult.Flags2 |= (uint)CollisionData.CollisionFlags.Normal;                
             }
 
             if (checkOtherBoxes && mAttackBox != null && mHitBox != null)
@@ -246,14 +246,14 @@ namespace Manticore.Physics
 
                 if (twoWayCheck)
                 {
-                    mLatestResult.Flags |= (uint)CollisionData.CollisionFlags.ATTACK;
+                    mLatestResult.Flags |= (uint)CollisionData.CollisionFlags.Attack;
                     mLatestResult.Intersecting = true;
                     mLatestResult.WillCollide = true;
                 }
 
                 if (otherTwoWayCheck)
                 {
-                    mLatestResult.Flags2 |= (uint)CollisionData.CollisionFlags.ATTACK;
+                    mLatestResult.Flags2 |= (uint)CollisionData.CollisionFlags.Attack;
                     mLatestResult.Intersecting = true;
                     mLatestResult.WillCollide = true;
                 }
@@ -275,7 +275,7 @@ namespace Manticore.Physics
 
                 if (mLatestResult.Intersecting)
                 {
-                    mLatestResult.Flags |= (uint)CollisionData.CollisionFlags.COLLIDE;
+                    mLatestResult.Flags |= (uint)CollisionData.CollisionFlags.Normal;
                 }
                 else
                 {
@@ -307,7 +307,7 @@ namespace Manticore.Physics
                     {
                         if (LatestCollisionResult.Intersecting || LatestCollisionResult.WillCollide)
                         {
-                            bool collideBoxCollision = (LatestCollisionResult.Flags & (uint)CollisionData.CollisionFlags.COLLIDE) != 0;
+                            bool collideBoxCollision = (LatestCollisionResult.Flags & (uint)CollisionData.CollisionFlags.Normal) != 0;
 
                             if (collideBoxCollision && !mCollisionDetectOnly)
                             {
@@ -348,7 +348,7 @@ namespace Manticore.Physics
 
                 if (mLatestResult.Intersecting)
                 {
-                    mLatestResult.Flags |= (uint)CollisionData.CollisionFlags.COLLIDE;
+                    mLatestResult.Flags |= (uint)CollisionData.CollisionFlags.Normal;
                 }
                 else
                 {
@@ -375,7 +375,7 @@ namespace Manticore.Physics
                     CollisionResult collisionResult;
 
                     // Block surfaces use the box test; all other definitions use the line test.
-                    if (inMapSurface.Definition == Surface.SurfaceDefinition.Block)
+                    if (inMapSurface.Definition == Surface.SurfaceDefinition.Box)
                     {
                         collisionResult = CollideAgainstDataBoxes(inMapSurface.Collision, false);
                     }

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Microsoft.Xna.Framework;
-using Manticore.Engine.Scripting;
 
 namespace Manticore.Objects.System
 {

@@ -1,7 +1,5 @@
 using Manticore.Objects.System.Commands;
-using Manticore.Objects.System.Conditionals;
 using Manticore.Objects.System.Movement;
-using Manticore.Objects.System.Flags;
 
 namespace Manticore.Objects.System
 {

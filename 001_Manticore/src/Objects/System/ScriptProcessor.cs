@@ -8,7 +8,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 
-using Manticore.Objects.Scripting;
 
 namespace Manticore.Objects.System
 {
@@ -422,9 +421,9 @@ namespace Manticore.Objects.System
 							ProcessedLine line = mCurrentScript[mCurrentCursor];
 							ScriptCommandDispatcher.Result r = ExecuteLine(line);
 
-							// Any result other than Complete or Incomplete stops the script for
+							// Any result other than Success or Incomplete stops the script for
 							// good; there is no retry.
-							if(r == ScriptCommandDispatcher.Result.Complete || r == ScriptCommandDispatcher.Result.Incomplete)
+							if(r == ScriptCommandDispatcher.Result.Success || r == ScriptCommandDispatcher.Result.Incomplete)
 							{
 
 								switch(mCursorAction)

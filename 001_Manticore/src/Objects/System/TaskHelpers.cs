@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Manticore.Level;
-using Manticore.Objects.Composite;
 using Manticore.Objects;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
@@ -20,7 +19,7 @@ namespace Manticore.Objects.System
 
             for (int i = 0; i < surfaces.Count; i++)
             {
-                if (surfaces[i].Definition == Surface.SurfaceDefinition.Polygon)
+                if (surfaces[i].Definition == Surface.SurfaceDefinition.Box)
                 {
                     if (surfaces[i].Collision.BoundingBox.Contains(worldPt))
                         return true;

@@ -1,4 +1,3 @@
-using Manticore.Logging;
 
 namespace Manticore.Objects.System.Commands
 {

@@ -1,4 +1,3 @@
-using Manticore.Engine.Scripting;
 
 namespace Manticore.Objects.System.Commands
 {
@@ -8,7 +7,7 @@ namespace Manticore.Objects.System.Commands
     /// </summary>
     public class COND_IFANIMATIONCOMPLETE : ICommand
     {
-        public ScriptCommandDispatcher.Result Execute(Engine.Scripting.ScriptProcessor hostProcessor, Variable[] args)
+        public ScriptCommandDispatcher.Result Execute(ScriptProcessor hostProcessor, Variable[] args)
         {
             string entityName = args[0].StringOrPropertyValue;
             BaseEntity entity = ManticoreEngine.EntityManager[entityName];

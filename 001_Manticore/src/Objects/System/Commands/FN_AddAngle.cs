@@ -1,4 +1,3 @@
-using Manticore.Engine.Scripting;
 
 namespace Manticore.Objects.System.Commands
 {
@@ -7,7 +6,7 @@ namespace Manticore.Objects.System.Commands
     /// </summary>
     public class FN_AddAngle : ICommand
     {
-        public ScriptCommandDispatcher.Result Execute(Engine.Scripting.ScriptProcessor hostProcessor, Variable[] args)
+        public ScriptCommandDispatcher.Result Execute(ScriptProcessor hostProcessor, Variable[] args)
         {
             // Advances even when the entity is missing, so a failed lookup does not hold up the
             // script.

@@ -1,4 +1,3 @@
-using Manticore.Logging;
 using Manticore;
 
 

@@ -1,4 +1,3 @@
-using Manticore.Engine.Scripting;
 
 namespace Manticore.Objects.System.Commands
 {
@@ -25,7 +24,7 @@ namespace Manticore.Objects.System.Commands
             get { return ScriptCommandDispatcher.CmdType.Function; }
         }
 
-        public ScriptCommandDispatcher.Result Execute(Engine.Scripting.ScriptProcessor hostProcessor, Variable[] args)
+        public ScriptCommandDispatcher.Result Execute(ScriptProcessor hostProcessor, Variable[] args)
         {
             // Set before any work so the script moves on whether or not the sound plays.
             hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.Advance;

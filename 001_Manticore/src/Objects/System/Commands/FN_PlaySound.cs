@@ -1,6 +1,5 @@
 using Microsoft.Xna.Framework.Input;
 using Manticore.Objects.System;
-using Manticore.Misc;
 using Manticore.Graphics;
 
 namespace Manticore.Objects.System.Commands

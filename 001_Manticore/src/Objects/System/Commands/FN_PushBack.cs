@@ -2,7 +2,6 @@ using System;
 using System.Xml.Serialization;
 using Manticore;
 using Microsoft.Xna.Framework;
-using Manticore.Logging;
 
 
 namespace Manticore.Objects.System.Commands

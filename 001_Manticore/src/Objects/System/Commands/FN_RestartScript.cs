@@ -1,5 +1,4 @@
 using System.Xml.Serialization;
-using Manticore.Parsing;
 
 namespace Manticore.Objects.System.Commands
 {

@@ -7,12 +7,8 @@ using Microsoft.Xna.Framework.Storage;
 using Microsoft.Xna.Framework.Media;
 using Microsoft.Xna.Framework.Input;
 using Manticore;
-using Manticore.Resource;
 using Manticore.Physics;
 using CoreData2D;
-using Manticore.Debug;
-using Manticore.GUI;
-using Manticore.Objects.Components;
 
 namespace Manticore.Objects.System.Commands
 {
@@ -28,7 +24,7 @@ public class FN_SetGlobal : ICommand
     /// Stores a global as text whatever its source type; the script always advances, and an
     /// existing name is set again with the new value.
     /// </summary>
-    public Manticore.Objects.ScriptCommandDispatcher.Result Execute(ScriptProcessor hostProcessor, Variable[] args)
+    public Manticore.Objects.System.ScriptCommandDispatcher.Result Execute(ScriptProcessor hostProcessor, Variable[] args)
     {
         hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.Advance;
 

@@ -1,5 +1,4 @@
 using System.Xml.Serialization;
-using Manticore.Logging;
 
 
 namespace Manticore.Objects.System.Commands

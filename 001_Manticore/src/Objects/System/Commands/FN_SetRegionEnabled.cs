@@ -1,6 +1,5 @@
 using Microsoft.Xna.Framework;
 using Manticore.Level;
-using Manticore.Core;
 
 namespace Manticore.Objects.System.Commands
 {

@@ -1,9 +1,7 @@
 using System;
 using Microsoft.Xna.Framework.Input;
 using Manticore.Objects.System;
-using Manticore.Misc;
 using Manticore.Physics;
-using Manticore.Xna;
 using Manticore.Level;
 using Microsoft.Xna.Framework;
 

@@ -21,7 +21,7 @@ public class FN_Wait : ICommand
     /// </summary>
     private const string ElapsedTimeVarName = "$_elapsed_wait";
 
-    public Manticore.Objects.ScriptCommandDispatcher.Result Execute(ScriptProcessor hostProcessor, Variable[] args)
+    public Manticore.Objects.System.ScriptCommandDispatcher.Result Execute(ScriptProcessor hostProcessor, Variable[] args)
     {
         int timeToWait = args[0].IntegerOrPropertyValue;
 

@@ -1,7 +1,6 @@
 using Manticore.Objects;
 using Microsoft.Xna.Framework;
 using Manticore.Physics;
-using Manticore.Misc;
 
 namespace Manticore.Objects.System.Movement
 {

@@ -1,6 +1,5 @@
 using Microsoft.Xna.Framework;
 using Manticore.Level;
-using CoreData2D.Primitives;
 
 namespace Manticore.Objects.System.Tasks
 {
@@ -47,7 +46,7 @@ namespace Manticore.Objects.System.Tasks
         {
             var player = TaskHelpers.FindClosestPlayer(mHost.Entity.Position);
             if ( player != null)
-               mHost.Entity.Script_ExecuteTask("CHARGEATTACK", mHost.Entity, player);
+               mHost.Entity.Script_ExecuteTask("CHARGEATTACK", new object[] { mHost.Entity, player });
          }
 
         public override void Update(GameTime gameTime)
