@@ -88,7 +88,7 @@ namespace Ramen
 			mFadingRect.X -= 1;
 			mFadingRect.Y -= 1;
 			mFadingRect.Update(gameTime);
-			Manticore.ManticoreEngine.Renderer.DisplayList.AddObject(mFadingRect, Manticore.Graphics.DisplayList.Layer.PostProcess);
+			Manticore.ManticoreEngine.Renderer.DisplayList.AddObject(mFadingRect, Manticore.Graphics.DisplayList.Layer.HUD);
 		}
 	}
 }

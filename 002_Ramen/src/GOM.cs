@@ -7,8 +7,6 @@ using Microsoft.Xna.Framework;
 using Ramen.Objects.System;
 using Ramen.Objects.System.Tasks;
 using Ramen.Objects.System.Commands;
-using Manticore.Input;
-using Ramen.Conditions;
 using Manticore;
 using System.IO;
 

@@ -137,9 +137,9 @@ namespace Ramen
 
             // Deferred until the renderer and mode manager exist, which this step may rely on.
             ManticoreEngine.GOM.DeferredInit();
-            Globals.PlayerTeam = Manticore.Objects.BaseEntity.Team.Player;
-            Globals.EnemyTeam = Manticore.Objects.BaseEntity.Team.Enemy;
-            Globals.SightTeam = Manticore.Objects.BaseEntity.Team.PlayerSight;
+            Globals.PlayerTeam = Manticore.Objects.BaseEntity.Team.A;
+            Globals.EnemyTeam = Manticore.Objects.BaseEntity.Team.B;
+            Globals.SightTeam = Manticore.Objects.BaseEntity.Team.C;
 
             Globals.HUDManager = new HUDManager();
             // Seeded from the tick count, so each boot gets a different sequence.

@@ -43,7 +43,7 @@ namespace Ramen
         /// Names must match one of the mode constants above exactly; the args array is passed
         /// unchanged to the new mode's Initialize.
         /// </summary>
-        public void ChangeGameMode(string gameModeName, object[] args)
+        public void ChangeGameMode(string gameModeName, params object[] args)
         {
             ManticoreEngine.Logger.LogMessage("Changing game mode to " + gameModeName);
             // The old mode is shut down before the name is checked, so an unknown name leaves the

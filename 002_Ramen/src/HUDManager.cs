@@ -195,7 +195,7 @@ namespace Ramen
             // Drawn on the debug layer, presumably above other layers, so it shows over any
             // screen.
             if (mConnectControllerText.EnableDrawing)
-                ManticoreEngine.Renderer.DisplayList.AddObject(mConnectControllerText, Manticore.Graphics.DisplayList.Layer.DebugLayer);
+                ManticoreEngine.Renderer.DisplayList.AddObject(mConnectControllerText, Manticore.Graphics.DisplayList.Layer.HUD);
         }
 
         #region Properties

@@ -2,7 +2,7 @@ using Microsoft.Xna.Framework;
 using Ramen.Objects;
 using Ramen.Objects.System.UI;
 using Manticore;
-using Manticore.Graphics.DisplayList;
+using static Manticore.Graphics.DisplayList;
 using Manticore.Graphics;
 using Manticore.Objects;
 
@@ -186,10 +186,10 @@ namespace Ramen
 			#endregion
 			// Display list entries are added every frame, so the HUD is drawn only on frames where
 			// Update runs.
-			ManticoreEngine.Renderer.DisplayList.AddObject(mBoardTop, Layer.PostProcess);
-			ManticoreEngine.Renderer.DisplayList.AddObject(mBoardBottom, Layer.PostProcess);
-			ManticoreEngine.Renderer.DisplayList.AddObject(mRamen[0], Layer.PostProcess);
-			ManticoreEngine.Renderer.DisplayList.AddObject(mRamenCountText, Layer.PostProcess);
+			ManticoreEngine.Renderer.DisplayList.AddObject(mBoardTop, Layer.HUD);
+			ManticoreEngine.Renderer.DisplayList.AddObject(mBoardBottom, Layer.HUD);
+			ManticoreEngine.Renderer.DisplayList.AddObject(mRamen[0], Layer.HUD);
+			ManticoreEngine.Renderer.DisplayList.AddObject(mRamenCountText, Layer.HUD);
 		}
 
 		public void ShowPassiveText(string text) 

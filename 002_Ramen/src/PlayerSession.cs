@@ -93,13 +93,13 @@ namespace Ramen
 
 		public void SetupDefaultControls()
 		{
-			// These values are passed straight to SetMapping. UP 1, RIGHT 2, DOWN 4, LEFT 8 and A
-			// 64 are each a distinct power of two.
-			mController.SetMapping(VirtualController.Key.UP, 1);
-			mController.SetMapping(VirtualController.Key.DOWN, 4);
-			mController.SetMapping(VirtualController.Key.LEFT, 8);
-			mController.SetMapping(VirtualController.Key.RIGHT, 2);
-			mController.SetMapping(VirtualController.Key.A, 64);
+			// The game's legend: A sneaks, B acts (uses), X crawls, Y stomps; Start toggles the
+			// pause menu. Each value is one of PlayerEntity's distinct action values.
+			mController.SetMapping(VirtualController.Key.A, PlayerEntity.Action_Sneak);
+			mController.SetMapping(VirtualController.Key.X, PlayerEntity.Action_Crouch);
+			mController.SetMapping(VirtualController.Key.Y, PlayerEntity.Action_Stomp);
+			mController.SetMapping(VirtualController.Key.B, PlayerEntity.Action_Use);
+			mController.SetMapping(VirtualController.Key.Start, PlayerEntity.Action_ToggleMenu);
 		}
 
 		public void Update()

@@ -4,7 +4,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Manticore;
 using Manticore.Physics;
-using Manticore.Graphics.DisplayList;
+using static Manticore.Graphics.DisplayList;
 using CoreData2D;
 using Ramen.Objects;
 
@@ -57,7 +57,7 @@ namespace Ramen
 		private Vector2 mDropShadowOffset;
 
 		public TextObject(string name, string fontName) :
-			this(name, fontName, Layer.OBJECT_FRINGE_AND_EFFECTS)
+			this(name, fontName, Layer.HUD)
 		{
 		}
 
@@ -81,7 +81,7 @@ namespace Ramen
 			mMinAlpha = 0.0F;
 			mMaxAlpha = 1.0F;
 			mAlphaRampSpeed = 1.0F;
-			mRenderState = NPSprite.RenderState.IDLE;
+			mRenderState = NPSprite.RenderState.Normal;
 
 			// Drawn even when outside the partition culling bounds.
 			mIgnorePartitionCulling = true;
@@ -161,7 +161,7 @@ namespace Ramen
 
 		protected void UpdateRenderState(GameTime gameTime)
 		{
-			if (mRenderState == NPSprite.RenderState.FADE_OUT)
+			if (mRenderState == NPSprite.RenderState.FadingOut)
 			{
 				if (mAlpha > mMinAlpha)
 				{
@@ -175,7 +175,7 @@ namespace Ramen
 				if (mAlpha <= mMinAlpha)
 				{
 					Alpha = mMinAlpha;
-					mRenderState = NPSprite.RenderState.IDLE;
+					mRenderState = NPSprite.RenderState.Normal;
 
 					if (mKillOnFadeOut)
 					{
@@ -183,7 +183,7 @@ namespace Ramen
 					}
 				}
 			}
-			else if (mRenderState == NPSprite.RenderState.FADE_IN)
+			else if (mRenderState == NPSprite.RenderState.FadingIn)
 			{
 				if (mAlpha < mMaxAlpha)
 				{
@@ -193,7 +193,7 @@ namespace Ramen
 				if (mAlpha >= mMaxAlpha)
 				{
 					Alpha = mMaxAlpha;
-					mRenderState = NPSprite.RenderState.IDLE;
+					mRenderState = NPSprite.RenderState.Normal;
 				}
 			}
 		}
@@ -201,9 +201,9 @@ namespace Ramen
 		public void FadeIn(float unitsPerSecond)
 		{
 			// A repeat call while already fading in leaves the speed unchanged.
-			if (mRenderState != NPSprite.RenderState.FADE_IN)
+			if (mRenderState != NPSprite.RenderState.FadingIn)
 			{
-				mRenderState = NPSprite.RenderState.FADE_IN;
+				mRenderState = NPSprite.RenderState.FadingIn;
 				// Sets the speed directly, with no clamping, unlike the AlphaRampSpeed setter.
 				mAlphaRampSpeed = unitsPerSecond;
 			}
@@ -211,9 +211,9 @@ namespace Ramen
 
 		public void FadeOut(float unitsPerSecond)
 		{
-			if (mRenderState != NPSprite.RenderState.FADE_OUT)
+			if (mRenderState != NPSprite.RenderState.FadingOut)
 			{
-				mRenderState = NPSprite.RenderState.FADE_OUT;
+				mRenderState = NPSprite.RenderState.FadingOut;
 				mAlphaRampSpeed = unitsPerSecond;
 			}
 		}

@@ -73,8 +73,8 @@ namespace Ramen
 
         private void RenderSubObjects()
         {
-            ManticoreEngine.Renderer.DisplayList.AddObject(mWorldImage, Manticore.Graphics.DisplayList.Layer.HUD_Popup);
-            ManticoreEngine.Renderer.DisplayList.AddObject(mWorldName, Manticore.Graphics.DisplayList.Layer.HUD_Popup);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mWorldImage, Manticore.Graphics.DisplayList.Layer.HUD);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mWorldName, Manticore.Graphics.DisplayList.Layer.HUD);
         }
 
         private void PropagatePosition()

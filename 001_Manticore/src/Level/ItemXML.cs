@@ -18,7 +18,8 @@ namespace Manticore.Level
         {
             Weapon,
             Backpack,
-            Instant
+            Instant,
+            Quest
         }
         #endregion Enums
 

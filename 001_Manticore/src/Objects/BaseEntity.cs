@@ -25,7 +25,7 @@ namespace Manticore.Objects
 
         public enum Direction
         {
-            Down, Right, Left, Up
+            Down, Right, Left, Up, Center
         };
 #region Fields
         protected NPSprite mSprite;

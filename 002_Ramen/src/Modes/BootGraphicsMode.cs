@@ -2,7 +2,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Manticore;
 using Manticore.Graphics;
-using Manticore.Graphics.DisplayList;
+using static Manticore.Graphics.DisplayList;
 using Manticore.Objects;
 
 using Ramen.Objects;
@@ -138,10 +138,10 @@ namespace Ramen.Modes
             mFadeBlock.Update(gameTime);
 
             // draw everything
-            ManticoreEngine.Renderer.DisplayList.AddObject(mBackdrop, Layer.L0);
-            ManticoreEngine.Renderer.DisplayList.AddObject(mNinja, Layer.L3);
-            ManticoreEngine.Renderer.DisplayList.AddObject(mCompanyName, Layer.L4);
-            ManticoreEngine.Renderer.DisplayList.AddObject(mFadeBlock, Layer.L5);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mBackdrop, Layer.BG0);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mNinja, Layer.Main);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mCompanyName, Layer.MainPlus);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mFadeBlock, Layer.FG0);
         }
         #endregion
     } // End of Class

@@ -5,10 +5,7 @@ using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Media;
-using Core;
-using Manticore.Graphics.Renderer2D;
-using Manticore.Graphics.DisplayList;
-using Manticore.Graphics.Rendering;
+using static Manticore.Graphics.DisplayList;
 using Manticore.Objects;
 using Ramen.Objects;
 using Manticore;
@@ -166,28 +163,28 @@ Thanks for playing!";
             {
                 mNinjaA.Sprite.PlayAnimation("SneakRight");
                 mNinjaA.Position = new Vector2(0, PlatformHeight);
-                mNinjaA.FacingDir = BaseEntity.Direction.Right;
+                mNinjaA.Facing = BaseEntity.Direction.Right;
             }
 
             mNinjaB = new SimpleSpriteEntity("player_set_a");
             {
                 mNinjaB.Sprite.PlayAnimation("WalkRight");
                 mNinjaB.Position = new Vector2(50, PlatformHeight);
-                mNinjaB.FacingDir = BaseEntity.Direction.Left;
+                mNinjaB.Facing = BaseEntity.Direction.Left;
             }
 
             mCoCo = new SimpleSpriteEntity("player_set_a");
             {
                 mCoCo.Sprite.PlayAnimation("CocoWalk");
                 mCoCo.Position = new Vector2(350, PlatformHeight);
-                mCoCo.FacingDir = BaseEntity.Direction.Left;
+                mCoCo.Facing = BaseEntity.Direction.Left;
             }
 
             mGuard = new SimpleSpriteEntity("SecurityGuardAllFrames");
             {
                 mGuard.Sprite.PlayAnimation("Sleep");
                 mGuard.Position = new Vector2(715f, 579f);
-                mGuard.FacingDir = BaseEntity.Direction.Right;
+                mGuard.Facing = BaseEntity.Direction.Right;
             }
 
             mSleepEmote = new SimpleSpriteEntity("entity_icons");
@@ -196,7 +193,7 @@ Thanks for playing!";
                 // Offset above the guard's head. It is derived from the guard's position, so
                 // moving the guard moves the emote too.
                 mSleepEmote.Position = new Vector2(mGuard.Position.X + 45f, mGuard.Position.Y - 75f);
-                mSleepEmote.FacingDir = BaseEntity.Direction.Right;
+                mSleepEmote.Facing = BaseEntity.Direction.Right;
             }
 
             // If B is already down on entry, the first B press only arms exit. This stops the
@@ -204,7 +201,7 @@ Thanks for playing!";
             mCanExit = !GameSession.Instance().GetPrimarySession().Controller.State.Pressed_B;
             mMakeCoCoRun = !GameSession.Instance().GetPrimarySession().Controller.State.Pressed_A;
 
-            ManticoreEngine.Sound.PlaySound("StartScreenMusic", 0f, false);
+            ManticoreEngine.Sound.PlaySound("StartScreenMusic", 0f, false, SoundManager.PlayType.None);
             mFadeBlock.Sprite.FadeOut(1.5f);
         }
 
@@ -220,20 +217,20 @@ Thanks for playing!";
         /// </summary>
         private void UpdateMovement(SimpleSpriteEntity sprite, float moveDelta)
         {
-            if (sprite.FacingDir == BaseEntity.Direction.Right)
+            if (sprite.Facing == BaseEntity.Direction.Right)
             {
                 sprite.X += moveDelta;
                 if (sprite.X > RightSideBounds)
                 {
-                    sprite.FacingDir = BaseEntity.Direction.Left;
+                    sprite.Facing = BaseEntity.Direction.Left;
                 }
             }
-            else if (sprite.FacingDir == BaseEntity.Direction.Left)
+            else if (sprite.Facing == BaseEntity.Direction.Left)
             {
                 sprite.X -= moveDelta;
                 if (sprite.X < LeftSideBounds)
                 {
-                    sprite.FacingDir = BaseEntity.Direction.Right;
+                    sprite.Facing = BaseEntity.Direction.Right;
                 }
             }
         }
@@ -288,7 +285,7 @@ Thanks for playing!";
             // CoCo around on the next frame.
             if (mRunRate > 0)
             {
-                if (mCoCo.FacingDir == BaseEntity.Direction.Right)
+                if (mCoCo.Facing == BaseEntity.Direction.Right)
                 {
                     mCoCo.X += mRunRate;
                 }
@@ -308,18 +305,18 @@ Thanks for playing!";
             // The black overlay is only drawn while the fade-in is still visible.
             if (mFadeBlock.Sprite.Alpha != 0f)
             {
-                ManticoreEngine.Renderer.DisplayList.AddObject(mFadeBlock, Layer.Hud);
+                ManticoreEngine.Renderer.DisplayList.AddObject(mFadeBlock, Layer.HUD);
             }
 
-            ManticoreEngine.Renderer.DisplayList.AddObject(mTxtCreditsRoll, Layer.Text);
-            ManticoreEngine.Renderer.DisplayList.AddObject(mBackdrop, Layer.Background);
-            ManticoreEngine.Renderer.DisplayList.AddObject(mScenery, Layer.Foreground);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mTxtCreditsRoll, Layer.FG0);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mBackdrop, Layer.BG0);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mScenery, Layer.MainPlus);
 
-            ManticoreEngine.Renderer.DisplayList.AddObject(mGuard, Layer.GameObjects);
-            ManticoreEngine.Renderer.DisplayList.AddObject(mSleepEmote, Layer.GameObjects);
-            ManticoreEngine.Renderer.DisplayList.AddObject(mNinjaA, Layer.GameObjects);
-            ManticoreEngine.Renderer.DisplayList.AddObject(mNinjaB, Layer.GameObjects);
-            ManticoreEngine.Renderer.DisplayList.AddObject(mCoCo, Layer.GameObjects);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mGuard, Layer.Main);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mSleepEmote, Layer.Main);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mNinjaA, Layer.Main);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mNinjaB, Layer.Main);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mCoCo, Layer.Main);
         }
 
         private void HandleInput()

@@ -52,7 +52,7 @@ namespace Ramen.Modes
             // spawn point.
             ManticoreEngine.GOM.AddPlayer(GameSession.Instance().GetPrimarySession().Player);
             // args[0] is the level and args[1] the spawn name; both must be given.
-            ManticoreEngine.GOM.ChangeLevel(args[0].ToString(), args[1].ToString(), BaseEntity.Direction.None);
+            ManticoreEngine.GOM.ChangeLevel(args[0].ToString(), args[1].ToString(), BaseEntity.Direction.Down);
 
             Globals.HUDManager.SetHUDMode(HUDManager.HUDMode.InGamePlaying);
 
@@ -198,7 +198,7 @@ namespace Ramen.Modes
             }
 
             //Sort the state context so shadows can layer properly.
-            ManticoreEngine.Renderer.DisplayList.SortLayerAscending(Manticore.Graphics.DisplayList.Layer.GameLayer_4);
+            ManticoreEngine.Renderer.DisplayList.SortLayerAscending(Manticore.Graphics.DisplayList.Layer.Main);
             // Advancing the parity counter drives the every-16-frames check above.
             ManticoreEngine.GOM.UpdateParity += 1;
         }

@@ -6,11 +6,8 @@ using Manticore.Level;
 using Manticore.Objects;
 using System.Threading;
 using Microsoft.Xna.Framework;
-using Manticore.Utility;
-using Manticore.Cameras;
 using Ramen.Objects;
 using Microsoft.Xna.Framework.Input;
-using Ramen.Scripting;
 using Ramen.Objects.System;
 
 namespace Ramen.Modes
@@ -157,7 +154,7 @@ namespace Ramen.Modes
 				WaitHandle.WaitAll(GameObjectManager.ThreadHandles);
 			}
 
-			ManticoreEngine.Renderer.DisplayList.SortLayerAscending(DisplayList.Layer.Layer3D);
+			ManticoreEngine.Renderer.DisplayList.SortLayerAscending(DisplayList.Layer.Main);
 
 			// The parity counter advances even when paused, so the modulo checks keep moving.
 			++ManticoreEngine.GOM.UpdateParity;

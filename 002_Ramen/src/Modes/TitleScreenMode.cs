@@ -8,7 +8,7 @@ using Microsoft.Xna.Framework.GamerServices;
 using Manticore;
 using Manticore.Objects;
 using Manticore.Graphics;
-using Manticore.Graphics.DisplayList;
+using static Manticore.Graphics.DisplayList;
 
 using Ramen.Objects;
 using Ramen.Objects.System.UI;
@@ -147,35 +147,35 @@ namespace Ramen.Modes
 			// the selected one.
 			mMenu_PlayGame.Sprite.Alpha = 0.0f;
 			mMenu_PlayGame.UseCustomSpriteSize = true;
-			mMenu_PlayGame.OverrideSpriteScaling = DeselectedScaleLowerBound;
+			mMenu_PlayGame.OverrideSpriteScale = DeselectedScaleLowerBound;
 			mMenu_PlayGame.Position = new Vector2(MenuAlignmentX1,MenuAlignmentY);
 			
 			mMenu_Tutorial = new SimpleSpriteEntity("Title_Menu_Icons");
 			mMenu_Tutorial.Sprite.PlayAnimation("Title_Menu_Sneak");
 			mMenu_Tutorial.Sprite.Alpha = 0.0f;
 			mMenu_Tutorial.UseCustomSpriteSize = true;
-			mMenu_Tutorial.OverrideSpriteScaling = DeselectedScaleLowerBound;
+			mMenu_Tutorial.OverrideSpriteScale = DeselectedScaleLowerBound;
 			mMenu_Tutorial.Position = new Vector2(MenuAlignmentX2,MenuAlignmentY);
 			
 			mMenu_Options = new SimpleSpriteEntity("Title_Menu_Icons");
 			mMenu_Options.Sprite.PlayAnimation("Title_Menu_Idle");
 			mMenu_Options.Sprite.Alpha = 0.0f;
 			mMenu_Options.UseCustomSpriteSize = true;
-			mMenu_Options.OverrideSpriteScaling = DeselectedScaleLowerBound;
+			mMenu_Options.OverrideSpriteScale = DeselectedScaleLowerBound;
 			mMenu_Options.Position = new Vector2(MenuAlignmentX3,MenuAlignmentY);
 			
 			mMenu_Credits = new SimpleSpriteEntity("Title_Menu_Icons");
 			mMenu_Credits.Sprite.PlayAnimation("Title_Menu_Run");
 			mMenu_Credits.Sprite.Alpha = 0.0f;
 			mMenu_Credits.UseCustomSpriteSize = true;
-			mMenu_Credits.OverrideSpriteScaling = DeselectedScaleLowerBound;
+			mMenu_Credits.OverrideSpriteScale = DeselectedScaleLowerBound;
 			mMenu_Credits.Position = new Vector2(MenuAlignmentX4,MenuAlignmentY);
 			
 			mMenu_Exit = new SimpleSpriteEntity("Title_Menu_Icons");
 			mMenu_Exit.Sprite.PlayAnimation("Title_Menu_Stomp2");
 			mMenu_Exit.Sprite.Alpha = 0.0f;
 			mMenu_Exit.UseCustomSpriteSize = true;
-			mMenu_Exit.OverrideSpriteScaling = DeselectedScaleLowerBound;
+			mMenu_Exit.OverrideSpriteScale = DeselectedScaleLowerBound;
 			mMenu_Exit.Position = new Vector2(MenuAlignmentX5,MenuAlignmentY);
 			
 			// instantiate text.
@@ -207,7 +207,7 @@ namespace Ramen.Modes
 			ManticoreEngine.Camera.SetPosition(0,0);
 
 			// start playing music for start screen.
-			ManticoreEngine.Sound.PlaySound("StartScreenMusic",0.0f,true,SoundManager.PlayChannels.Any,SoundManager.PlayType.Looping);
+			ManticoreEngine.Sound.PlaySound("StartScreenMusic",0.0f,true,SoundManager.PlayChannels.Background,SoundManager.PlayType.None);
             
 			// A caller can re-enter the title screen at a given state. args[0] must be a
 			// TitleScreenState. For WaitForLevel, args[1] should be a WorldInfo, and the world
@@ -285,7 +285,7 @@ namespace Ramen.Modes
 			s.UseCustomSpriteSize = true;
 			// A 1.6 scale starting at y = -180 leaves the image wider than the screen, so it can
 			// crawl left.
-			s.OverrideSpriteScaling = 1.6f;
+			s.OverrideSpriteScale = 1.6f;
 			s.Position = new Vector2(0,-180);
 
 			return s;
@@ -399,24 +399,24 @@ namespace Ramen.Modes
 
 			// Everything is re-added every frame, so an object that is skipped is simply not drawn
 			// that frame.
-			ManticoreEngine.Renderer.DisplayList.AddObject(mRandomBG,				Manticore.Graphics.DisplayList.Layer.Midground);
-			ManticoreEngine.Renderer.DisplayList.AddObject(mMenu_PlayGame,			Manticore.Graphics.DisplayList.Layer.Foreground);
-			ManticoreEngine.Renderer.DisplayList.AddObject(mMenu_Tutorial,			Manticore.Graphics.DisplayList.Layer.Foreground);
-			ManticoreEngine.Renderer.DisplayList.AddObject(mMenu_Options,			Manticore.Graphics.DisplayList.Layer.Foreground);
-			ManticoreEngine.Renderer.DisplayList.AddObject(mMenu_Credits,			Manticore.Graphics.DisplayList.Layer.Foreground);
-			ManticoreEngine.Renderer.DisplayList.AddObject(mMenu_Exit,				Manticore.Graphics.DisplayList.Layer.Foreground);
-			ManticoreEngine.Renderer.DisplayList.AddObject(mStripGraphic, 			Manticore.Graphics.DisplayList.Layer.Topmost);
-			ManticoreEngine.Renderer.DisplayList.AddObject(mCompanyGraphic,			Manticore.Graphics.DisplayList.Layer.PostProcessed);
+			ManticoreEngine.Renderer.DisplayList.AddObject(mRandomBG,				Manticore.Graphics.DisplayList.Layer.BG1);
+			ManticoreEngine.Renderer.DisplayList.AddObject(mMenu_PlayGame,			Manticore.Graphics.DisplayList.Layer.MainPlus);
+			ManticoreEngine.Renderer.DisplayList.AddObject(mMenu_Tutorial,			Manticore.Graphics.DisplayList.Layer.MainPlus);
+			ManticoreEngine.Renderer.DisplayList.AddObject(mMenu_Options,			Manticore.Graphics.DisplayList.Layer.MainPlus);
+			ManticoreEngine.Renderer.DisplayList.AddObject(mMenu_Credits,			Manticore.Graphics.DisplayList.Layer.MainPlus);
+			ManticoreEngine.Renderer.DisplayList.AddObject(mMenu_Exit,				Manticore.Graphics.DisplayList.Layer.MainPlus);
+			ManticoreEngine.Renderer.DisplayList.AddObject(mStripGraphic, 			Manticore.Graphics.DisplayList.Layer.FG0);
+			ManticoreEngine.Renderer.DisplayList.AddObject(mCompanyGraphic,			Manticore.Graphics.DisplayList.Layer.HUD);
 
 			// The game name is hidden while the world, level, options or tutorial screens are
 			// showing.
 			if (    (mMode == TitleScreenState.WaitForMenuInput)
 				||  (mMode == TitleScreenState.WaitForStart) )
 			{
-				ManticoreEngine.Renderer.DisplayList.AddObject(mGameNameGraphic,		Manticore.Graphics.DisplayList.Layer.PostProcessed);
+				ManticoreEngine.Renderer.DisplayList.AddObject(mGameNameGraphic,		Manticore.Graphics.DisplayList.Layer.HUD);
 			}
 
-			ManticoreEngine.Renderer.DisplayList.AddObject(mControllerInfoDisplay,	Manticore.Graphics.DisplayList.Layer.PostProcessed);
+			ManticoreEngine.Renderer.DisplayList.AddObject(mControllerInfoDisplay,	Manticore.Graphics.DisplayList.Layer.HUD);
 		}
 
 		private void DoWaitForOptions(GameTime gameTime)
@@ -551,7 +551,7 @@ namespace Ramen.Modes
             if (Guide.IsTrialMode)
             {
                 mTrialModeText.Update(gameTime);
-                ManticoreEngine.Renderer.DisplayList.AddObject(mTrialModeText, Manticore.Graphics.DisplayList.Layer.PostProcessed);
+                ManticoreEngine.Renderer.DisplayList.AddObject(mTrialModeText, Manticore.Graphics.DisplayList.Layer.HUD);
             }
 		}
 			
@@ -779,11 +779,11 @@ namespace Ramen.Modes
 			
 			// Every icon returns to the small scale, so only the newly selected one grows,
 			// whatever was left mid-animation.
-			mMenu_PlayGame.OverrideSpriteScaling	= DeselectedScaleLowerBound;
-			mMenu_Tutorial.OverrideSpriteScaling	= DeselectedScaleLowerBound;
-			mMenu_Options.OverrideSpriteScaling		= DeselectedScaleLowerBound;
-			mMenu_Credits.OverrideSpriteScaling		= DeselectedScaleLowerBound;
-			mMenu_Exit.OverrideSpriteScaling		= DeselectedScaleLowerBound;
+			mMenu_PlayGame.OverrideSpriteScale	= DeselectedScaleLowerBound;
+			mMenu_Tutorial.OverrideSpriteScale	= DeselectedScaleLowerBound;
+			mMenu_Options.OverrideSpriteScale		= DeselectedScaleLowerBound;
+			mMenu_Credits.OverrideSpriteScale		= DeselectedScaleLowerBound;
+			mMenu_Exit.OverrideSpriteScale		= DeselectedScaleLowerBound;
 			
 			PlayerSession s = GameSession.Instance().GetPrimarySession();
 			
@@ -823,21 +823,21 @@ namespace Ramen.Modes
 					case IconState.Growing:
 						// At 0.005 per millisecond an icon grows from 0.45 to 1.0 in about 110 ms.
 						// Overshoot is clamped to the end scale.
-						entity.OverrideSpriteScaling += IconScalingRate*elapsedMS;
+						entity.OverrideSpriteScale += IconScalingRate*elapsedMS;
 						
-						if(entity.OverrideSpriteScaling >= 1f)
+						if(entity.OverrideSpriteScale >= 1f)
 						{
-							entity.OverrideSpriteScaling = 1f;
+							entity.OverrideSpriteScale = 1f;
 							state = IconState.Selected;
 						}
 						break;
 						
 					case IconState.Shrinking:
-						entity.OverrideSpriteScaling -= IconScalingRate*elapsedMS;
+						entity.OverrideSpriteScale -= IconScalingRate*elapsedMS;
 						
-						if(entity.OverrideSpriteScaling <= DeselectedScaleLowerBound)
+						if(entity.OverrideSpriteScale <= DeselectedScaleLowerBound)
 						{
-							entity.OverrideSpriteScaling = DeselectedScaleLowerBound;
+							entity.OverrideSpriteScale = DeselectedScaleLowerBound;
 							state = IconState.Unselected;
 						}
 						break;

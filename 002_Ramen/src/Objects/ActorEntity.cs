@@ -7,11 +7,9 @@ using Microsoft.Xna.Framework.GamerServices;
 using Manticore;
 using Manticore.Physics;
 using Manticore.Objects;
-using Manticore.Graphics.Sprites;
 using Manticore.Objects.System;
 
 using Ramen.Objects.System;
-using Ramen.Modes.PlayMode;
 using Ramen.Objects.System.Tasks;
 
 namespace Ramen.Objects
@@ -543,22 +541,22 @@ namespace Ramen.Objects
             {
                 if (velocity.X < 0)
                 {
-                    mIntendedDirection = Direction.West;
+                    mIntendedDirection = Direction.Left;
                 }
                 else
                 {
-                    mIntendedDirection = Direction.East;
+                    mIntendedDirection = Direction.Right;
                 }
             }
             else if (absVelX < absVelY)
             {
                 if (velocity.Y < 0)
                 {
-                    mIntendedDirection = Direction.North;
+                    mIntendedDirection = Direction.Up;
                 }
                 else
                 {
-                    mIntendedDirection = Direction.South;
+                    mIntendedDirection = Direction.Down;
                 }
             }
 
@@ -603,7 +601,7 @@ namespace Ramen.Objects
                     {
                         mLastHeardSound = e;
 
-                        if (e.Type == SoundEvent.SoundType.WalkingNoise)
+                        if (e.Type == SoundEvent.SoundType.SuspiciousNoise)
                         {
                             Emote(Emotion.EmotionType.Suspicious, mEmoticonLength);
                             mStateMachine.ChangeState(ActorEntity.InvestigateSoundStateName);

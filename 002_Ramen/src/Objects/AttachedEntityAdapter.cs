@@ -74,15 +74,15 @@ namespace Ramen.Objects
 						// Without rotation mode, the added angle depends on facing: West uses the
 						// flipped normal, North the plain normal, East adds 90 degrees and any
 						// other facing subtracts 90 degrees.
-						if (mHost.Facing == BaseEntity.Direction.WEST)
+						if (mHost.Facing == BaseEntity.Direction.Left)
 						{
 							mAttachment.Rotation = mMountVector.FlippedNormalAngle;
 						}
-						else if (mHost.Facing == BaseEntity.Direction.NORTH)
+						else if (mHost.Facing == BaseEntity.Direction.Up)
 						{
 							mAttachment.Rotation = mMountVector.NormalAngle;
 						}
-						else if (mHost.Facing == BaseEntity.Direction.EAST)
+						else if (mHost.Facing == BaseEntity.Direction.Right)
 						{
 							mAttachment.Rotation = mMountVector.NormalAngle + NinetyDegreesInRadians;
 						}
@@ -95,9 +95,9 @@ namespace Ramen.Objects
 
 						if (!mAttachment.Sprite.PlayingAnimationName.Equals(facing))
 						{
-							// West has no animation of its own and plays "Right". Because "Right"
-							// never equals "WEST", this call runs on every West frame.
-							if (mHost.Facing == BaseEntity.Direction.WEST)
+							// Left has no animation of its own and plays "Right". Because "Right"
+							// never equals "Left", this call runs on every Left frame.
+							if (mHost.Facing == BaseEntity.Direction.Left)
 							{
 								mAttachment.Sprite.PlayAnimation("Right");
 							}

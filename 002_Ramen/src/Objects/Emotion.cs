@@ -176,7 +176,7 @@ namespace Ramen.Objects
 
             mGraphic.Position = v + mHost.Entity.Position;
             mGraphic.Update(gameTime);
-			ManticoreEngine.Renderer.DisplayList.AddObject(mGraphic, DisplayList.Layer.MenuBG_6);
+			ManticoreEngine.Renderer.DisplayList.AddObject(mGraphic, DisplayList.Layer.HUD);
 
             mEmoticonLife += gameTime.ElapsedGameTime;
             if (mEmoticonLife >= mKillOffTime)

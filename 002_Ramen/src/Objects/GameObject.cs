@@ -5,7 +5,6 @@ using Manticore;
 using Manticore.Level;
 using Manticore.Objects;
 using Manticore.Physics;
-using Manticore.Script;
 
 using Ramen.Objects.System;
 
@@ -205,12 +204,12 @@ namespace Ramen.Objects
 
         protected virtual void DetectMetadataCollisions()
         {
-            List<MetadataRegion> regions = ManticoreEngine.GOM.FindRegionsByType(MetadataRegion.RegionType.BoundingBox);
+            List<MetadataRegion> regions = ManticoreEngine.GOM.FindRegionsByType(MetadataRegion.RegionType.TriggerZone);
             
             if (mSpawnType == EntityStubXML.SpawnType.Player)
             {
                 // Only the player can trigger transition regions.
-                regions.AddRange(ManticoreEngine.GOM.FindRegionsByType(MetadataRegion.RegionType.PlayerTransition));
+                regions.AddRange(ManticoreEngine.GOM.FindRegionsByType(MetadataRegion.RegionType.TransitionZone));
             }
 
             for (int i = 0; i < regions.Count; i++)
@@ -281,9 +280,9 @@ namespace Ramen.Objects
                 if (tData.SourceEntity != null)
                 {
                     // Same-team hits are ignored except among neutrals, which can hit each other.
-                    if (tData.SourceEntity.EntityTeam != EntityTeam || tData.SourceEntity.EntityTeam == Team.Neutral)
+                    if (tData.SourceEntity.EntityTeam != EntityTeam || tData.SourceEntity.EntityTeam == Team.NoTeam)
                     {
-                        if ((collisionTypeFlags & CollisionData.CollisionFlags.AttackCollision) != 0)
+                        if ((collisionTypeFlags & CollisionData.CollisionFlags.Attack) != 0)
                         {
                             ApplyAttackResponse(tData);
 

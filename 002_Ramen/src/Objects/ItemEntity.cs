@@ -6,7 +6,6 @@ using Manticore.Level;
 using Manticore.Objects;
 using Manticore.Physics;
 using Manticore.Graphics;
-using Manticore.Util;
 
 
 namespace Ramen.Objects

@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework;
 using Manticore;
 using Manticore.Level;
 using Manticore.Physics;
-using Manticore.Physics.CollisionEvents;
 using Manticore.Objects;
 using Manticore.Objects.System;
 
@@ -344,7 +343,7 @@ namespace Ramen.Objects
     /// <summary>
     /// Hits landing while the hit cooldown runs are ignored entirely, including their damage.
     /// </summary>
-    protected override void ApplyAttackResponse(Manticore.Physics.CollisionEvents.CollisionDataEx data)
+    protected override void ApplyAttackResponse(CollisionDataEx data)
     {
       if (mHitCooldownTimer == 0)
       {

@@ -3,7 +3,6 @@ using Manticore;
 using Manticore.Objects;
 using Manticore.Level;
 using Manticore.Physics;
-using Manticore.Particles;
 using Manticore.Graphics;
 
 namespace Ramen.Objects
@@ -35,7 +34,7 @@ namespace Ramen.Objects
         public Particle() :
             base(GetNextParticleName())
         {
-            mTargetRenderLayer = DisplayList.Layer.Particles;
+            mTargetRenderLayer = DisplayList.Layer.MainPlus;
         }
 
         public override void Initialize(EntityStubXML xmlData)

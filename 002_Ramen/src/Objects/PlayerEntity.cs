@@ -6,7 +6,6 @@ using Manticore;
 using Manticore.Objects;
 using Manticore.Level;
 using Manticore.Physics;
-using Manticore.Utility;
 using Ramen.Objects.System.Level;
 using Microsoft.Xna.Framework.Input;
 using Ramen.Objects.System;
@@ -248,7 +247,7 @@ namespace Ramen.Objects
 					break;
 			}
 
-			List<BaseEntity> interactables = ManticoreEngine.GOM.FindEntitiesByTypeNear(mInteractionBox, EntityStubXML.SpawnType.Generic);
+			List<BaseEntity> interactables = ManticoreEngine.GOM.FindEntitiesByTypeNear(mInteractionBox, EntityStubXML.SpawnType.Object);
 			bool atLeastOne = false;
 
 			// The first intersecting entity wins; when several overlap, their order in the search

@@ -29,7 +29,7 @@ namespace Ramen.Objects
         public SoundBubble()
             : base(GetSoundBubbleName())
         {
-            mTargetRenderLayer = Manticore.Graphics.DisplayList.Layer.Background;
+            mTargetRenderLayer = Manticore.Graphics.DisplayList.Layer.BG0;
         }
 
         public override void Initialize(EntityStubXML xmlData)

@@ -4,7 +4,6 @@ using Manticore.Level;
 using Manticore.Physics;
 using Manticore;
 using Manticore.Graphics;
-using Ramen.Scripting;
 using Ramen.Objects.System;
 using Microsoft.Xna.Framework.Graphics;
 

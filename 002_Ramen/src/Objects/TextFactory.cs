@@ -51,7 +51,7 @@ namespace Ramen.Objects
             Color fontColor = color;
             TextObject floaterText = new TextObject("ItemTxt", font)
             {
-                RenderLayer = DisplayList.Layer.UI_Front1,
+                RenderLayer = DisplayList.Layer.HUD,
                 Text = message,
                 TextColor = fontColor
             };

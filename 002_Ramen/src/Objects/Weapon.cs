@@ -4,14 +4,10 @@ using System.Linq;
 using Microsoft.Xna.Framework;
 
 using Manticore;
-using Manticore.Graphics.DisplayList;
-using Manticore.Graphics.Rendering;
+using static Manticore.Graphics.DisplayList;
 using Manticore.Level;
 using Manticore.Objects;
 using Manticore.Physics;
-using Manticore.Helpers;
-using Manticore.Timers;
-using Manticore.Graphics.Renderer2D;
 
 using Ramen.Objects.Items;
 using Ramen.Objects.System;
@@ -143,7 +139,7 @@ namespace Ramen.Objects
 
             ResponseInfo attackResponse = new ResponseInfo();
             {
-                attackResponse.CollisionType = CollisionData.CollisionFlags.Overlap;
+                attackResponse.CollisionType = CollisionData.CollisionFlags.Attack;
                 attackResponse.Force = weaponTemplate.ResponseForce;
                 attackResponse.RotationalSpeed = weaponTemplate.ResponseRotationSpeed;
             }

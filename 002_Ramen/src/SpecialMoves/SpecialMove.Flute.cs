@@ -4,7 +4,7 @@ using Ramen;
 using Ramen.Objects;
 using Microsoft.Xna.Framework;
 using Ramen.Objects.System.Tasks;
-using Ramen.Objects.Emotion;
+using static Ramen.Objects.Emotion;
 
 namespace SpecialMoves
 {

@@ -2,9 +2,8 @@ using Microsoft.Xna.Framework;
 using Manticore;
 using Manticore.Objects;
 using Manticore.Graphics;
-using Manticore.Graphics.DisplayList;
+using static Manticore.Graphics.DisplayList;
 using Manticore.Level;
-using Manticore.Collections;
 using Ramen.Objects.System.Cinematic;
 
 namespace Ramen.Objects.Cinematics
@@ -115,7 +114,7 @@ namespace Ramen.Objects.Cinematics
         private void DoFadeIn(GameTime gameTime)
         {
             mBG_Scene.Update(gameTime);
-            ManticoreEngine.Renderer.DisplayList.AddObject(mBG_Scene, Layer.Background);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mBG_Scene, Layer.BG0);
         }
 
         private void GoToShowText()
@@ -126,7 +125,7 @@ namespace Ramen.Objects.Cinematics
         private void DoShowText(GameTime gameTime)
         {
             mBG_Scene.Update(gameTime);
-            ManticoreEngine.Renderer.DisplayList.AddObject(mBG_Scene, Layer.Background);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mBG_Scene, Layer.BG0);
         }
 
         /// <summary>
@@ -143,7 +142,7 @@ namespace Ramen.Objects.Cinematics
             // The same update and draw run in every visible state; only the sprite's own fade
             // differs.
             mBG_Scene.Update(gameTime);
-            ManticoreEngine.Renderer.DisplayList.AddObject(mBG_Scene, Layer.Background);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mBG_Scene, Layer.BG0);
         }
     }
 }

@@ -2,11 +2,8 @@ using Microsoft.Xna.Framework;
 using Manticore;
 using Manticore.Objects;
 using Manticore.Graphics;
-using Manticore.Graphics.DisplayList;
-using Manticore.Graphics.Sprites;
-using Manticore.Objects.Keyframe;
+using static Manticore.Graphics.DisplayList;
 using Manticore.Physics;
-using Manticore.Input.Game;
 
 using Ramen.Objects.System;
 using Ramen.Objects.System.Cinematic;
@@ -51,7 +48,7 @@ namespace Ramen.Objects.Cinematics
             mBG_Scene = new SimpleSpriteEntity("Outro-F2");
             mBG_Scene.Position = ScreenInfo.GetCenterOfScreen();
             mBG_Scene.UseCustomSpriteSize = true;
-            mBG_Scene.OverrideSpriteScaling = 1f;
+            mBG_Scene.OverrideSpriteScale = 1f;
             mBG_Scene.OverrideSpriteWidth = ManticoreEngine.Renderer.ScreenSize.X;
             mBG_Scene.OverrideSpriteHeight = ManticoreEngine.Renderer.ScreenSize.Y;
 
@@ -123,7 +120,7 @@ namespace Ramen.Objects.Cinematics
         private void DoFadeIn(GameTime gameTime)
         {
             mBG_Scene.Update(gameTime);
-            ManticoreEngine.Renderer.DisplayList.AddObject(mBG_Scene, Layer.UnlabeledLayer0);            
+            ManticoreEngine.Renderer.DisplayList.AddObject(mBG_Scene, Layer.BG0);            
         }
 
         //ZoomIn Methods
@@ -140,10 +137,10 @@ namespace Ramen.Objects.Cinematics
             //NOTE: calculated before it is added because elapsedtime is the time it took to do last graphical frame
             //to properly zoom in proper amount 
             float amountToZoom = ((float)gameTime.ElapsedGameTime.Milliseconds) * ZoomRatePerMs;
-            mBG_Scene.OverrideSpriteScaling += amountToZoom;
+            mBG_Scene.OverrideSpriteScale += amountToZoom;
 
             mBG_Scene.Update(gameTime);
-            ManticoreEngine.Renderer.DisplayList.AddObject(mBG_Scene, Layer.UnlabeledLayer0);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mBG_Scene, Layer.BG0);
         }
 
         //FadeOut Methods
@@ -157,7 +154,7 @@ namespace Ramen.Objects.Cinematics
         private void DoFadeOut(GameTime gameTime)
         {
             mBG_Scene.Update(gameTime);
-            ManticoreEngine.Renderer.DisplayList.AddObject(mBG_Scene, Layer.UnlabeledLayer0);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mBG_Scene, Layer.BG0);
         }                
     }
 }

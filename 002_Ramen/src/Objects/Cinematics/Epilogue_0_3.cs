@@ -3,7 +3,6 @@ using Manticore;
 using Manticore.Graphics;
 using Manticore.Objects;
 
-using Glyph.Composition;
  
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
@@ -185,7 +184,7 @@ namespace Ramen.Objects.Cinematics
         private void DoFadeIn(GameTime gameTime)
         {
             mBG_Scene.Update(gameTime);
-            ManticoreEngine.Renderer.DisplayList.AddObject(mBG_Scene, DisplayList.Layer.Preload);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mBG_Scene, DisplayList.Layer.BG0);
         }
 
         private void GoToFlyingStar()
@@ -204,8 +203,8 @@ namespace Ramen.Objects.Cinematics
             // Rotation and 17.6 px to X.
             mFlyingStar.Rotation += gameTime.ElapsedGameTime.Milliseconds * StarRotationRatePerMs;
             mFlyingStar.X += gameTime.ElapsedGameTime.Milliseconds * StarMovementSpeedPerMs;
-            ManticoreEngine.Renderer.DisplayList.AddObject(mBG_Scene, DisplayList.Layer.Preload);
-            ManticoreEngine.Renderer.DisplayList.AddObject(mFlyingStar, DisplayList.Layer.MidGround);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mBG_Scene, DisplayList.Layer.BG0);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mFlyingStar, DisplayList.Layer.BG1);
         }
 
         private void GoToHeliFlyIn()
@@ -227,9 +226,9 @@ namespace Ramen.Objects.Cinematics
             mHeli.Update(gameTime);
             mCargo.Update(gameTime);
             
-            ManticoreEngine.Renderer.DisplayList.AddObject(mBG_Scene, DisplayList.Layer.Preload);
-            ManticoreEngine.Renderer.DisplayList.AddObject(mHeli, DisplayList.Layer.MidGround);
-            ManticoreEngine.Renderer.DisplayList.AddObject(mCargo, DisplayList.Layer.MidGround);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mBG_Scene, DisplayList.Layer.BG0);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mHeli, DisplayList.Layer.BG1);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mCargo, DisplayList.Layer.BG1);
         }
 
         private void GoToDropCargo()
@@ -256,13 +255,13 @@ namespace Ramen.Objects.Cinematics
             mCargo.Update(gameTime);
             mBG_WhiteFlash.Update(gameTime);
             mStrikeFlash.Update(gameTime);
-            ManticoreEngine.Renderer.DisplayList.AddObject(mBG_Scene, DisplayList.Layer.Preload);
-            ManticoreEngine.Renderer.DisplayList.AddObject(mHeli, DisplayList.Layer.MidGround);
-            ManticoreEngine.Renderer.DisplayList.AddObject(mCargo, DisplayList.Layer.MidGround);
-            ManticoreEngine.Renderer.DisplayList.AddObject(mStrikeFlash, DisplayList.Layer.FrontGround1);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mBG_Scene, DisplayList.Layer.BG0);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mHeli, DisplayList.Layer.BG1);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mCargo, DisplayList.Layer.BG1);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mStrikeFlash, DisplayList.Layer.Main);
             // The full-screen flash goes on the topmost layer, above the strike line, so
             // everything shows through only as it fades.
-            ManticoreEngine.Renderer.DisplayList.AddObject(mBG_WhiteFlash, DisplayList.Layer.FrontGround2);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mBG_WhiteFlash, DisplayList.Layer.MainPlus);
         }
 
         private void GoToFadeOut()
@@ -274,7 +273,7 @@ namespace Ramen.Objects.Cinematics
         private void DoFadeOut(GameTime gameTime)
         {
             mBG_Scene.Update(gameTime);
-            ManticoreEngine.Renderer.DisplayList.AddObject(mBG_Scene, DisplayList.Layer.Preload);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mBG_Scene, DisplayList.Layer.BG0);
         }
     }
 }

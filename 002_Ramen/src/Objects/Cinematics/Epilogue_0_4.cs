@@ -1,11 +1,8 @@
 using Manticore;
-using Manticore.Sound;
 using Manticore.Graphics;
-using Ramen.Commands;
 using Ramen.Objects;
 using Ramen.Objects.System.Cinematic;
 using Manticore.Objects;
-using Ramen.Scripting;
 using Microsoft.Xna.Framework;
 using Manticore.Objects.System;
 
@@ -65,7 +62,7 @@ namespace Ramen.Objects.Cinematics
             // Gives a 512x512 size at scale 1.0 as the base size, so shrinking the scale in DoMain
             // is measured from that size.
             mHeli.UseCustomSpriteSize = true;
-            mHeli.OverrideSpriteScaling = 1.0f;
+            mHeli.OverrideSpriteScale = 1.0f;
             mHeli.OverrideSpriteWidth = 512;
             mHeli.OverrideSpriteHeight = 512;
             mHeli.Position = ScreenInfo.GetPercentageOfScreen(.75f, .25f);
@@ -165,10 +162,10 @@ namespace Ramen.Objects.Cinematics
             mNinja.Update(gameTime);
             mRamen.Update(gameTime);
             mHeli.Update(gameTime);
-            ManticoreEngine.Renderer.DisplayList.AddObject(mBG_Scene, DisplayList.Layer.Background0);
-            ManticoreEngine.Renderer.DisplayList.AddObject(mHeli, DisplayList.Layer.Foreground0);
-            ManticoreEngine.Renderer.DisplayList.AddObject(mRamen, DisplayList.Layer.Foreground1);
-            ManticoreEngine.Renderer.DisplayList.AddObject(mNinja, DisplayList.Layer.Foreground2);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mBG_Scene, DisplayList.Layer.BG0);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mHeli, DisplayList.Layer.Main);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mRamen, DisplayList.Layer.MainPlus);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mNinja, DisplayList.Layer.FG0);
         }
 
         #endregion
@@ -194,22 +191,22 @@ namespace Ramen.Objects.Cinematics
             mRamen.X -= pan;
             mHeli.X += movement;
 
-            mHeli.OverrideSpriteScaling -= gameTime.ElapsedGameTime.Milliseconds * HeliScaleSpeedPerMs;
+            mHeli.OverrideSpriteScale -= gameTime.ElapsedGameTime.Milliseconds * HeliScaleSpeedPerMs;
             // The scale has a floor of 0.01 so that the helicopter never reaches zero or a
             // negative size. It would get there after about 9.9 seconds in this state.
-            if (mHeli.OverrideSpriteScaling < 0.01f)
+            if (mHeli.OverrideSpriteScale < 0.01f)
             {
-                mHeli.OverrideSpriteScaling = 0.01f;
+                mHeli.OverrideSpriteScale = 0.01f;
             }
 
             mBG_Scene.Update(gameTime);
             mNinja.Update(gameTime);
             mRamen.Update(gameTime);
             mHeli.Update(gameTime);
-            ManticoreEngine.Renderer.DisplayList.AddObject(mBG_Scene, DisplayList.Layer.Background0);
-            ManticoreEngine.Renderer.DisplayList.AddObject(mHeli, DisplayList.Layer.Foreground0);
-            ManticoreEngine.Renderer.DisplayList.AddObject(mRamen, DisplayList.Layer.Foreground1);
-            ManticoreEngine.Renderer.DisplayList.AddObject(mNinja, DisplayList.Layer.Foreground2);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mBG_Scene, DisplayList.Layer.BG0);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mHeli, DisplayList.Layer.Main);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mRamen, DisplayList.Layer.MainPlus);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mNinja, DisplayList.Layer.FG0);
         }
         #endregion
         #region FadeOut States
@@ -230,10 +227,10 @@ namespace Ramen.Objects.Cinematics
             mNinja.Update(gameTime);
             mRamen.Update(gameTime);
             mHeli.Update(gameTime);
-            ManticoreEngine.Renderer.DisplayList.AddObject(mBG_Scene, DisplayList.Layer.Background0);
-            ManticoreEngine.Renderer.DisplayList.AddObject(mHeli, DisplayList.Layer.Foreground0);
-            ManticoreEngine.Renderer.DisplayList.AddObject(mRamen, DisplayList.Layer.Foreground1);
-            ManticoreEngine.Renderer.DisplayList.AddObject(mNinja, DisplayList.Layer.Foreground2);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mBG_Scene, DisplayList.Layer.BG0);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mHeli, DisplayList.Layer.Main);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mRamen, DisplayList.Layer.MainPlus);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mNinja, DisplayList.Layer.FG0);
         }
         #endregion
         #region ShowLastText State
@@ -247,7 +244,7 @@ namespace Ramen.Objects.Cinematics
         private void DoShowLastText(GameTime gameTime)
         {
             mLastText.Update(gameTime);
-            ManticoreEngine.Renderer.DisplayList.AddObject(mLastText, DisplayList.Layer.UI_Overlay);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mLastText, DisplayList.Layer.HUD);
         }
         #endregion
         #region FadeOutText State
@@ -259,7 +256,7 @@ namespace Ramen.Objects.Cinematics
         private void DoFadeOutText(GameTime gameTime)
         {
             mLastText.Update(gameTime);
-            ManticoreEngine.Renderer.DisplayList.AddObject(mLastText, DisplayList.Layer.UI_Overlay);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mLastText, DisplayList.Layer.HUD);
         }
         #endregion
         #region Member Variables

@@ -1,10 +1,9 @@
 using Manticore;
-using Manticore.Graphics.DisplayList;
+using static Manticore.Graphics.DisplayList;
 using Manticore.Objects;
 using Ramen.Objects.System.Cinematic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using Ramen.Objects.Managers;
 
 namespace Ramen.Objects.Cinematics
 {
@@ -119,7 +118,7 @@ namespace Ramen.Objects.Cinematics
             mBG_Scene.Sprite.FadeIn(2.0f);
 
 			// Play the music
-			ManticoreEngine.Sound.PlaySound("FarmSong1", 0.0f, false, Manticore.SoundManager.PlayType.FadeIn);
+			ManticoreEngine.Sound.PlaySound("FarmSong1", 0.0f, false, Manticore.SoundManager.PlayType.None);
 			ManticoreEngine.Sound.PlaySound(FarmIntroSound);
 
 			mCurrentState = State.FadeIn;
@@ -129,7 +128,7 @@ namespace Ramen.Objects.Cinematics
         {
             mBG_Scene.Update(gameTime);
 
-			ManticoreEngine.Renderer.DisplayList.AddObject(mBG_Scene, Layer.Background);
+			ManticoreEngine.Renderer.DisplayList.AddObject(mBG_Scene, Layer.BG0);
         }
 
 		private void GoToShowText()
@@ -145,8 +144,8 @@ namespace Ramen.Objects.Cinematics
 			mTxt_Scene.X += TextCrawlRatePerMs * gameTime.ElapsedGameTime.Milliseconds;
 			mBG_Scene.Update(gameTime);
 			mTxt_Scene.Update(gameTime);
-			ManticoreEngine.Renderer.DisplayList.AddObject(mBG_Scene, Layer.Background);
-			ManticoreEngine.Renderer.DisplayList.AddObject(mTxt_Scene, Layer.OverlayUI);
+			ManticoreEngine.Renderer.DisplayList.AddObject(mBG_Scene, Layer.BG0);
+			ManticoreEngine.Renderer.DisplayList.AddObject(mTxt_Scene, Layer.HUD);
 		}
 
 		private void GoToFadeOut()
@@ -163,8 +162,8 @@ namespace Ramen.Objects.Cinematics
 			mTxt_Scene.X += TextCrawlRatePerMs * gameTime.ElapsedGameTime.Milliseconds;
 			mBG_Scene.Update(gameTime);
 			mTxt_Scene.Update(gameTime);
-			ManticoreEngine.Renderer.DisplayList.AddObject(mBG_Scene, Layer.Background);
-			ManticoreEngine.Renderer.DisplayList.AddObject(mTxt_Scene, Layer.OverlayUI);
+			ManticoreEngine.Renderer.DisplayList.AddObject(mBG_Scene, Layer.BG0);
+			ManticoreEngine.Renderer.DisplayList.AddObject(mTxt_Scene, Layer.HUD);
 		}
         #endregion
 

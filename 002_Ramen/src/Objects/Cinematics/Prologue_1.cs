@@ -147,7 +147,7 @@ namespace Ramen.Objects.Cinematics
         private void DoShowFirstText(GameTime gameTime)
         {
             mTxt_Intro.Update(gameTime);
-            ManticoreEngine.Renderer.DisplayList.AddObject(mTxt_Intro, Manticore.Graphics.DisplayList.Layer.Layer_1);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mTxt_Intro, Manticore.Graphics.DisplayList.Layer.BG1);
         }
         
         private void GoToFadeIn()
@@ -169,7 +169,7 @@ namespace Ramen.Objects.Cinematics
             mBG_Scene.Update(gameTime);
             // Plays the helicopter sound on every frame of this state, not once.
             ManticoreEngine.Sound.PlaySound(HeliSound);
-            ManticoreEngine.Renderer.DisplayList.AddObject(mBG_Scene, Manticore.Graphics.DisplayList.Layer.Background);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mBG_Scene, Manticore.Graphics.DisplayList.Layer.BG0);
         }
 
         private void GoToShowSecondText()
@@ -186,8 +186,8 @@ namespace Ramen.Objects.Cinematics
             mBG_Scene.Update(gameTime);
             // Continue text crawl
             mTxt_Scene.Update(gameTime);
-            ManticoreEngine.Renderer.DisplayList.AddObject(mBG_Scene, Manticore.Graphics.DisplayList.Layer.Background);
-            ManticoreEngine.Renderer.DisplayList.AddObject(mTxt_Scene, Manticore.Graphics.DisplayList.Layer.Layer_1);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mBG_Scene, Manticore.Graphics.DisplayList.Layer.BG0);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mTxt_Scene, Manticore.Graphics.DisplayList.Layer.BG1);
         }
 
         private void GoToFadeOut()
@@ -203,8 +203,8 @@ namespace Ramen.Objects.Cinematics
             mBG_Scene.Update(gameTime);
             // Continue text crawl
             mTxt_Scene.Update(gameTime);
-            ManticoreEngine.Renderer.DisplayList.AddObject(mBG_Scene, Manticore.Graphics.DisplayList.Layer.Background);
-            ManticoreEngine.Renderer.DisplayList.AddObject(mTxt_Scene, Manticore.Graphics.DisplayList.Layer.Layer_1);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mBG_Scene, Manticore.Graphics.DisplayList.Layer.BG0);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mTxt_Scene, Manticore.Graphics.DisplayList.Layer.BG1);
         }
 
 		#endregion

@@ -46,7 +46,7 @@ namespace Ramen.Objects.Cinematics
             mBG_Scene = new SimpleSpriteEntity("Intro-F3_1");
             mBG_Scene.Position = ScreenInfo.GetCenterOfScreen();
             mBG_Scene.UseCustomSpriteSize = true;
-            mBG_Scene.OverrideSpriteScaling = 1f;
+            mBG_Scene.OverrideSpriteScale = 1f;
             mBG_Scene.OverrideSpriteWidth = ManticoreEngine.Renderer.ScreenSize.X;
             mBG_Scene.OverrideSpriteHeight = ManticoreEngine.Renderer.ScreenSize.Y;
 
@@ -89,11 +89,11 @@ namespace Ramen.Objects.Cinematics
         private void DoFadeIn(GameTime gameTime)
         {
             // The zoom has no upper limit; it keeps growing for as long as the state lasts.
-            mBG_Scene.OverrideSpriteScaling += ScaleRatePerMs * gameTime.ElapsedGameTime.Milliseconds;
+            mBG_Scene.OverrideSpriteScale += ScaleRatePerMs * gameTime.ElapsedGameTime.Milliseconds;
 
             mBG_Scene.Update(gameTime);
 
-            ManticoreEngine.Renderer.DisplayList.AddObject(mBG_Scene, DisplayList.Layer.Background_0);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mBG_Scene, DisplayList.Layer.BG0);
         }
 
         private void GoToCloseUp()
@@ -105,11 +105,11 @@ namespace Ramen.Objects.Cinematics
         {
             // Continues the same zoom as FadeIn with no cap, so the two states differ only in
             // name.
-            mBG_Scene.OverrideSpriteScaling += ScaleRatePerMs * gameTime.ElapsedGameTime.Milliseconds;
+            mBG_Scene.OverrideSpriteScale += ScaleRatePerMs * gameTime.ElapsedGameTime.Milliseconds;
 
             mBG_Scene.Update(gameTime);
 
-            ManticoreEngine.Renderer.DisplayList.AddObject(mBG_Scene, DisplayList.Layer.Background_0);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mBG_Scene, DisplayList.Layer.BG0);
         }
     }
 }

@@ -53,7 +53,7 @@ namespace Ramen.Objects.Cinematics
             mBG_Scene.Position = ScreenInfo.GetCenterOfScreen();
             mBG_Scene.UseCustomSpriteSize = true;
             // The scene starts zoomed in at 3x and shrinks back during Unzoom.
-            mBG_Scene.OverrideSpriteScaling = 3f;
+            mBG_Scene.OverrideSpriteScale = 3f;
             mBG_Scene.OverrideSpriteWidth = ManticoreEngine.Renderer.ScreenSize.X;
             mBG_Scene.OverrideSpriteHeight = ManticoreEngine.Renderer.ScreenSize.Y;
 
@@ -104,22 +104,22 @@ namespace Ramen.Objects.Cinematics
 
         private void DoUnzoom(GameTime gameTime)
         {
-            if (mBG_Scene.OverrideSpriteScaling > 1.1f)
+            if (mBG_Scene.OverrideSpriteScale > 1.1f)
             {
                 // Decrements stop once the scale is at or below 1.1, so it rests anywhere between
                 // about 0.94 and 1.1; it is clamped to 1 only if it fell below 1.
-                mBG_Scene.OverrideSpriteScaling -= ScaleRatePerMs * gameTime.ElapsedGameTime.Milliseconds;
+                mBG_Scene.OverrideSpriteScale -= ScaleRatePerMs * gameTime.ElapsedGameTime.Milliseconds;
             }
-            else if (mBG_Scene.OverrideSpriteScaling < 1f)
+            else if (mBG_Scene.OverrideSpriteScale < 1f)
             {
-                mBG_Scene.OverrideSpriteScaling = 1f;
+                mBG_Scene.OverrideSpriteScale = 1f;
             }
 
             mBG_Scene.Update(gameTime);
             mBG_OldFrame.Update(gameTime);
 
-            ManticoreEngine.Renderer.DisplayList.AddObject(mBG_Scene, DisplayList.Layer.Background_1);
-            ManticoreEngine.Renderer.DisplayList.AddObject(mBG_OldFrame, DisplayList.Layer.Background_0);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mBG_Scene, DisplayList.Layer.BG1);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mBG_OldFrame, DisplayList.Layer.BG0);
         }
 
 
@@ -136,9 +136,9 @@ namespace Ramen.Objects.Cinematics
             mBG_OldFrame.Update(gameTime);
             mEpisode_Title.Update(gameTime);
 
-            ManticoreEngine.Renderer.DisplayList.AddObject(mEpisode_Title, DisplayList.Layer.Interface_1);
-            ManticoreEngine.Renderer.DisplayList.AddObject(mBG_Scene, DisplayList.Layer.Background_1);
-            ManticoreEngine.Renderer.DisplayList.AddObject(mBG_OldFrame, DisplayList.Layer.Background_0);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mEpisode_Title, DisplayList.Layer.HUD);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mBG_Scene, DisplayList.Layer.BG1);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mBG_OldFrame, DisplayList.Layer.BG0);
         }
 
         /// <summary>
@@ -157,8 +157,8 @@ namespace Ramen.Objects.Cinematics
             mBG_Scene.Update(gameTime);
             mEpisode_Title.Update(gameTime);
 
-            ManticoreEngine.Renderer.DisplayList.AddObject(mEpisode_Title, DisplayList.Layer.Interface_1);
-            ManticoreEngine.Renderer.DisplayList.AddObject(mBG_Scene, DisplayList.Layer.Background_1);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mEpisode_Title, DisplayList.Layer.HUD);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mBG_Scene, DisplayList.Layer.BG1);
         }
     }
 }

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Manticore;
-using Manticore.Level.ItemXML;
+using static Manticore.Level.ItemXML;
 //XML
 using System.Xml.Serialization;
 
@@ -42,10 +42,10 @@ namespace Ramen.Objects.Items
             // acquisition event below still fires for it.
             switch (item.Type)
             {
-                case ItemType.BackPackItem:
+                case ItemType.Backpack:
                     AddItem(item, mItems, mItems_LinearList);
                     break;
-                case ItemType.WeaponItem:
+                case ItemType.Weapon:
                     AddItem(item, mWeapons, mWeapon_LinearList);
                     break;
             }
@@ -69,10 +69,10 @@ namespace Ramen.Objects.Items
         {
             switch (type)
             {           
-                case ItemType.BackPackItem:
+                case ItemType.Backpack:
                     RemoveItem(friendlyName, mItems, mItems_LinearList);
                     break;
-                case ItemType.WeaponItem:
+                case ItemType.Weapon:
                     RemoveItem(friendlyName, mWeapons, mWeapon_LinearList);
                     break;
             }
@@ -113,9 +113,9 @@ namespace Ramen.Objects.Items
         {
             switch (type)
             {
-                case ItemType.BackPackItem:
+                case ItemType.Backpack:
                     return GetItem(friendlyName, mItems);
-                case ItemType.WeaponItem:
+                case ItemType.Weapon:
                     return GetItem(friendlyName, mWeapons);
                 default:
                     return null;
@@ -156,18 +156,18 @@ namespace Ramen.Objects.Items
         /// </summary>
         public void ClearInventory()
         {
-            ClearInventory(ItemType.WeaponItem);
+            ClearInventory(ItemType.Weapon);
         }
 
         public void ClearInventory(ItemType type)
         {
             switch (type)
             {
-                case ItemType.BackPackItem:
+                case ItemType.Backpack:
                     mItems.Clear();
                     mItems_LinearList.Clear();
                     break;
-                case ItemType.WeaponItem:
+                case ItemType.Weapon:
                     mWeapons.Clear();
                     mWeapon_LinearList.Clear();
                     break;

@@ -155,7 +155,7 @@ namespace Ramen.Objects.System
             for (int i = 0; i < objects.Count; ++i)
             {
                 // Only test spawned objects.
-                if (objects[i].SpawnType == EntityStubXML.SpawnType.OnCutscene ||
+                if (objects[i].SpawnType == EntityStubXML.SpawnType.INTERNAL ||
                     objects[i].Collision == null)
                     continue;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Manticore;
 using Manticore.Objects;
-using Manticore.Resources;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;

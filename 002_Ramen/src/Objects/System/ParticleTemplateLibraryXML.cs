@@ -5,7 +5,6 @@ using System.IO;
 using System.Xml;
 using System.Xml.Serialization;
 using Manticore;
-using Manticore.Graphics.Particles;
 using Microsoft.Xna.Framework;
 
 namespace Ramen.Objects.System

@@ -1,6 +1,5 @@
 using System.Xml.Serialization;
 using Manticore.Level;
-using Manticore.Utility;
 using Ramen.Objects.System;
 
 namespace Ramen.Objects.System {

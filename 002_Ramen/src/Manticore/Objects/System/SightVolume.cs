@@ -3,7 +3,7 @@ using Ramen;
 using Manticore;
 using Manticore.Level;
 using Manticore.Objects;
-using Manticore.Graphics.DisplayList;
+using static Manticore.Graphics.DisplayList;
 
 using CoreData2D;
 
@@ -38,7 +38,7 @@ namespace Manticore.Objects.System
         Initialize(data);
         mNoGOMUpdate = true;
         mIgnorePartitionCulling = true;
-        EntityTeam = Globals.SightTeam;
+        EntityTeam = Ramen.Globals.SightTeam;
         // Zero force so touching the cone does not knock entities back.
         mCollidePhysics.CollisionResponse.AttackResponse.Force = Vector2.Zero;
 
@@ -50,7 +50,7 @@ namespace Manticore.Objects.System
         // of the sight volume. In addition, the above line "mNoGOMUpdate" must be set to true in order to prevent the 
         // volume from being processed and thus artificially placed in the wrong partition.
 
-        RenderLayer = Layer.Normal;
+        RenderLayer = Layer.Main;
         mConeSize = size;
         switch (size)
         {

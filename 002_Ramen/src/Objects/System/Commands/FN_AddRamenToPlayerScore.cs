@@ -18,7 +18,7 @@ namespace Ramen.Objects.System.Commands
         public ScriptCommandDispatcher.Result Execute(ScriptProcessor hostProcessor, Variable[] args)
         {
             // Stalls the script cursor after adding, like the other commands.
-            hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.Stall;
+            hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.Yield;
 
             // Parameter[0]
             string strRamenName = args[0].StringOrPropertyValue;
@@ -99,7 +99,7 @@ namespace Ramen.Objects.System.Commands
         {
             get
             {
-                return ScriptCommandDispatcher.CmdType.Normal;
+                return ScriptCommandDispatcher.CmdType.Function;
             }
         }
 

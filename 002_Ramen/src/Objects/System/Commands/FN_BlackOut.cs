@@ -13,10 +13,10 @@ namespace Ramen.Objects.System.Commands
 
         public ScriptCommandDispatcher.Result Execute(ScriptProcessor hostProcessor, Variable[] args)
         {
-            hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.Keep_Cursor;
+            hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.Advance;
             // Replaces whatever HUD is current; mode and visibility are left unchanged.
             Globals.HUDManager.SetHUDMode(HUDManager.HUDMode.InstantOutScreen);
-            return ScriptCommandDispatcher.Result.Pass;
+            return ScriptCommandDispatcher.Result.Success;
         }
 
         public bool IsValidSyntax(Variable[] args)
@@ -39,7 +39,7 @@ namespace Ramen.Objects.System.Commands
         {
             get
             {
-                return ScriptCommandDispatcher.CmdType.Logic;
+                return ScriptCommandDispatcher.CmdType.Function;
             }
         }
 

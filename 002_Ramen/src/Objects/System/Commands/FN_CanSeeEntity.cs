@@ -25,7 +25,7 @@ namespace Ramen.Objects.System.Commands
         public ScriptCommandDispatcher.Result Execute(ScriptProcessor hostProcessor, Variable[] args)
         {
             // Set before the lookups, so the pause also applies when an entity is not found.
-            hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.PauseNextCommand;
+            hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.Advance;
 
             // Arguments are read by index without calling IsValidSyntax, so fewer than three
             // throws here.
@@ -41,14 +41,14 @@ namespace Ramen.Objects.System.Commands
             if (host == null)
             {
                 ManticoreEngine.Logger.LogScript(CommandName, "INCOMPLETE", "Could not find the host: " + hostModelID);
-                return ScriptCommandDispatcher.Result.NotFound;
+                return ScriptCommandDispatcher.Result.Incomplete;
             }
 
             BaseEntity target = ManticoreEngine.EntityManager[targetModelID];
             if (target == null)
             {
                 ManticoreEngine.Logger.LogScript(CommandName, "INCOMPLETE", "Could not find target: " + targetModelID);
-                return ScriptCommandDispatcher.Result.NotFound;
+                return ScriptCommandDispatcher.Result.Incomplete;
             }
 
             bool result = host.SightCone.IsOverlappingVolume(target);
@@ -102,7 +102,7 @@ namespace Ramen.Objects.System.Commands
 
         public ScriptCommandDispatcher.CmdType CommandType
         {
-            get { return ScriptCommandDispatcher.CmdType.Expression; }
+            get { return ScriptCommandDispatcher.CmdType.Function; }
         }
         #endregion
     }

@@ -27,7 +27,7 @@ namespace Ramen.Objects.System.Commands
         /// </summary>
         public ScriptCommandDispatcher.Result Execute(ScriptProcessor hostProcessor, Variable[] args)
         {
-            hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.NextLine;
+            hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.Advance;
 
             string emitterName = args[0].StringOrPropertyValue;
             int x = args[1].IntegerOrPropertyValue;
@@ -50,11 +50,11 @@ namespace Ramen.Objects.System.Commands
                 }
                 
                 ParticlePoolManager.Instance().AddEmitter(tempEmitter);
-                return ScriptCommandDispatcher.Result.Normal;
+                return ScriptCommandDispatcher.Result.Success;
             }
 
             ManticoreEngine.Logger.LogScript(CommandName, "INCOMPLETE", String.Format("{0} was not a valid emitter name", emitterName));
-            return ScriptCommandDispatcher.Result.Suspend;
+            return ScriptCommandDispatcher.Result.Incomplete;
         }
 
         /// <summary>
@@ -106,7 +106,7 @@ namespace Ramen.Objects.System.Commands
 
         public ScriptCommandDispatcher.CmdType CommandType
         {
-            get { return ScriptCommandDispatcher.CmdType.Command; }
+            get { return ScriptCommandDispatcher.CmdType.Function; }
         }
     }
 }

@@ -22,11 +22,11 @@ namespace Ramen.Objects.System.Commands
 		public ScriptCommandDispatcher.Result Execute(ScriptProcessor hostProcessor, Variable[] args)
 		{
 			// Set first, so the script moves on whether the emote succeeds or not.
-			hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.EXECUTE_NEW_LINE;
+			hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.Advance;
 
 			string hostName = args[0].StringOrPropertyValue;
 
-			Emotion.EmotionType emotion = Emotion.EmotionType.NORMAL;
+			Emotion.EmotionType emotion = Emotion.EmotionType.None;
 
 			try
 			{
@@ -37,7 +37,7 @@ namespace Ramen.Objects.System.Commands
 			catch (ArgumentException)
 			{
 				ManticoreEngine.Logger.LogScript(CommandName, "INCOMPLETE", string.Format("{0} is not a valid emotion", args[1].StringOrPropertyValue));
-				return ScriptCommandDispatcher.Result.INCOMPLETE;
+				return ScriptCommandDispatcher.Result.Incomplete;
 			}
 
 			// A name with no entity, or an entity that is not a GameObject, gives null through the
@@ -47,13 +47,13 @@ namespace Ramen.Objects.System.Commands
 			if (host == null)
 			{
 				ManticoreEngine.Logger.LogScript(CommandName, "INCOMPLETE", "Could not find the host: " + hostName);
-				return ScriptCommandDispatcher.Result.INCOMPLETE;
+				return ScriptCommandDispatcher.Result.Incomplete;
 			}
 
 			ManticoreEngine.Logger.LogMessage(string.Format("Emote: {0} is now feeling: {1}", host.Name, emotion));
 			host.Emote(emotion);
 
-			return ScriptCommandDispatcher.Result.SUCCEEDED;
+			return ScriptCommandDispatcher.Result.Success;
 		}
 
 		public bool IsValidSyntax(Variable[] args)
@@ -92,7 +92,7 @@ namespace Ramen.Objects.System.Commands
 
 		public ScriptCommandDispatcher.CmdType CommandType
 		{
-			get { return ScriptCommandDispatcher.CmdType.POSTFIX; }
+			get { return ScriptCommandDispatcher.CmdType.Function; }
 		}
 	}
 }

@@ -2,7 +2,6 @@ using System;
 using Manticore;
 using Manticore.Objects.System;
 using Ramen.Objects.System;
-using Manticore.Rendering;
 
 namespace Ramen.Objects.System.Commands
 {
@@ -21,12 +20,12 @@ namespace Ramen.Objects.System.Commands
             if (IsValidSyntax(args) == false)
             {
                 ManticoreEngine.Logger.LogScript(CommandName, "FAILED", "Syntax Error");
-                return ScriptCommandDispatcher.Result.Error;
+                return ScriptCommandDispatcher.Result.Failed;
             }
 
             // Pausing is set after validation, so a syntax error leaves the cursor action
             // unchanged.
-            hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.PauseNextCommand;
+            hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.Advance;
 
             FadingScreen.ColorMode mode;
             try
@@ -38,7 +37,7 @@ namespace Ramen.Objects.System.Commands
             catch (ArgumentException)
             {
                 ManticoreEngine.Logger.LogScript(CommandName, "FAILED", "Invalid color choice");
-                return ScriptCommandDispatcher.Result.Error;
+                return ScriptCommandDispatcher.Result.Failed;
             }
 
             // The parsed color is only validated here; the fade itself is started through the HUD
@@ -79,7 +78,7 @@ namespace Ramen.Objects.System.Commands
 
         public ScriptCommandDispatcher.CmdType CommandType
         {
-            get { return ScriptCommandDispatcher.CmdType.Expression; }
+            get { return ScriptCommandDispatcher.CmdType.Function; }
         }
 
         #endregion

@@ -20,7 +20,7 @@ namespace Ramen.Objects.System.Commands
                 return ScriptCommandDispatcher.Result.Failed;
             }
            
-            hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.AdvanceLine;
+            hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.Advance;
             FadingScreen.ColorMode color;
             try
             {
@@ -66,7 +66,7 @@ namespace Ramen.Objects.System.Commands
 
         public ScriptCommandDispatcher.CmdType CommandType
         {
-            get { return ScriptCommandDispatcher.CmdType.FromScript; }
+            get { return ScriptCommandDispatcher.CmdType.Function; }
         }
 
         #endregion

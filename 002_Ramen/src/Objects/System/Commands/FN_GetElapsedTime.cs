@@ -11,7 +11,7 @@ namespace Ramen.Objects.System.Commands
         #region IHotSyntax Members
         public ScriptCommandDispatcher.Result Execute(ScriptProcessor hostProcessor, Variable[] args)
         {
-            hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.AdvanceLine;
+            hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.Advance;
             // Both arguments are read, but nothing is written to the output variable.
             string idname = args[0].StringOrPropertyValue;
             string outVar = args[1].RawStringValue;
@@ -52,7 +52,7 @@ namespace Ramen.Objects.System.Commands
 
         public ScriptCommandDispatcher.CmdType CommandType
         {
-            get { return ScriptCommandDispatcher.CmdType.FromScript; }
+            get { return ScriptCommandDispatcher.CmdType.Function; }
         }
 
         #endregion

@@ -18,7 +18,7 @@ namespace Ramen.Objects.System.Commands
         /// </summary>
         public ScriptCommandDispatcher.Result Execute(ScriptProcessor hostProcessor, Variable[] args)
         {
-            hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.AdvanceOneInstruction;
+            hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.Advance;
             string entityName = args[0].StringOrPropertyValue;
             string varName = args[1].RawStringValue;
             
@@ -37,7 +37,7 @@ namespace Ramen.Objects.System.Commands
             }
 
 
-            return ScriptCommandDispatcher.Result.Pass;
+            return ScriptCommandDispatcher.Result.Success;
         }
 
 
@@ -75,7 +75,7 @@ namespace Ramen.Objects.System.Commands
 
         public ScriptCommandDispatcher.CmdType CommandType
         {
-            get { return ScriptCommandDispatcher.CmdType.Immediate; }
+            get { return ScriptCommandDispatcher.CmdType.Function; }
         }
     }
 }

@@ -25,7 +25,7 @@ namespace Ramen.Objects.System.Commands
 		{
 			// Set before any return, so the script moves to the next line even when the lookup
 			// fails.
-			hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.EXECUTE_NEW_LINE;
+			hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.Advance;
 
 			int playerId = args[0].IntegerOrPropertyValue;
 			// The raw string is the name of the variable to write to, not a value to resolve.
@@ -47,12 +47,12 @@ namespace Ramen.Objects.System.Commands
 			{
 				hostProcessor.Runspace.SetVariable(playerName, ent.Name);
 
-				return ScriptCommandDispatcher.Result.SUCCEEDED;
+				return ScriptCommandDispatcher.Result.Success;
 			}
 
 			ManticoreEngine.Logger.LogScript(CommandName, "INCOMPLETE", "Could not find player by id: " + playerId);
 			// A missing player gives INCOMPLETE, not FAILED, after logging the id.
-			return ScriptCommandDispatcher.Result.INCOMPLETE;
+			return ScriptCommandDispatcher.Result.Incomplete;
 		}
 
 		public bool IsValidSyntax(Variable[] args)
@@ -90,7 +90,7 @@ namespace Ramen.Objects.System.Commands
 
 		public ScriptCommandDispatcher.CmdType CommandType
 		{
-			get { return ScriptCommandDispatcher.CmdType.POSTFIX; }
+			get { return ScriptCommandDispatcher.CmdType.Function; }
 		}
 	}
 }

@@ -23,7 +23,7 @@ namespace Ramen.Objects.System.Commands
         #region ICommand Members
         public ScriptCommandDispatcher.Result Execute(ScriptProcessor hostProcessor, Variable[] args)
         {
-            hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.AdvanceToNextCommand;
+            hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.Advance;
 
             string entityName = args[0].StringOrPropertyValue;
             // The output name is read raw, so it names the variable to write rather than a value
@@ -36,13 +36,13 @@ namespace Ramen.Objects.System.Commands
                 // The score is the number of entries in RamensCollected, stored as the variable's
                 // value.
                 hostProcessor.Runspace.SetVariable(objectsDestroyedVar, player.RamensCollected.Count);
-                return ScriptProcessor.Result.Complete;
+                return ScriptCommandDispatcher.Result.Success;
             }
 
             ManticoreEngine.Logger.LogScript(CommandName, "INCOMPLETE", "Could not find player: " + entityName);
             // The cursor has already been moved on, so an Incomplete result does not make the
             // command run again.
-            return ScriptProcessor.Result.Incomplete;  //if unable to find host
+            return ScriptCommandDispatcher.Result.Incomplete;  //if unable to find host
         }
 
         public bool IsValidSyntax(Variable[] args)
@@ -81,7 +81,7 @@ namespace Ramen.Objects.System.Commands
 
         public ScriptCommandDispatcher.CmdType CommandType
         {
-            get { return ScriptCommandDispatcher.CmdType.Normal; }
+            get { return ScriptCommandDispatcher.CmdType.Function; }
         }
         #endregion
     }

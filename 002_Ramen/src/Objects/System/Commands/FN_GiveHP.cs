@@ -13,11 +13,11 @@ namespace Ramen.Objects.System.Commands
     {
         public ScriptCommandDispatcher.Result Execute(ScriptProcessor hostProcessor, Variable[] args)
         {
-            ScriptCommandDispatcher.Result result = ScriptCommandDispatcher.Result.Complete;
+            ScriptCommandDispatcher.Result result = ScriptCommandDispatcher.Result.Success;
             
             // The cursor advances even when the command fails, so the script goes on to the next
             // command either way.
-            hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.MoveToNextCommandAndExecute;
+            hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.Advance;
             
             PlayerSession session = GameSession.Instance().GetPrimarySession();
 
@@ -74,7 +74,7 @@ namespace Ramen.Objects.System.Commands
         {
             get
             {
-                return ScriptCommandDispatcher.CmdType.Instant;
+                return ScriptCommandDispatcher.CmdType.Function;
             }
         }
 

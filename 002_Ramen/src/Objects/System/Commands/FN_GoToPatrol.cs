@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Manticore.Objects.System;
 using Manticore.Objects.System.Tasks;
-using Manticore.Graphics.DisplayList;
+using static Manticore.Graphics.DisplayList;
 using Microsoft.Xna.Framework;
 using Manticore;
 using Ramen.Objects.System.UI;
@@ -15,7 +15,7 @@ namespace Ramen.Objects.System.Commands
 
         public ScriptCommandDispatcher.Result Execute(ScriptProcessor hostProcessor, Variable[] args)
         {
-            hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.MoveAndInvoke;
+            hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.Advance;
             string EntityName = args[0].StringOrPropertyValue;
 
             ActorEntity PushingEntity = ManticoreEngine.EntityManager[EntityName] as ActorEntity;
@@ -120,7 +120,7 @@ namespace Ramen.Objects.System.Commands
 
         public ScriptCommandDispatcher.CmdType CommandType
         {
-            get { return ScriptCommandDispatcher.CmdType.General; }
+            get { return ScriptCommandDispatcher.CmdType.Function; }
         }
         #endregion
     }

@@ -1,9 +1,7 @@
 using Ramen.Objects;
 using Manticore;
-using Manticore.Util;
 using Manticore.Objects;
 using Manticore.Objects.System;
-using Manticore.Objects.System.Entity;
 
 namespace Ramen.Objects.System.Commands
 {
@@ -15,7 +13,7 @@ namespace Ramen.Objects.System.Commands
     {
         public ScriptCommandDispatcher.Result Execute(ScriptProcessor hostProcessor, Variable[] args)
         {
-            hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.NextLine;
+            hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.Advance;
             Globals.HUDManager.HUDVisible = false;
             return ScriptCommandDispatcher.Result.Success;
         }

@@ -2,8 +2,6 @@ using Manticore;
 using Manticore.Objects;
 using Manticore.Objects.System;
 using Manticore.Objects.System.Tasks;
-using Manticore.Objects.System.AST;
-using Manticore.Input;
 using Microsoft.Xna.Framework;
 
 namespace Ramen.Objects.System.Commands
@@ -25,7 +23,7 @@ namespace Ramen.Objects.System.Commands
         public ScriptCommandDispatcher.Result Execute(ScriptProcessor hostProcessor, Variable[] args)
         {
 			// Set to this so the command can wait and someone can use task state
-			hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.NextLine;
+			hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.Advance;
 
 			string entityName = args[0].StringOrPropertyValue;
 			ActorEntity entity = ManticoreEngine.EntityManager[entityName] as ActorEntity;
@@ -44,7 +42,7 @@ namespace Ramen.Objects.System.Commands
 				ManticoreEngine.Logger.LogMessage( string.Format("Entity: {0} could not investigate sound because there was none" , entityName) );
 			}
 
-            return ScriptCommandDispatcher.Result.OK;
+            return ScriptCommandDispatcher.Result.Success;
         }
 
 		private void UpdateOrCreateMoveToPointTask(string entityName, ActorEntity entity)
@@ -108,7 +106,7 @@ namespace Ramen.Objects.System.Commands
 
 		public ScriptCommandDispatcher.CmdType CommandType
 		{
-			get { return ScriptCommandDispatcher.CmdType.Game; }
+			get { return ScriptCommandDispatcher.CmdType.Function; }
 		}
 	}
 }

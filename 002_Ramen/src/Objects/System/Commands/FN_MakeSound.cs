@@ -1,7 +1,7 @@
 using System;
 using Manticore.Objects.System;
 using Manticore.Objects.System.Tasks;
-using Manticore.Graphics.DisplayList;
+using static Manticore.Graphics.DisplayList;
 using Microsoft.Xna.Framework;
 using Manticore;
 using Ramen.Objects.System.UI;
@@ -26,7 +26,7 @@ namespace Ramen.Objects.System.Commands
 
         public ScriptCommandDispatcher.Result Execute(ScriptProcessor hostProcessor, Variable[] args)
         {
-            hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.MoveAndInvoke;
+            hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.Advance;
             // The integer is cast straight to the enum, so values outside 0 to 2 give an undefined
             // SoundType.
             SoundEvent.SoundType SoundType = (SoundEvent.SoundType)args[0].IntegerOrPropertyValue;
@@ -98,7 +98,7 @@ namespace Ramen.Objects.System.Commands
 
         public ScriptCommandDispatcher.CmdType CommandType
         {
-            get { return ScriptCommandDispatcher.CmdType.General; }
+            get { return ScriptCommandDispatcher.CmdType.Function; }
         }
         #endregion
     }

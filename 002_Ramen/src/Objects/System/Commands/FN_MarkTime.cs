@@ -26,8 +26,8 @@ namespace Ramen.Objects.System.Commands
 
         public ScriptCommandDispatcher.Result Execute(ScriptProcessor hostProcessor, Variable[] args)
         {
-            // Stalls the cursor like the other commands; reads the id only, nothing is recorded.
-            hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.Stall;
+            // Advances the cursor; reads the id only, nothing is recorded.
+            hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.Advance;
 
             // Parameter[0] 
             // Will always be a string because the value would be FETCHed from the RunTime Property. 
@@ -74,7 +74,7 @@ namespace Ramen.Objects.System.Commands
         {
             get
             {
-                return ScriptCommandDispatcher.CmdType.Normal;
+                return ScriptCommandDispatcher.CmdType.Function;
             }
         }
 

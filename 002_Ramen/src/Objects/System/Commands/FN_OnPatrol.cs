@@ -29,7 +29,7 @@ namespace Ramen.Objects.System.Commands
         public ScriptCommandDispatcher.Result Execute(ScriptProcessor hostProcessor, Variable[] args)
         {
 
-            hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.AdvanceToNextCommand;
+            hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.Advance;
             string entityName = args[0].StringOrPropertyValue;
 
             // A missing or non-actor entity is only logged, and the command still returns
@@ -67,7 +67,7 @@ namespace Ramen.Objects.System.Commands
                 ManticoreEngine.Logger.LogMessage(String.Format("Entity: {0} could not Catch player because there was no entity and/or player.", entityName));
             }
 
-            return ScriptProcessor.Result.Complete;
+            return ScriptCommandDispatcher.Result.Success;
         }
 
         public bool IsValidSyntax(Variable[] args)
@@ -99,7 +99,7 @@ namespace Ramen.Objects.System.Commands
 
         public ScriptCommandDispatcher.CmdType CommandType
         {
-            get { return ScriptCommandDispatcher.CmdType.Normal; }
+            get { return ScriptCommandDispatcher.CmdType.Function; }
         }
 
         #endregion

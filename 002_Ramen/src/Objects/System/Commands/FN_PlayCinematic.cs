@@ -2,7 +2,7 @@ using Manticore;
 using Manticore.Objects;
 using Manticore.Objects.System;
 using Ramen.Modes;
-using Ramen.Modes.CinematicMode;
+using static Ramen.Modes.CinematicMode;
 using Ramen.Objects;
 using System;
 using System.IO;
@@ -71,13 +71,13 @@ namespace Ramen.Objects.System.Commands
 			catch (ArgumentException)
 			{
 				ManticoreEngine.Logger.LogScript( CommandName, "FAILED", cinematicName + " was not a valid cinematic to play" );
-                return ScriptCommandDispatcher.Result.CommandError;
+                return ScriptCommandDispatcher.Result.Failed;
 			}
 
 			// Set to this so the command can wait and someone can use task state
-			hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.NextLine;
+			hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.Advance;
 
-            return ScriptCommandDispatcher.Result.OK;
+            return ScriptCommandDispatcher.Result.Success;
         }
 		private readonly string[] mDesc = new string[]
         {
@@ -119,7 +119,7 @@ namespace Ramen.Objects.System.Commands
 
 		public ScriptCommandDispatcher.CmdType CommandType
 		{
-			get { return ScriptCommandDispatcher.CmdType.Game; }
+			get { return ScriptCommandDispatcher.CmdType.Function; }
 		}
 	}
 }

@@ -1,6 +1,6 @@
 using Manticore.Objects.System;
 using Manticore.Objects.System.Tasks;
-using Manticore.Graphics.DisplayList;
+using static Manticore.Graphics.DisplayList;
 using Microsoft.Xna.Framework;
 using Manticore;
 using Ramen.Objects.System.UI;
@@ -12,7 +12,7 @@ namespace Ramen.Objects.System.Commands
         public ScriptCommandDispatcher.Result Execute(ScriptProcessor hostProcessor, Variable[] args)
         {
             // Set first so the script goes on to the next command right away instead of waiting.
-            hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.MoveAndInvoke;
+            hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.Advance;
             // Switching to InstantInScreen shows the screen at once, clearing any fade.
             Globals.HUDManager.SetHUDMode(HUDManager.HUDMode.InstantInScreen);
 
@@ -42,7 +42,7 @@ namespace Ramen.Objects.System.Commands
 
         public ScriptCommandDispatcher.CmdType CommandType
         {
-            get { return ScriptCommandDispatcher.CmdType.General; }
+            get { return ScriptCommandDispatcher.CmdType.Function; }
         }
     }
 }

@@ -24,7 +24,7 @@ namespace Ramen.Objects.System.Commands
     /// </summary>
     public ScriptCommandDispatcher.Result Execute(ScriptProcessor hostProcessor, Variable[] args)
     {
-      hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.NextLine;
+      hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.Advance;
 
       string name = args[0].StringOrPropertyValue;
 
@@ -80,7 +80,7 @@ namespace Ramen.Objects.System.Commands
 
     public ScriptCommandDispatcher.CmdType CommandType
     {
-      get { return ScriptCommandDispatcher.CmdType.Action; }
+      get { return ScriptCommandDispatcher.CmdType.Function; }
     }
   }
 }

@@ -29,7 +29,7 @@ namespace Ramen.Objects.System.Commands
         {
            
             // The cursor moves on even when the command cannot finish.
-            hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.AdvanceToNextCommand;
+            hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.Advance;
             string entityName = args[0].StringOrPropertyValue;
             // Only exactly 1 turns hearing on; 0, 2 or any other value turns it off.
             bool enabled = args[1].IntegerOrPropertyValue == 1;
@@ -41,12 +41,12 @@ namespace Ramen.Objects.System.Commands
             if (entity == null)
             {
                 ManticoreEngine.Logger.LogScript(CommandName, "INCOMPLETE", "Could not find the host: " + entityName);
-                return ScriptProcessor.Result.Incomplete;  //if unable to find host
+                return ScriptCommandDispatcher.Result.Incomplete;  //if unable to find host
             }
  
             ManticoreEngine.Logger.LogMessage(String.Format("Hearing for entity {0} is now {1}", entity.Name, enabled ? "enabled" : "disabled"));
             entity.CanHearSound = enabled;
-            return ScriptProcessor.Result.Complete;
+            return ScriptCommandDispatcher.Result.Success;
         }
 
         public bool IsValidSyntax(Variable[] args)
@@ -84,7 +84,7 @@ namespace Ramen.Objects.System.Commands
 
         public ScriptCommandDispatcher.CmdType CommandType
         {
-            get { return ScriptCommandDispatcher.CmdType.Normal; }
+            get { return ScriptCommandDispatcher.CmdType.Function; }
         }
 
         #endregion

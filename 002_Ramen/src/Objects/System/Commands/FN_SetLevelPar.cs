@@ -15,7 +15,7 @@ namespace Ramen.Objects.System.Commands
         public ScriptCommandDispatcher.Result Execute(ScriptProcessor hostProcessor, Variable[] args)
         {
             // Keeps the cursor so the script goes on to the next command.
-            hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.Keep_Cursor;
+            hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.Advance;
             // IsValidSyntax has checked that all four arguments are integers; int.Parse can still
             // throw on values beyond the int range.
             int parTime =    int.Parse(args[0].StringValue);
@@ -35,7 +35,7 @@ namespace Ramen.Objects.System.Commands
                 e.InitializeScore();
             }
 
-            return ScriptCommandDispatcher.Result.Pass;
+            return ScriptCommandDispatcher.Result.Success;
         }
 
         /// <summary>
@@ -70,7 +70,7 @@ namespace Ramen.Objects.System.Commands
         {
             get
             {
-                return ScriptCommandDispatcher.CmdType.Logic;
+                return ScriptCommandDispatcher.CmdType.Function;
             }
         }
 

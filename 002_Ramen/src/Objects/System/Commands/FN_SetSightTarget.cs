@@ -21,7 +21,7 @@ namespace Ramen.Objects.System.Commands
         public ScriptCommandDispatcher.Result Execute(ScriptProcessor hostProcessor, Variable[] args)
         {
             // Set before any early return, so even a suspended run advances past this line.
-            hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.NextLine;
+            hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.Advance;
             string hostLOSName = args[0].StringOrPropertyValue;
             string targetName = args[1].StringOrPropertyValue;
 
@@ -31,20 +31,20 @@ namespace Ramen.Objects.System.Commands
             if (hostEntity == null)
             {
                 ManticoreEngine.Logger.LogScript(CommandName, "INCOMPLETE", "Could not find the host: " + hostLOSName);
-                return ScriptCommandDispatcher.Result.Suspend;
+                return ScriptCommandDispatcher.Result.Incomplete;
             }
 
             BaseEntity tgtEntity = ManticoreEngine.EntityManager[targetName];
             if (tgtEntity == null)
             {
                 ManticoreEngine.Logger.LogScript(CommandName, "INCOMPLETE", "Could not find target: " + targetName);
-                return ScriptCommandDispatcher.Result.Suspend;
+                return ScriptCommandDispatcher.Result.Incomplete;
             }
 
             // Stores the target's handle rather than a reference to the entity itself.
             hostEntity.LOS.Target = tgtEntity.Handle;
             ManticoreEngine.Logger.LogScript(CommandName, "SUCCESS", String.Format("{0} is now looking at {1}", hostLOSName, targetName));
-            return ScriptCommandDispatcher.Result.Normal;
+            return ScriptCommandDispatcher.Result.Success;
         }
 
         /// <summary>
@@ -84,7 +84,7 @@ namespace Ramen.Objects.System.Commands
 
         public ScriptCommandDispatcher.CmdType CommandType
         {
-            get { return ScriptCommandDispatcher.CmdType.Command; }
+            get { return ScriptCommandDispatcher.CmdType.Function; }
         }
 
         string[] mDesc = { "SetSightTarget [LOS Host], [LOS Target]",

@@ -1,8 +1,6 @@
 using Manticore;
 using Manticore.Objects;
 using Manticore.Objects.System;
-using Manticore.Objects.System.AST;
-using Manticore.Input;
 
 
 namespace Ramen.Objects.System.Commands
@@ -12,7 +10,7 @@ namespace Ramen.Objects.System.Commands
 		public ScriptCommandDispatcher.Result Execute(ScriptProcessor hostProcessor, Variable[] args)
         {
 			// Set to this so the command can wait for reading to the lineend
-			hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.NextLine;
+			hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.Advance;
 
 			string speaker = args[0].StringOrPropertyValue;
 			// Every argument after the speaker is one page of text, so a call with only a speaker
@@ -26,7 +24,7 @@ namespace Ramen.Objects.System.Commands
 
 			Globals.HUDManager.SetDialog( speaker, text );
 
-            return ScriptCommandDispatcher.Result.OK;
+            return ScriptCommandDispatcher.Result.Success;
         }
         private string[] mDesc = new string[]
         {
@@ -67,7 +65,7 @@ namespace Ramen.Objects.System.Commands
 
 		public ScriptCommandDispatcher.CmdType CommandType
 		{
-			get { return ScriptCommandDispatcher.CmdType.Game; }
+			get { return ScriptCommandDispatcher.CmdType.Function; }
 		}
 	}
 }

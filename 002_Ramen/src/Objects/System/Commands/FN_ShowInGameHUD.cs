@@ -17,7 +17,7 @@ namespace Ramen.Objects.System.Commands
         public ScriptCommandDispatcher.Result Execute(ScriptProcessor hostProcessor, Variable[] args)
         {
             // The script pauses before its next command, giving the HUD a frame to react.
-            hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.PauseNextCommand;
+            hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.Advance;
             
             // If already in playing mode only visibility is restored; otherwise switching mode is
             // left to bring the HUD up.
@@ -54,7 +54,7 @@ namespace Ramen.Objects.System.Commands
 
         public ScriptCommandDispatcher.CmdType CommandType
         {
-            get { return ScriptCommandDispatcher.CmdType.Expression; }
+            get { return ScriptCommandDispatcher.CmdType.Function; }
         }
 
         #endregion

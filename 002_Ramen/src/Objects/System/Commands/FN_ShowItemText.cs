@@ -23,7 +23,7 @@ namespace Ramen.Objects.System.Commands
       TextObject itemText = TextFactory.Instance().CreateFloatingItemPickupText(text, vec, Color.White);
       Globals.HUDManager.AddText(itemText, HUDManager.TextChannel.World);
 
-      hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.NextLine;
+      hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.Advance;
 
       return ScriptCommandDispatcher.Result.Success;
     }
@@ -71,7 +71,7 @@ namespace Ramen.Objects.System.Commands
 
     public ScriptCommandDispatcher.CmdType CommandType
     {
-      get { return ScriptCommandDispatcher.CmdType.Action; }
+      get { return ScriptCommandDispatcher.CmdType.Function; }
     }
   }
 }

@@ -13,7 +13,7 @@ namespace Ramen.Objects.System.Commands
 
         public ScriptCommandDispatcher.Result Execute(ScriptProcessor hostProcessor, Variable[] args)
         {
-            hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.AdvanceLine;
+            hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.Advance;
             string text = args[0].StringValue;
 
             // The text is dropped, not queued, when the HUD is not in the playing mode or the text
@@ -53,7 +53,7 @@ namespace Ramen.Objects.System.Commands
 
         public ScriptCommandDispatcher.CmdType CommandType
         {
-            get { return ScriptCommandDispatcher.CmdType.FromScript; }
+            get { return ScriptCommandDispatcher.CmdType.Function; }
         }
 
         #endregion

@@ -13,7 +13,7 @@ namespace Ramen.Objects.System.Commands
         public ScriptCommandDispatcher.Result Execute(ScriptProcessor hostProcessor, Variable[] args)
         {
             // The script always advances to the next line, even when the player lookup fails.
-            hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.NextLine;
+            hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.Advance;
             string playerName = args[0].StringOrPropertyValue;
             int stunTime = args[1].IntegerOrPropertyValue;
 

@@ -29,7 +29,7 @@ namespace Ramen.Objects.System.Commands
         {
             // Stalls the script cursor so the command is run again on later updates until the
             // level can be exited.
-            hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.Stall;
+            hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.Yield;
 
 
             // Don't add up noodle count per player, because all
@@ -93,7 +93,7 @@ namespace Ramen.Objects.System.Commands
         {
             get
             {
-                return ScriptCommandDispatcher.CmdType.Normal;
+                return ScriptCommandDispatcher.CmdType.Function;
             }
         }
 

@@ -2,8 +2,6 @@ using Manticore;
 using Manticore.Objects;
 using Manticore.Objects.System;
 using Manticore.Objects.System.Tasks;
-using Manticore.Objects.System.AST;
-using Manticore.Input;
 using Microsoft.Xna.Framework;
 
 namespace Ramen.Objects.System.Commands
@@ -28,7 +26,7 @@ namespace Ramen.Objects.System.Commands
 		public virtual ScriptCommandDispatcher.Result Execute(ScriptProcessor hostProcessor, Variable[] args)
         {
 			// Set to this so the command can wait and someone can use task state
-			hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.NextLine;
+			hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.Advance;
 
 			string entityName = args[0].StringOrPropertyValue;
 			string playersName = args[1].StringOrPropertyValue;
@@ -48,7 +46,7 @@ namespace Ramen.Objects.System.Commands
 				ManticoreEngine.Logger.LogMessage( string.Format("Entity: {0} could not Catch player because there was no entity and/or player.", entityName) );
 			}
 
-            return ScriptCommandDispatcher.Result.OK;
+            return ScriptCommandDispatcher.Result.Success;
         }
 
 		private void UpdateOrCreateMoveToPointTask(string entityName, ActorEntity entity, PlayerEntity player, string specialMoveName)
@@ -99,7 +97,7 @@ namespace Ramen.Objects.System.Commands
 
 		public ScriptCommandDispatcher.CmdType CommandType
 		{
-			get { return ScriptCommandDispatcher.CmdType.Game; }
+			get { return ScriptCommandDispatcher.CmdType.Function; }
 		}
 	}
 }

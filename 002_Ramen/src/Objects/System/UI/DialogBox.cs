@@ -1,13 +1,11 @@
 using System.Linq;
 
 using Manticore;
-using Manticore.IO.Events;
 using Manticore.Graphics;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
-using Glyph.Composition;
 using Manticore.Objects;
 
 namespace Ramen.Objects.System.UI
@@ -129,7 +127,7 @@ namespace Ramen.Objects.System.UI
             if (freezeOnDialog && mContinueWithUpdate)
             {
                 mBG.Position = ManticoreEngine.Camera.LocationF;
-                ManticoreEngine.Renderer.DisplayList.AddObject(mBG, DisplayList.Layer.FrozenBackGround);
+                ManticoreEngine.Renderer.DisplayList.AddObject(mBG, DisplayList.Layer.FG0);
             }
         }
 

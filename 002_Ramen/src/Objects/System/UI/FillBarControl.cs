@@ -2,10 +2,9 @@ using Manticore.Level;
 using Microsoft.Xna.Framework;
 using Manticore;
 using Manticore.Objects;
-using Manticore.Input;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Graphics;
-using Manticore.Graphics.DisplayList;
+using static Manticore.Graphics.DisplayList;
 
 
 namespace Ramen.Objects.System.UI
@@ -104,15 +103,15 @@ namespace Ramen.Objects.System.UI
             mBorder.Position = this.Position;
             mLabel.Position = this.Position + new Vector2(30,-35);
 
-            ManticoreEngine.Renderer.DisplayList.AddObject(this, Layer.UI);
+            ManticoreEngine.Renderer.DisplayList.AddObject(this, Layer.HUD);
          
             mHighlight.Update(gameTime);
-            ManticoreEngine.Renderer.DisplayList.AddObject(mHighlight, Layer.UI);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mHighlight, Layer.HUD);
             
             mBorder.Update(gameTime);
-            ManticoreEngine.Renderer.DisplayList.AddObject(mBorder, Layer.UI);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mBorder, Layer.HUD);
 
-            ManticoreEngine.Renderer.DisplayList.AddObject(mLabel, Layer.UI);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mLabel, Layer.HUD);
 
         }
 

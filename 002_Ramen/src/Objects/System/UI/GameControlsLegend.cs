@@ -4,9 +4,8 @@ using Microsoft.Xna.Framework;
 
 using Manticore;
 using Manticore.Level;
-using Manticore.Graphics.TextLayout;
 using Ramen.Objects.System.UI;
-using Manticore.Graphics.DisplayList;
+using static Manticore.Graphics.DisplayList;
 
 namespace Ramen.Objects.System.UI
 {
@@ -129,13 +128,13 @@ namespace Ramen.Objects.System.UI
             foreach (var t in mTextObjects)
             {
                 t.Position = Position + mWindowCoordinates[t.Name];
-                ManticoreEngine.Renderer.DisplayList.AddObject(t, Layer.UIControls);
+                ManticoreEngine.Renderer.DisplayList.AddObject(t, Layer.HUD);
             }
 
             foreach (var g in mGraphicObjects)
             {
                 g.Position = Position + mWindowCoordinates[g.Name];
-                ManticoreEngine.Renderer.DisplayList.AddObject(g, Layer.UIControls);
+                ManticoreEngine.Renderer.DisplayList.AddObject(g, Layer.HUD);
             }
         }
 

@@ -1,6 +1,5 @@
 using Microsoft.Xna.Framework;
 using Manticore;
-using Manticore.Controls;
 using Manticore.Objects;
 using Manticore.Level;
 using Manticore.Graphics;

@@ -57,7 +57,7 @@ namespace Ramen.Objects.System.UI
             {
                 // Pinned to the camera location so the frozen frame covers the view.
                 mBG.Position = ManticoreEngine.Camera.LocationF;
-                ManticoreEngine.Renderer.DisplayList.AddObject(mBG, DisplayList.Layer.MenuBG_6);
+                ManticoreEngine.Renderer.DisplayList.AddObject(mBG, DisplayList.Layer.HUD);
             }
 
         }

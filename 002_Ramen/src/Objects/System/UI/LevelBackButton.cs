@@ -1,6 +1,5 @@
 using Ramen.Objects.System.UI.ElementFactory;
 using Microsoft.Xna.Framework;
-using Manticore.Objects.UI;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.GamerServices;
 

@@ -2,12 +2,10 @@ using System;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Manticore;
-using Manticore.Controls;
 using Manticore.Objects;
 using Manticore.Level;
 using Manticore.Graphics;
-using Manticore.Graphics.DisplayList;
-using Manticore.Graphics.Sprite;
+using static Manticore.Graphics.DisplayList;
 
 using Ramen.Modes;
 
@@ -157,14 +155,14 @@ namespace Ramen.Objects.System.UI
         {
             mLevelNumberLbl.Update(gameTime);
 
-            ManticoreEngine.Renderer.DisplayList.AddObject(mLevelNumberLbl, Layer.L6);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mLevelNumberLbl, Layer.HUD);
         }
 
         private void DrawBigStar(GameTime gameTime)
         {
             mBigStar.Update(gameTime);
 
-            ManticoreEngine.Renderer.DisplayList.AddObject(mBigStar, Layer.L6);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mBigStar, Layer.HUD);
         }
 
         /// <summary>
@@ -187,7 +185,7 @@ namespace Ramen.Objects.System.UI
         {
             mLockImage.Update(gameTime);
 
-            ManticoreEngine.Renderer.DisplayList.AddObject(mLockImage, Layer.L6);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mLockImage, Layer.HUD);
         }
         #endregion private methods
 

@@ -1,12 +1,10 @@
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Manticore;
-using Manticore.Controls;
 using Manticore.Objects;
 using Manticore.Level;
 using Manticore.Graphics;
-using Manticore.Graphics.DisplayList;
-using Manticore.Graphics.Sprite;
+using static Manticore.Graphics.DisplayList;
 
 namespace Ramen.Objects.System.UI
 {
@@ -107,7 +105,7 @@ namespace Ramen.Objects.System.UI
                 }
 
                 // Draw in the Netherworld
-                ManticoreEngine.Renderer.DisplayList.AddObject(number, Layer.L6);
+                ManticoreEngine.Renderer.DisplayList.AddObject(number, Layer.HUD);
 
                 index++;
             }

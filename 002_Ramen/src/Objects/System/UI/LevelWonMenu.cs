@@ -6,7 +6,6 @@ using Manticore.Objects.System;
 using Manticore.Level;
 using Manticore.Graphics;
 
-using Ramen.Objects.Enemy;
 
 namespace Ramen.Objects.System.UI
 {

@@ -1,10 +1,9 @@
 using Microsoft.Xna.Framework;
 using Manticore;
-using Manticore.Controls;
 using Manticore.Objects;
 using Manticore.Level;
 using Manticore.Graphics;
-using Manticore.Graphics.DisplayList;
+using static Manticore.Graphics.DisplayList;
 
 namespace Ramen.Objects.System.UI
 {
@@ -89,7 +88,7 @@ namespace Ramen.Objects.System.UI
             this.Position = mParentControl.Position + mPreMadeOffsets[PositionOffset] + mExternalOffset;
 
             // Draw in the Netherworld
-            ManticoreEngine.Renderer.DisplayList.AddObject(this, Layer.L6);
+            ManticoreEngine.Renderer.DisplayList.AddObject(this, Layer.HUD);
         }
 
         #endregion

@@ -10,7 +10,6 @@ using Microsoft.Xna.Framework.GamerServices;
 
 using Manticore;
 using Manticore.Level;
-using Manticore.Objects.UI;
 using Ramen.Objects.System.Level;
 
 namespace Ramen.Objects.System.UI

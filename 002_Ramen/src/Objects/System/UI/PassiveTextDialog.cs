@@ -1,11 +1,9 @@
 using Manticore;
-using Manticore.IO.Events;
 using Manticore.Graphics;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
-using Glyph.Composition;
 using Manticore.Objects;
 
 namespace Ramen.Objects.System.UI

@@ -1,7 +1,7 @@
 using Microsoft.Xna.Framework;
 using Manticore;
 using Manticore.Objects;
-using Manticore.Graphics.DisplayList;
+using static Manticore.Graphics.DisplayList;
 
 namespace Ramen.Objects.System.UI
 {
@@ -78,7 +78,7 @@ namespace Ramen.Objects.System.UI
                 // The backdrop is placed at the camera location so it covers the view wherever the
                 // camera is.
                 mBG.Position = ManticoreEngine.Camera.LocationF;
-                ManticoreEngine.Renderer.DisplayList.AddObject(mBG, Layer.HUD_Popup);
+                ManticoreEngine.Renderer.DisplayList.AddObject(mBG, Layer.HUD);
             }
             
             mCurrentlyFocusedWindow.Update(gameTime);

@@ -2,7 +2,6 @@ using Microsoft.Xna.Framework;
 using Manticore;
 using Manticore.Graphics;
 using Manticore.Level;
-using Manticore.Util;
 
 namespace Ramen.Objects.System.UI
 {

@@ -85,12 +85,12 @@ namespace Ramen.Objects.System.UI
             // place when focus arrives.
             mSelectedHighlight.Position = Position;
 
-            ManticoreEngine.Renderer.DisplayList.AddObject(this, Manticore.Graphics.DisplayList.Layer.UnlabeledLayer6);
+            ManticoreEngine.Renderer.DisplayList.AddObject(this, Manticore.Graphics.DisplayList.Layer.HUD);
 
             if (mHasFocus)
             {
                 mSelectedHighlight.Update(gameTime);
-                ManticoreEngine.Renderer.DisplayList.AddObject(mSelectedHighlight, Manticore.Graphics.DisplayList.Layer.UnlabeledLayer6);
+                ManticoreEngine.Renderer.DisplayList.AddObject(mSelectedHighlight, Manticore.Graphics.DisplayList.Layer.HUD);
             }
 
             base.Update(gameTime);

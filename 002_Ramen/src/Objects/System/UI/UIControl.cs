@@ -2,12 +2,10 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
 using Manticore.Graphics;
-using Manticore.Graphics.DisplayList;
-using Manticore.Graphics.TextLayout;
+using static Manticore.Graphics.DisplayList;
 using Manticore.Level;
 using Manticore.Objects;
 using Manticore.Physics;
-using Manticore.Utilities;
 
 namespace Ramen.Objects.System.UI
 {
@@ -31,7 +29,7 @@ namespace Ramen.Objects.System.UI
         {
             mParentControl          = parent;
 
-            mTargetRenderLayer      = Layer.UIControls;
+            mTargetRenderLayer      = Layer.HUD;
             // Screen-space UI has no world position to cull against, so partition culling would
             // hide it.
             mIgnorePartitionCulling = true;

@@ -4,12 +4,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Xna.Framework;
-using Manticore.Graphics.Drawables;
 using Microsoft.Xna.Framework.Input;
 using Manticore.Objects.System;
 using Manticore;
 using Manticore.Objects.System.Tasks;
-using Manticore.Graphics.DisplayList;
+using static Manticore.Graphics.DisplayList;
 
 
 #endregion
@@ -397,7 +396,7 @@ namespace Ramen.Objects.System.UI
                         mCachedTextObjects[i].TextColor = Settings.SelectedItemColor;
                         mCachedTextObjects[i].Alpha = 1.0f;
                     }
-                    ManticoreEngine.Renderer.DisplayList.AddObject(mCachedTextObjects[i], Layer.Layer1);
+                    ManticoreEngine.Renderer.DisplayList.AddObject(mCachedTextObjects[i], Layer.HUD);
                 }
             }
 

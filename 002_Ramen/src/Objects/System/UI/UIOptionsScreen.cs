@@ -7,9 +7,7 @@ using Manticore;
 using Manticore.Level;
 using Manticore.Objects;
 using Manticore.Graphics;
-using Manticore.Graphics.Animation;
-using Manticore.Graphics.DisplayList;
-using Manticore.Objects.UI;
+using static Manticore.Graphics.DisplayList;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 
@@ -84,9 +82,9 @@ namespace Ramen.Objects.System.UI
             PlayerSession currentSession = GameSession.Instance().GetPrimarySession();
             currentSession.LoadFromDisk();
 
-            mFgVolumeControl = new VolumeControl("fgControl", this, SoundManager.PlayChannels.Sfx);
+            mFgVolumeControl = new VolumeControl("fgControl", this, SoundManager.PlayChannels.Foreground);
             mFgVolumeControl.Bounds = new Rectangle(300, 230, 640, 96);
-            mBgVolumeControl = new VolumeControl("bgControl", this, SoundManager.PlayChannels.Music);
+            mBgVolumeControl = new VolumeControl("bgControl", this, SoundManager.PlayChannels.Background);
             mBgVolumeControl.Bounds = new Rectangle(300, 400, 640, 96);
             Controls.Add(mFgVolumeControl);
             Controls.Add(mBgVolumeControl);
@@ -153,7 +151,7 @@ namespace Ramen.Objects.System.UI
 
  
             // Only the title label is queued here, and it is queued again every frame.
-            ManticoreEngine.Renderer.DisplayList.AddObject(mOptionsScreenLabel, Layer.UILayer6);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mOptionsScreenLabel, Layer.HUD);
             base.Update(gameTime);
         }
         #endregion

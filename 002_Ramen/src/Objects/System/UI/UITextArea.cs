@@ -1,14 +1,11 @@
 using System;
 using Microsoft.Xna.Framework;
 using Manticore;
-using Manticore.Controls;
 using Manticore.Objects;
 using Manticore.Level;
 using Manticore.Graphics;
-using Manticore.Graphics.DisplayList;
-using Manticore.Graphics.Sprite;
+using static Manticore.Graphics.DisplayList;
 
-using Ramen.Objects.Settings;
 
 namespace Ramen.Objects.System.UI
 {
@@ -66,16 +63,16 @@ namespace Ramen.Objects.System.UI
                 default:
                     break;
                 case Role.Header:
-                    mLabelText = TextFactory.Instance().CreateUIHeaderText(text, Vector2.Zero, Settings.Settings.HeaderColor);
+                    mLabelText = TextFactory.Instance().CreateUIHeaderText(text, Vector2.Zero, Settings.HeaderColor);
                     break;
                 case Role.SubHeader:
-                    mLabelText = TextFactory.Instance().CreateUISubHeaderText(text, Vector2.Zero, Settings.Settings.HeaderColor);
+                    mLabelText = TextFactory.Instance().CreateUISubHeaderText(text, Vector2.Zero, Settings.HeaderColor);
                     break;
                 case Role.Standard:
-                    mLabelText = TextFactory.Instance().CreateUIStdText(text, Vector2.Zero, Settings.Settings.ForegroundColor);
+                    mLabelText = TextFactory.Instance().CreateUIStdText(text, Vector2.Zero, Settings.ForegroundColor);
                     break;
                 case Role.TitleLabel:
-                    mLabelText = TextFactory.Instance().CreateUIHeaderText(text, Vector2.Zero, Settings.Settings.ForegroundColor);
+                    mLabelText = TextFactory.Instance().CreateUIHeaderText(text, Vector2.Zero, Settings.ForegroundColor);
                     break;
             }
         }
@@ -120,7 +117,7 @@ namespace Ramen.Objects.System.UI
 
 
                 // Draw the object
-                ManticoreEngine.Renderer.DisplayList.AddObject(mLabelText, Layer.L6);
+                ManticoreEngine.Renderer.DisplayList.AddObject(mLabelText, Layer.HUD);
             }
         }
         #endregion

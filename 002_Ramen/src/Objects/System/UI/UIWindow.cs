@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Manticore;
 using Manticore.Level;
 using Manticore.Objects;
-using Manticore.Graphics.DisplayList;
+using static Manticore.Graphics.DisplayList;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
@@ -272,7 +272,7 @@ namespace   Ramen.Objects.System.UI
             }
 
             base.Update(gameTime);
-            ManticoreEngine.Renderer.DisplayList.AddObject(this, Layer.UI);
+            ManticoreEngine.Renderer.DisplayList.AddObject(this, Layer.HUD);
 
             // Child Bounds X and Y are offsets inside the window, so children are placed after the
             // window has moved this frame.

@@ -5,8 +5,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Manticore;
-using Manticore.Controls;
-using Manticore.Sprites;
 using Ramen;
 using Manticore.Level;
 using Ramen.Objects;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Manticore.Graphics.DisplayList;
+using static Manticore.Graphics.DisplayList;
 using Manticore.Level;
 using Manticore.Objects;
 using Microsoft.Xna.Framework;
@@ -309,7 +309,7 @@ namespace Ramen.Objects.System.UI
                 UpdateLevelTextPosition();
 
                 mLevelNameText.Update(gameTime);
-                ManticoreEngine.Renderer.DisplayList.AddObject(mLevelNameText, Layer.UI);
+                ManticoreEngine.Renderer.DisplayList.AddObject(mLevelNameText, Layer.HUD);
 
             }
 

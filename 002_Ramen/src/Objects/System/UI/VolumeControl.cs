@@ -1,7 +1,7 @@
 using Manticore;
 using Manticore.Objects;
 using Manticore.Level;
-using Manticore.Graphics.DisplayList;
+using static Manticore.Graphics.DisplayList;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Graphics;
@@ -17,7 +17,7 @@ namespace Ramen.Objects.System.UI
         {
             mChannelToControl = channel;
 
-            if (mChannelToControl == SoundManager.PlayChannels.Bg)
+            if (mChannelToControl == SoundManager.PlayChannels.Background)
             {
                 mLabel.Text = "Bg Music";
                 // The engine volume, from 0 to 1, becomes a whole percentage. The cast truncates,
@@ -49,7 +49,7 @@ namespace Ramen.Objects.System.UI
         /// </summary>
         private void SetVolume()
         {
-            if (mChannelToControl == SoundManager.PlayChannels.Bg)
+            if (mChannelToControl == SoundManager.PlayChannels.Background)
             {
                 ManticoreEngine.Sound.BgMusicVolume = Volume;
                 GameSession.Instance().GeneralSaveDataHandler.SaveData.BgMusicVolume = Volume;

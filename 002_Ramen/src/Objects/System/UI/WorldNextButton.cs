@@ -1,9 +1,7 @@
-using Manticore.Graphics.Particles;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Manticore;
-using Manticore.Entities;
 using Manticore.Graphics;
 using Manticore.Objects;
 using Manticore.Physics;

@@ -5,11 +5,9 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Content;
 using Manticore;
-using Manticore.Controllers;
 using Manticore.Objects;
 using Manticore.Graphics;
 using Manticore.Level;
-using Manticore.PlugIn;
 
 namespace Ramen.Objects.System.UI
 {

@@ -3,8 +3,6 @@ using Microsoft.Xna.Framework;
 using Manticore;
 using Manticore.Level;
 using Manticore.Objects;
-using Manticore.Objects.Sprites;
-using Manticore.Sound;
 using Microsoft.Xna.Framework.Input;
 
 namespace Ramen.Objects.System.UI.ElementFactory

@@ -133,7 +133,7 @@ namespace Ramen.Objects.System.UI.ElementFactory
                 mStars[i].Position = mStarsStartPos[i] + new Vector2(ManticoreEngine.Camera.Location.X, ManticoreEngine.Camera.Location.Y);
          		
                 // render to display management list
-                ManticoreEngine.Renderer.DisplayList.AddObject(mStars[i], Manticore.Graphics.DisplayList.Layer.HUD_Popup);
+                ManticoreEngine.Renderer.DisplayList.AddObject(mStars[i], Manticore.Graphics.DisplayList.Layer.HUD);
             }
         }
 
