@@ -48,13 +48,13 @@ namespace Manticore
         /// These paths are relative and use backslashes, so they resolve against the working
         /// directory.
         /// </summary>
-        public const string DataFolder = @"Content\";
-        public const string WorldFolder = @"Content\World\";
-        public const string EntitiesFolder = @"Content\";
-        public const string GraphicsFolder = @"Graphics\";
-        public const string SurfacesFolder = @"Graphics\Surfaces\";
-        public const string CBGFolder = @"Content\World\";
-        public const string LevelTableFile = @"Content\World\Main.ltbl";
+        public const string DataFolder = @"Content/";
+        public const string WorldFolder = @"Content/World/";
+        public const string EntitiesFolder = @"Content/";
+        public const string GraphicsFolder = @"Graphics/";
+        public const string SurfacesFolder = @"Graphics/Surfaces/";
+        public const string CBGFolder = @"Content/World/";
+        public const string LevelTableFile = @"Content/World/Main.ltbl";
 
         public const string EngineVersionMajor = "1";
         public const string EngineVersionMinor = "1";

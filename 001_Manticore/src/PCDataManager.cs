@@ -28,7 +28,7 @@ namespace Manticore
             mAsyncResult = null;
             // On PC the data is read from this folder relative to the working directory, and no
             // storage device is used.
-            mRawStorageFolder = "Content\\";
+            mRawStorageFolder = "Content/";
         }
 
         #endregion

@@ -88,7 +88,7 @@ namespace Ramen
         /// </summary>
         private LevelTableXML GetCurrentWorldLevelTableXML(out WorldInfo worldParam, List<WorldInfo> worldToSearch)
         {
-            String contentLocation = Path.Combine(GameSession.Instance().TitleContainerLocation, "Content\\World\\");
+            String contentLocation = Path.Combine(GameSession.Instance().TitleContainerLocation, "Content/World/");
             foreach (WorldInfo world in worldToSearch)
             {
                 String worldPath = Path.Combine(contentLocation, world.WorldPath);

@@ -94,7 +94,7 @@ namespace Ramen
             ManticoreEngine.Logger.LogMessage(": Loading LTBL...");
             // A missing level table is only logged; boot goes on with LevelTable null, and later
             // level loads must expect that.
-            ManticoreEngine.LevelTable = LevelTableXML.Load("Content\\World\\Main.ltbl");
+            ManticoreEngine.LevelTable = LevelTableXML.Load("Content/World/Main.ltbl");
             if (ManticoreEngine.LevelTable == null)
             {
                 ManticoreEngine.Logger.LogError("The LTBL could not be found at: Content\\World\\Main.ltbl");

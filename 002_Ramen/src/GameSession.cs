@@ -34,7 +34,7 @@ namespace Ramen
             // working directory.
             mTitleContainerLocation = string.Empty;
             mWorldList = WorldList.Instance();
-            string path = Path.Combine(mTitleContainerLocation, @"Content\World\");
+            string path = Path.Combine(mTitleContainerLocation, @"Content/World/");
             string[] searchResults = Directory.GetFiles(path, "*.worldlist");
             string basePath = Path.Combine(path, "default.worldlist");
             string campaignPath = Path.Combine(path, "tutorial.worldlist");

@@ -45,12 +45,12 @@ namespace Ramen
         /// <summary>
         /// Template library files.
         /// </summary>
-        public static readonly string ETLFile = Path.Combine("Content\\", "Entities.etl");
+        public static readonly string ETLFile = Path.Combine("Content/", "Entities.etl");
         /// <summary>
         /// Paths are relative to the content folder.
         /// </summary>
-        public static readonly string ITLFile = Path.Combine("Content\\", "Items.itl");
-        public static readonly string PTLFile = Path.Combine("Content\\", "Particles.ptl");
+        public static readonly string ITLFile = Path.Combine("Content/", "Items.itl");
+        public static readonly string PTLFile = Path.Combine("Content/", "Particles.ptl");
 
         /// <summary>
         /// This is the number of levels which can be played in trial mode.

@@ -70,8 +70,8 @@ namespace Manticore.Level
             mParallaxVertical = layerXML.ParallaxVertical;
 
             //NOTICE: We are setting our path to the Surfaces dir under Graphics for SS
-            CoreData2D.PathSettings.GraphicsSpriteSheetsPath = "Graphics\\Surfaces\\";
-            CoreData2D.PathSettings.GraphicsSpriteSheetsPathWithContentRoot = Path.Combine("Content\\", "Graphics\\Surfaces\\");
+            CoreData2D.PathSettings.GraphicsSpriteSheetsPath = "Graphics/Surfaces/";
+            CoreData2D.PathSettings.GraphicsSpriteSheetsPathWithContentRoot = Path.Combine("Content/", "Graphics/Surfaces/");
 
             Tile tempTile;
             foreach (TileStubXML stubTile in layerXML.Tiles)
@@ -103,8 +103,8 @@ namespace Manticore.Level
             }
 
             //NOTICE: As soon as the Tiles have been added; we reset the path to the root of the Graphics dir
-            CoreData2D.PathSettings.GraphicsSpriteSheetsPath = "Graphics\\";
-            CoreData2D.PathSettings.GraphicsSpriteSheetsPathWithContentRoot = Path.Combine("Content\\", "Graphics\\");
+            CoreData2D.PathSettings.GraphicsSpriteSheetsPath = "Graphics/";
+            CoreData2D.PathSettings.GraphicsSpriteSheetsPathWithContentRoot = Path.Combine("Content/", "Graphics/");
         }
 
         public void Update(GameTime gameTime, Rectangle viewport)

@@ -74,9 +74,10 @@ namespace Manticore.Level
             mAlwaysUpdateList = new List<BaseEntity>(16);
 
             // The tile thread starts here and runs for the life of the object, spinning until
-            // StopThreads aborts it.
+            // StopThreads ends it; as a background thread it never keeps the process alive.
             ThreadStart update_threaded = DoNormal_Threaded;
             mTileUpdateThread = new Thread(update_threaded);
+            mTileUpdateThread.IsBackground = true;
             mTileUpdateThread.Start();
 
             ClearCachedQueries();
@@ -93,8 +94,8 @@ namespace Manticore.Level
         public void DeferredInit()
         {
             // Global sprite path
-            CoreData2D.PathSettings.GraphicsSpriteSheetsPath = @"Graphics\";
-            CoreData2D.PathSettings.GraphicsSpriteSheetsPathWithContentRoot = System.IO.Path.Combine(@"Content\", @"Graphics\");
+            CoreData2D.PathSettings.GraphicsSpriteSheetsPath = @"Graphics/";
+            CoreData2D.PathSettings.GraphicsSpriteSheetsPathWithContentRoot = System.IO.Path.Combine(@"Content/", @"Graphics/");
 
             // Set up the block thats used to fade in and out
             mFadingBlock = new BaseEntity("FadeBlock");
@@ -266,7 +267,7 @@ namespace Manticore.Level
             // to one hardware thread.
             mTileUpdateThread.SetProcessorAffinity(3);
          
-            while (true)
+            while (!mStopThreads)
             {
                 while (!mGTI.ThreadFinished)
                 {
@@ -544,12 +545,11 @@ namespace Manticore.Level
         }
 
         /// <summary>
-        /// Abort is the only way out of the tile thread's endless loop.
+        /// Ends the tile thread's loop (Thread.Abort does not exist on this runtime).
         /// </summary>
         public void StopThreads()
         {
-            if (mTileUpdateThread != null && mTileUpdateThread.ThreadState != ThreadState.Aborted)
-                mTileUpdateThread.Abort();
+            mStopThreads = true;
         }
 
         #endregion
@@ -791,7 +791,7 @@ namespace Manticore.Level
 
             // Level.Load calls back into StartingMetadataLoad, AddMetadata, AddTile, AddSurface
             // and AddEntity while it parses.
-            mCurrentLevel = Level.Load(Path.Combine(@"Content\World\", levelXmlFile), this);
+            mCurrentLevel = Level.Load(Path.Combine(@"Content/World/", levelXmlFile), this);
 
             if (mCurrentLevel != null)
             {
@@ -1068,6 +1068,7 @@ namespace Manticore.Level
         protected int mPartitionColumns;
         protected int mPartitionRows;
         protected Thread mTileUpdateThread;
+        protected volatile bool mStopThreads;
         protected GameThreadInfo mGTI;
 
         // Cached members

@@ -55,8 +55,8 @@ namespace Manticore.Level
 
 					// hack to prevent loading issues
 					// tell CoreData2D where to look for files
-					CoreData2D.PathSettings.GraphicsSpriteSheetsPath = @"Graphics\Surfaces\";
-					PathSettings.GraphicsSpriteSheetsPathWithContentRoot =  System.IO.Path.Combine( @"Content\", @"Graphics\Surfaces\" );
+					CoreData2D.PathSettings.GraphicsSpriteSheetsPath = @"Graphics/Surfaces/";
+					PathSettings.GraphicsSpriteSheetsPathWithContentRoot =  System.IO.Path.Combine( @"Content/", @"Graphics/Surfaces/" );
 					foreach( TileStubXML tile in lXML.TileGraphics )
 					{
 						manager.AddTile( tile.ConvertToTile() );
@@ -64,8 +64,8 @@ namespace Manticore.Level
 
 					// hack to prevent loading issues
 					// tell CoreData2D where to look for files
-					CoreData2D.PathSettings.GraphicsSpriteSheetsPath = @"Graphics\";
-					PathSettings.GraphicsSpriteSheetsPathWithContentRoot =  System.IO.Path.Combine( @"Content\", @"Graphics\" );
+					CoreData2D.PathSettings.GraphicsSpriteSheetsPath = @"Graphics/";
+					PathSettings.GraphicsSpriteSheetsPathWithContentRoot =  System.IO.Path.Combine( @"Content/", @"Graphics/" );
 					foreach ( SurfaceStubXML surface in lXML.SurfaceData )
 					{
 						manager.AddSurface( surface.ConvertToSurface() );
@@ -96,7 +96,7 @@ namespace Manticore.Level
 					manager.DoneLoadingMetadata();
 					if ( lXML.CBGName != null )
 					{
-						string cbgPath = System.IO.Path.Combine( @"Content\World\", lXML.CBGName );
+						string cbgPath = System.IO.Path.Combine( @"Content/World/", lXML.CBGName );
 						// A missing background file is logged and the level still loads without
 						// it.
 						if ( System.IO.File.Exists( cbgPath ) )

@@ -26,8 +26,8 @@ namespace Ramen.Objects
         {
             mWorldName = "World1";
             mWorldOrder = 1;
-            mWorldPath = "main.ltbl";
-            // Every construction, including the one the serializer makes, reads the main.ltbl
+            mWorldPath = "Main.ltbl";
+            // Every construction, including the one the serializer makes, reads the Main.ltbl
             // table from content, so the file must exist.
             LoadLevelMap();
         }
@@ -43,7 +43,7 @@ namespace Ramen.Objects
             // in the file.
             mLevelMap = new List<LevelInfo>();
             LevelTableXML levelMap = null;
-            string rootWorldDir = Path.Combine(GameSession.Instance().TitleContainerLocation, @"Content\World\");
+            string rootWorldDir = Path.Combine(GameSession.Instance().TitleContainerLocation, @"Content/World/");
             string fullWorldpath = Path.Combine(rootWorldDir, mWorldPath);
             levelMap = LevelTableXML.Load(fullWorldpath);
             foreach (LevelTableXML.Pair pair in levelMap.KVP)

@@ -51,9 +51,8 @@ namespace Ramen.Objects
         public void SerializeWorldList(string worldListPath)
         {
             XmlSerializer serializer = new XmlSerializer(typeof(WorldList));
-            // TitleContainer streams are meant for reading title content, so this write depends on
-            // the platform allowing it.
-            using (StreamWriter writer = new StreamWriter(Microsoft.Xna.Framework.TitleContainer.OpenStream(worldListPath)))
+            // TitleContainer streams are read-only, so the list is written as a plain file.
+            using (StreamWriter writer = new StreamWriter(worldListPath))
             {
                 serializer.Serialize(writer, this);
             }

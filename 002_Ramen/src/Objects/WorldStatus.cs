@@ -90,7 +90,7 @@ namespace Ramen.Objects
 
             foreach (LevelInfo currLevel in levelMap)
             {
-                string levelPath = Path.Combine(@"Content\World\", currLevel.mLevelFile);
+                string levelPath = Path.Combine(@"Content/World/", currLevel.mLevelFile);
 
                 LevelStatus stat = LevelStatus.Instance();
                 stat.LevelName = currLevel.mLevelName;

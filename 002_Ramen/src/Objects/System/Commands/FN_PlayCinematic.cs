@@ -37,7 +37,7 @@ namespace Ramen.Objects.System.Commands
 					// Now we search through all the worlds for the one that contains our target level
 					// after the cinematic ends.
 					string container = Path.Combine(GameSession.Instance().TitleContainerLocation,
-						"Content\\World\\");
+						"Content/World/");
 
 					WorldInfo target = null;
 

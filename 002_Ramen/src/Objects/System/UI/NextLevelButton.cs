@@ -64,7 +64,7 @@ namespace Ramen.Objects.System.UI
         public override void DoPressedWork()
         {
             
-            string rootWorldDir = Path.Combine(GameSession.Instance().TitleContainerLocation, @"Content\World\");
+            string rootWorldDir = Path.Combine(GameSession.Instance().TitleContainerLocation, @"Content/World/");
            
            // Normal worlds are searched first, then tutorial worlds, and level select is the
            // fallback when neither has a next step.

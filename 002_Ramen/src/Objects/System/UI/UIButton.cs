@@ -111,7 +111,7 @@ namespace Ramen.Objects.System.UI
         public void GoBackToLevelSelect()
         {
             String worldFolder = global::System.IO.Path.Combine(GameSession.Instance().TitleContainerLocation,
-                "Content\\World\\");
+                "Content/World/");
             WorldInfo WorldFound = null;
             bool isTutorialLevel = false;
 

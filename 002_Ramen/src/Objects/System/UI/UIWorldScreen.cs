@@ -160,7 +160,7 @@ namespace Ramen.Objects.System.UI
                   row++;
               }
 
-              string path = Path.Combine("Content\\World\\", item.mLevelFile);
+              string path = Path.Combine("Content/World/", item.mLevelFile);
 
 
               if (worldStatus != null)
