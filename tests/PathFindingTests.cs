@@ -1,0 +1,106 @@
+using System;
+using System.Collections.Generic;
+using Manticore.Movement;
+using Manticore.Objects;
+using Microsoft.Xna.Framework;
+using Xunit;
+
+namespace Ramen.Tests
+{
+    /// <summary>
+    /// A* over a 5 x 4 grid of 32-unit cells, numbered row by row as GraphManager numbers them
+    /// (id = row * 5 + column). S = start (0), G = goal (4), # = wall:
+    ///   S . # . G
+    ///   . . # . .
+    ///   . . # . .
+    ///   . . . . .
+    /// The shortest route runs down to the gap in the bottom row and back up: 10 steps, 11 cells.
+    /// </summary>
+    public class PathFindingTests
+    {
+        private const int Width = 5, Height = 4, Start = 0, Goal = 4;
+        private static readonly int[] Wall = { 2, 7, 12 };
+
+        private static Vector2 CellCentre(int id)
+        {
+            return new Vector2(id % Width * 32 + 16, id / Width * 32 + 16);
+        }
+
+        /// <summary>
+        /// Nodes made as GraphManager.CreateGraph makes them (a region whose NodePoint is the cell
+        /// centre), each linked to the cells above, left, right and below it.
+        /// </summary>
+        private static AStarMovementNode[] Grid(params int[] walls)
+        {
+            AStarMovementNode[] nodes = new AStarMovementNode[Width * Height];
+            for (int id = 0; id < nodes.Length; id++)
+            {
+                int x = id % Width, y = id / Width;
+                Dictionary<int, int> links = new Dictionary<int, int>();
+                if (y > 0) links.Add(2, id - Width);
+                if (x > 0) links.Add(4, id - 1);
+                if (x < Width - 1) links.Add(5, id + 1);
+                if (y < Height - 1) links.Add(7, id + Width);
+
+                MetadataRegion region = new MetadataRegion();
+                region.NodePoint = CellCentre(id);
+                nodes[id] = new AStarMovementNode(region, links, id);
+            }
+            foreach (int w in walls)
+                nodes[w].Passable = false;
+            return nodes;
+        }
+
+        /// <summary>The route, start first, is the shortest one and steps only between side-by-side open cells.</summary>
+        private static void AssertShortestRouteAroundTheWall(IList<int> route)
+        {
+            Assert.Equal(11, route.Count);
+            Assert.Equal(Start, route[0]);
+            Assert.Equal(Goal, route[route.Count - 1]);
+            for (int i = 1; i < route.Count; i++)
+            {
+                Assert.DoesNotContain(route[i], Wall);
+                int dx = Math.Abs(route[i] % Width - route[i - 1] % Width);
+                int dy = Math.Abs(route[i] / Width - route[i - 1] / Width);
+                Assert.Equal(1, dx + dy);
+            }
+        }
+
+        [Fact]
+        public void AStar_FindsTheShortestRouteAroundAWall()
+        {
+            int[] route = new AStar(Grid(Wall)).GenerateRoute(Start, Goal);
+
+            Array.Reverse(route);   // AStar returns the route goal first
+            AssertShortestRouteAroundTheWall(route);
+        }
+
+        [Fact]
+        public void AStar_ReportsNoRoute_WhenTheWallClosesTheGap()
+        {
+            int[] route = new AStar(Grid(2, 7, 12, 17)).GenerateRoute(Start, Goal);
+
+            Assert.Equal(new[] { -1 }, route);
+        }
+
+        [Fact(Skip = "ENGINE FAULT GraphManager.cs GenerateNeighborIds / FillCornerNeighbors (lines 126-233): the grid's "
+            + "border cells get wrong neighbours. Cell id == width (row 1, column 0) is taken for the top-right corner "
+            + "(line 211) and linked to cell width-1 across the grid; `myId % W != W` (line 129) is always true, so the "
+            + "right column is treated as interior and linked to the next row's first cell; the left-column test uses "
+            + "NumNodesVertically (line 141); the corner tests use W and W*H instead of W-1 and W*H-1 (line 202), giving "
+            + "ids -1 and W*H that make A* index out of range. Here the route is 0,5,4 (through the wall); on the game's "
+            + "40 x 23 grid 25 links are wrong and 20 cells have none.")]
+        public void GraphManager_MovePath_TakesTheShortestRouteAroundAWall()
+        {
+            GraphManager graph = new GraphManager(Width, Height);
+            foreach (int w in Wall)
+                graph.SetImpassableCell(w.ToString());
+            graph.GenerateNeighborhood();
+
+            List<int> route;
+            graph.GenerateMovePath(CellCentre(Start), CellCentre(Goal), out route);
+
+            AssertShortestRouteAroundTheWall(route);
+        }
+    }
+}

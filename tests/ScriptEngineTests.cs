@@ -1,0 +1,240 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Manticore;
+using Manticore.Objects.System;
+using Microsoft.Xna.Framework;
+using Xunit;
+
+namespace Ramen.Tests
+{
+    /// <summary>
+    /// ManticoreScript run the way the engine runs it: a ScriptProcessor (an entity state's, or
+    /// one of ManticoreEngine.GlobalScriptProcessor's pool) looks every command up in
+    /// ManticoreEngine.ScriptDispatcher, and one Update(GameTime) is one frame.
+    /// </summary>
+    public class ScriptEngineTests : IDisposable
+    {
+        private readonly TextWriter mConsole = Console.Out;
+        private readonly StringWriter mLog = new StringWriter();
+
+        public ScriptEngineTests()
+        {
+            // ManticoreEngine.Logger writes to the console, so the log is read from here.
+            Console.SetOut(mLog);
+            ManticoreEngine.GlobalRunSpace.WipeMemory();
+        }
+
+        public void Dispose()
+        {
+            Console.SetOut(mConsole);
+        }
+
+        private static GameTime Frame(int elapsedMs)
+        {
+            return new GameTime(TimeSpan.Zero, TimeSpan.FromMilliseconds(elapsedMs));
+        }
+
+        private static ScriptProcessor Load(bool continuous, params string[] lines)
+        {
+            ScriptProcessor sp = new ScriptProcessor();
+            sp.LoadScript(string.Join("\n", lines), continuous);
+            return sp;
+        }
+
+        /// <summary>Loads a one-shot script and runs one frame of it.</summary>
+        private static ScriptProcessor RunOneFrame(params string[] lines)
+        {
+            ScriptProcessor sp = Load(false, lines);
+            sp.Update(Frame(16));
+            return sp;
+        }
+
+        private static void RunGlobal(string script)
+        {
+            ManticoreEngine.GlobalScriptProcessor.LoadScript(script, false, null, null);
+            ManticoreEngine.GlobalScriptProcessor.Update(Frame(16));
+        }
+
+        private static bool Has(ScriptProcessor sp, string name)
+        {
+            return sp.Runspace.VariableExists(name);
+        }
+
+        private static string Str(ScriptProcessor sp, string name)
+        {
+            return Has(sp, name) ? sp.Runspace[name].StringValue : "<unset>";
+        }
+
+        #region Variables
+
+        [Fact]
+        public void Set_StoresValuesThatLaterLinesReadThroughTheirDollarNames()
+        {
+            ScriptProcessor sp = RunOneFrame("Set $hp, 5", "Set $name, \"Ninja\"", "Set $copy, $hp");
+
+            Assert.Equal(5, sp.Runspace["$hp"].IntegerValue);
+            Assert.Equal("Ninja", sp.Runspace["$name"].StringValue);
+            Assert.Equal(5, sp.Runspace["$copy"].IntegerValue);
+        }
+
+        [Fact(Skip = "ENGINE FAULT FN_Add.cs:14,18: Add looks its variable up by args[0].StringValue, the VALUE of $n, "
+            + "not its name; for an integer that is null, the dictionary throws and the script stops with "
+            + "'Script Runtime Error: Value cannot be null'. Also FN_Set.cs:12 stores the line's literal Variable object "
+            + "itself and Add changes it in place, so in a looping script the bare-name form `Set n, 5 / Add n, 2` "
+            + "gives 7, 9, 11 instead of 7 on every pass.")]
+        public void Add_AddsToTheValueSetGave_OnEveryPassOfALoopingScript()
+        {
+            ScriptProcessor sp = Load(true, "Set $n, 5", "Add $n, 2");
+
+            sp.Update(Frame(16));
+            Assert.Equal(7, sp.Runspace["$n"].IntegerValue);
+            sp.Update(Frame(16));
+            Assert.Equal(7, sp.Runspace["$n"].IntegerValue);
+        }
+
+        [Fact]
+        public void SetGlobal_InOneScript_IsReadByGetGlobalInAnother_AndAnUnsetGlobalReadsAsNull()
+        {
+            RunGlobal("SetGlobal g_door, \"open\"");
+
+            ScriptProcessor sp = RunOneFrame("GetGlobal g_door, $door", "GetGlobal g_never_set, $other");
+
+            Assert.Equal("open", Str(sp, "$door"));
+            Assert.Equal("null", Str(sp, "$other"));
+        }
+
+        [Fact(Skip = "ENGINE FAULT FN_SetGlobal.cs:32: the value is read with StringOrPropertyValue, which is null for an "
+            + "integer literal or integer variable, so `SetGlobal g, 3` stores null and GetGlobal gives no value. "
+            + "(002_Ramen InGameMode.cs:83 also reads $g_IsInAlert with IntegerValue == 1, which SetGlobal never produces.)")]
+        public void SetGlobal_OfANumber_KeepsTheNumber()
+        {
+            RunGlobal("SetGlobal g_count, 3");
+
+            ScriptProcessor sp = RunOneFrame("GetGlobal g_count, $count");
+
+            Assert.Equal("3", Str(sp, "$count"));
+        }
+
+        #endregion
+
+        #region Conditionals
+
+        [Theory]
+        [InlineData("ALERT", true, Skip = "ENGINE FAULT COND_ELSE.cs:16: a true IF falls through into its ELSE branch. "
+            + "ELSE only advances, and PreprocessScript (ScriptProcessor.cs:256) gives the ELSE line no jump to its ENDIF, "
+            + "so both branches run. (A false IF jumps ONTO the ELSE line, ScriptProcessor.cs:453-456, so ELSE cannot simply "
+            + "skip to ENDIF unless that jump lands after it.)")]
+        [InlineData("IDLE", false)]
+        public void IfElse_RunsTheBodyWhenTrue_AndTheElseWhenFalse(string state, bool isAlert)
+        {
+            ScriptProcessor sp = RunOneFrame(
+                "Set $state, \"" + state + "\"",
+                "IF $state, ==, \"ALERT\"",
+                "Set $then, 1",
+                "ELSE",
+                "Set $else, 1",
+                "ENDIF",
+                "Set $after, 1");
+
+            Assert.Equal(isAlert, Has(sp, "$then"));
+            Assert.Equal(!isAlert, Has(sp, "$else"));
+            Assert.True(Has(sp, "$after"));
+        }
+
+        [Fact]
+        public void If_FalseWithoutElse_SkipsToItsEndIf()
+        {
+            ScriptProcessor sp = RunOneFrame(
+                "Set $state, \"IDLE\"",
+                "IF $state, ==, \"ALERT\"",
+                "Set $then, 1",
+                "ENDIF",
+                "Set $after, 1");
+
+            Assert.False(Has(sp, "$then"));
+            Assert.True(Has(sp, "$after"));
+        }
+
+        [Fact(Skip = "ENGINE FAULT Variable.cs:55 (ContainsInteger): a $reference always counts as a string, because its "
+            + "name is kept in mStringValue, so COND_IF.cs:128 (DoTypesMatch) sees string vs number, logs 'Type mismatch' "
+            + "and the script stops. No script can test a number held in a variable (GetDistanceToPlayer, GetRamenCount, "
+            + "GetEntityAlert all store integers).")]
+        public void If_ComparesANumberHeldInAVariable()
+        {
+            ScriptProcessor sp = RunOneFrame(
+                "Set $distance, 150",
+                "IF $distance, <, 200",
+                "Set $near, 1",
+                "ENDIF");
+
+            Assert.True(Has(sp, "$near"));
+        }
+
+        #endregion
+
+        #region Timing
+
+        [Fact]
+        public void Every_RunsItsBodyOncePerInterval()
+        {
+            ScriptProcessor sp = Load(true, "Set $fired, \"no\"", "EVERY 100", "Set $fired, \"yes\"", "ENDEVERY");
+            List<string> fired = new List<string>();
+
+            for (int frame = 0; frame < 5; frame++)
+            {
+                sp.Update(Frame(50));
+                fired.Add(Str(sp, "$fired"));
+            }
+
+            // The first pass starts the count; the body runs each time another 100 ms have passed.
+            Assert.Equal(new[] { "no", "no", "yes", "no", "yes" }, fired);
+        }
+
+        [Fact]
+        public void Wait_PausesTheScriptUntilItsTimeHasPassed()
+        {
+            ScriptProcessor sp = Load(false, "Set $before, 1", "Wait 100", "Set $after, 1");
+
+            sp.Update(Frame(50));   // runs up to the Wait
+            Assert.True(Has(sp, "$before"));
+            Assert.False(Has(sp, "$after"));
+
+            sp.Update(Frame(50));   // 50 ms waited
+            Assert.False(Has(sp, "$after"));
+
+            sp.Update(Frame(50));   // 100 ms waited
+            Assert.True(Has(sp, "$after"));
+            Assert.False(sp.ScriptRunning);
+        }
+
+        #endregion
+
+        #region Errors
+
+        [Fact]
+        public void UnknownCommand_IsLoggedAndStopsTheScript()
+        {
+            ScriptProcessor sp = RunOneFrame("Set $a, 1", "Bogus 1", "Set $b, 1");
+
+            Assert.True(Has(sp, "$a"));
+            Assert.False(Has(sp, "$b"));
+            Assert.False(sp.ScriptRunning);
+            Assert.Contains("Bogus [UNAVAILABLE]", mLog.ToString());
+        }
+
+        [Theory]
+        [InlineData("ENDIF")]           // closes a block that was never opened
+        [InlineData("Set $b, 12abc")]   // a number that does not parse
+        public void MalformedScript_IsRejectedBeforeAnyLineRuns(string badLine)
+        {
+            ScriptProcessor sp = RunOneFrame("Set $a, 1", badLine, "Set $c, 1");
+
+            Assert.False(Has(sp, "$a"));
+            Assert.False(sp.ScriptRunning);
+            Assert.Contains("Could not execute script: Errors in script", mLog.ToString());
+        }
+
+        #endregion
+    }
+}
