@@ -142,7 +142,7 @@ Thanks for playing!";
                 mFadeBlock.Position = Vector2.Zero;
             }
 
-            mBackdrop = new SimpleSpriteEntity("title_bg_0");
+            mBackdrop = new SimpleSpriteEntity("Title_BG_0");
             {
                 mBackdrop.Sprite.PlayAnimation("BG");
                 mBackdrop.Position = Vector2.Zero;
