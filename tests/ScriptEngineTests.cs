@@ -121,10 +121,7 @@ namespace Ramen.Tests
         #region Conditionals
 
         [Theory]
-        [InlineData("ALERT", true, Skip = "ENGINE FAULT COND_ELSE.cs:16: a true IF falls through into its ELSE branch. "
-            + "ELSE only advances, and PreprocessScript (ScriptProcessor.cs:256) gives the ELSE line no jump to its ENDIF, "
-            + "so both branches run. (A false IF jumps ONTO the ELSE line, ScriptProcessor.cs:453-456, so ELSE cannot simply "
-            + "skip to ENDIF unless that jump lands after it.)")]
+        [InlineData("ALERT", true)]
         [InlineData("IDLE", false)]
         public void IfElse_RunsTheBodyWhenTrue_AndTheElseWhenFalse(string state, bool isAlert)
         {

@@ -270,6 +270,9 @@ namespace Manticore.Objects.System
 						{
 							ProcessedLine popped = ifStack.Pop();
 							popped.EndLineNumber = i;
+							// The ELSE line jumps here too, so a true IF skips the ELSE branch.
+							if(popped.AlternateLineNumber != -1)
+								processed[popped.AlternateLineNumber].EndLineNumber = i;
 							continue;
 						}
 
@@ -305,6 +308,8 @@ namespace Manticore.Objects.System
 						{
 							ProcessedLine popped = ifStack.Pop();
 							popped.EndLineNumber = i;
+							if(popped.AlternateLineNumber != -1)
+								processed[popped.AlternateLineNumber].EndLineNumber = i;
 							continue;
 						}
 
@@ -448,12 +453,12 @@ namespace Manticore.Objects.System
 										mYieldCursor = -1;
 										go = false;
 										break;
-									// Jumping to the ELSE line means that ELSE command runs next;
-									// without an ELSE it jumps to the ENDIF.
+									// Resumes on the line after the ELSE, so the ELSE (which skips to
+									// the ENDIF) does not run; without an ELSE it jumps to the ENDIF.
 									case CursorAction.UseAlternate:	//this is for conditional commands, such as IF
 										mYieldCursor = -1;
 										if(line.AlternateLineNumber != -1)
-											mCurrentCursor = line.AlternateLineNumber;
+											mCurrentCursor = line.AlternateLineNumber + 1;
 										else
 										{
 											if(line.EndLineNumber != -1)

@@ -1,8 +1,8 @@
 namespace Manticore.Objects.System.Commands
 {
 	/// <summary>
-	/// Marks the start of an ELSE branch. The block type tells the dispatcher how to pair it with
-	/// its IF; this command only moves on.
+	/// Marks the start of an ELSE branch. It is reached only at the end of a true IF's body, so it
+	/// jumps to the ENDIF; a false IF resumes on the line after it.
 	/// </summary>
 	public class COND_ELSE : ICommand
 	{
@@ -13,7 +13,7 @@ namespace Manticore.Objects.System.Commands
 
         public ScriptCommandDispatcher.Result Execute(ScriptProcessor hostProcessor, Variable[] args)
 		{
-			hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.Advance;
+			hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.UseEnd;
             return ScriptCommandDispatcher.Result.Success;
 		}
 
