@@ -153,10 +153,7 @@ namespace Ramen.Tests
             Assert.True(Has(sp, "$after"));
         }
 
-        [Fact(Skip = "ENGINE FAULT Variable.cs:55 (ContainsInteger): a $reference always counts as a string, because its "
-            + "name is kept in mStringValue, so COND_IF.cs:128 (DoTypesMatch) sees string vs number, logs 'Type mismatch' "
-            + "and the script stops. No script can test a number held in a variable (GetDistanceToPlayer, GetRamenCount, "
-            + "GetEntityAlert all store integers).")]
+        [Fact]
         public void If_ComparesANumberHeldInAVariable()
         {
             ScriptProcessor sp = RunOneFrame(

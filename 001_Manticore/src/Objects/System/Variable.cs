@@ -50,9 +50,9 @@ namespace Manticore.Objects.System
 		{
 			get
 			{
-				// Dynamic references count as integers only when they carry no name; literal ints
-				// count when nothing else is set.
-				return mIsDynamicVar && !ContainsString ? IntegerValue != Int32.MinValue : !ContainsProperty && (!mIsDynamicVar && !ContainsString);
+				// A $reference counts as an integer when the variable it names holds one; literal
+				// ints count when nothing else is set.
+				return mIsDynamicVar ? mRunspace.VariableExists(mStringValue) && mRunspace[mStringValue].ContainsInteger : !ContainsProperty && !ContainsString;
 			}
 		}
 		public bool ContainsProperty { get { return mTargetHost != null && mTargetProperty != null; } }
