@@ -78,19 +78,17 @@ namespace Ramen.Tests
             Assert.Equal(5, sp.Runspace["$copy"].IntegerValue);
         }
 
-        [Fact(Skip = "ENGINE FAULT FN_Add.cs:14,18: Add looks its variable up by args[0].StringValue, the VALUE of $n, "
-            + "not its name; for an integer that is null, the dictionary throws and the script stops with "
-            + "'Script Runtime Error: Value cannot be null'. Also FN_Set.cs:12 stores the line's literal Variable object "
-            + "itself and Add changes it in place, so in a looping script the bare-name form `Set n, 5 / Add n, 2` "
-            + "gives 7, 9, 11 instead of 7 on every pass.")]
-        public void Add_AddsToTheValueSetGave_OnEveryPassOfALoopingScript()
+        [Theory]
+        [InlineData("$n")]
+        [InlineData("n")]   // the bare-name form
+        public void Add_AddsToTheValueSetGave_OnEveryPassOfALoopingScript(string name)
         {
-            ScriptProcessor sp = Load(true, "Set $n, 5", "Add $n, 2");
+            ScriptProcessor sp = Load(true, "Set " + name + ", 5", "Add " + name + ", 2");
 
             sp.Update(Frame(16));
-            Assert.Equal(7, sp.Runspace["$n"].IntegerValue);
+            Assert.Equal(7, sp.Runspace[name].IntegerValue);
             sp.Update(Frame(16));
-            Assert.Equal(7, sp.Runspace["$n"].IntegerValue);
+            Assert.Equal(7, sp.Runspace[name].IntegerValue);
         }
 
         [Fact]

@@ -11,18 +11,19 @@ namespace Manticore.Objects.System.Commands
         public ScriptCommandDispatcher.Result Execute(ScriptProcessor hostProcessor, Variable[] args)
         {
             hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.Advance;
-            if (hostProcessor.Runspace.VariableExists(args[0].StringValue))
+            // The variable is found by its raw name, the name Set stores it under.
+            if (hostProcessor.Runspace.VariableExists(args[0].RawStringValue))
             {
                 // Adds to the integer value only; a string value given as the second argument is
                 // read through IntegerOrPropertyValue.
-                hostProcessor.Runspace[args[0].StringValue].IntegerValue +=
+                hostProcessor.Runspace[args[0].RawStringValue].IntegerValue +=
                         args[1].IntegerOrPropertyValue;
             }
             else
             {
                 ManticoreEngine.Logger.LogWarning(
                     "Could not find identifier during ADD: " +
-                    args[0].StringValue);
+                    args[0].RawStringValue);
                 // Incomplete only logs a warning; the variable is never created here, so a script
                 // has to Set it before it can Add to it.
                 return ScriptCommandDispatcher.Result.Incomplete;

@@ -8,8 +8,12 @@ namespace Manticore.Objects.System.Commands
         public ScriptCommandDispatcher.Result Execute(ScriptProcessor hostProcessor, Variable[] args)
         {
             // The raw name is used so the identifier is taken literally rather than resolved as a
-            // property.
-            hostProcessor.Runspace.SetVariable(args[0].RawStringValue, args[1]);
+            // property. The value is copied into the runspace's own variable, so a later Add
+            // changes that variable and never this line's literal.
+            if (args[1].ContainsInteger)
+                hostProcessor.Runspace.SetVariable(args[0].RawStringValue, args[1].IntegerValue);
+            else
+                hostProcessor.Runspace.SetVariable(args[0].RawStringValue, args[1].StringOrPropertyValue);
             // Set always succeeds; a variable that does not exist yet is created by SetVariable.
             hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.Advance;
             return ScriptCommandDispatcher.Result.Success;
