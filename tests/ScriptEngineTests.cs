@@ -102,16 +102,16 @@ namespace Ramen.Tests
             Assert.Equal("null", Str(sp, "$other"));
         }
 
-        [Fact(Skip = "ENGINE FAULT FN_SetGlobal.cs:32: the value is read with StringOrPropertyValue, which is null for an "
-            + "integer literal or integer variable, so `SetGlobal g, 3` stores null and GetGlobal gives no value. "
-            + "(002_Ramen InGameMode.cs:83 also reads $g_IsInAlert with IntegerValue == 1, which SetGlobal never produces.)")]
+        [Fact]
         public void SetGlobal_OfANumber_KeepsTheNumber()
         {
             RunGlobal("SetGlobal g_count, 3");
 
             ScriptProcessor sp = RunOneFrame("GetGlobal g_count, $count");
 
-            Assert.Equal("3", Str(sp, "$count"));
+            // Kept as a number all the way, so IF can compare it and the game can read IntegerValue.
+            Assert.Equal(3, ManticoreEngine.GlobalRunSpace["g_count"].IntegerValue);
+            Assert.Equal(3, sp.Runspace["$count"].IntegerValue);
         }
 
         #endregion

@@ -15,10 +15,12 @@ namespace Manticore.Objects.System.Commands
             
             if (ManticoreEngine.GlobalRunSpace.VariableExists(globalVar))
             {
-                // Copied as a string, so an integer global arrives in the local runspace in string
-                // form.
-                string varValue = ManticoreEngine.GlobalRunSpace[globalVar].StringValue;
-                hostProcessor.Runspace.SetVariable(outVar, varValue);
+                // A number arrives as a number, so IF can compare it; anything else as text.
+                Variable global = ManticoreEngine.GlobalRunSpace[globalVar];
+                if (global.ContainsInteger)
+                    hostProcessor.Runspace.SetVariable(outVar, global.IntegerValue);
+                else
+                    hostProcessor.Runspace.SetVariable(outVar, global.StringValue);
                 return ScriptCommandDispatcher.Result.Success;
             }
             else

@@ -21,17 +21,19 @@ public class FN_SetGlobal : ICommand
         };
 
     /// <summary>
-    /// Stores a global as text whatever its source type; the script always advances, and an
-    /// existing name is set again with the new value.
+    /// Stores a number as a number and anything else as text; the script always advances, and
+    /// an existing name is set again with the new value.
     /// </summary>
     public Manticore.Objects.System.ScriptCommandDispatcher.Result Execute(ScriptProcessor hostProcessor, Variable[] args)
     {
         hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.Advance;
 
         string varName = args[0].StringOrPropertyValue;
-        string varValue = args[1].StringOrPropertyValue;
 
-        ManticoreEngine.GlobalRunSpace.SetVariable(varName, varValue);
+        if (args[1].ContainsInteger)
+            ManticoreEngine.GlobalRunSpace.SetVariable(varName, args[1].IntegerValue);
+        else
+            ManticoreEngine.GlobalRunSpace.SetVariable(varName, args[1].StringOrPropertyValue);
 
         return ScriptCommandDispatcher.Result.Success;
     }
@@ -50,7 +52,7 @@ public class FN_SetGlobal : ICommand
             return false;
         }
 
-        if (!args[1].ContainsStringOrProperty)
+        if (!args[1].ContainsStringOrProperty && !args[1].ContainsInteger)
         {
             ManticoreEngine.Logger.LogScript(CommandName, "FAILED", "Parameter: 'Value' was not valid");
             return false;
