@@ -35,6 +35,12 @@ namespace Ramen.Tests
             return new GameTime(TimeSpan.Zero, TimeSpan.FromMilliseconds(elapsedMs));
         }
 
+        /// <summary>A frame at the given total game time.</summary>
+        private static GameTime At(int totalMs)
+        {
+            return new GameTime(TimeSpan.FromMilliseconds(totalMs), TimeSpan.FromMilliseconds(16));
+        }
+
         private static ScriptProcessor Load(bool continuous, params string[] lines)
         {
             ScriptProcessor sp = new ScriptProcessor();
@@ -200,9 +206,36 @@ namespace Ramen.Tests
             Assert.False(sp.ScriptRunning);
         }
 
+        [Fact]
+        public void MarkTime_InOneScript_GivesGetElapsedTimeInAnother_TheGameMillisecondsSince()
+        {
+            // Game commands, added the way GameMain.SetupExtendedScripts adds them.
+            ManticoreEngine.ScriptDispatcher.AddCommand(new Ramen.Objects.System.Commands.FN_MarkTime());
+            ManticoreEngine.ScriptDispatcher.AddCommand(new Ramen.Objects.System.Commands.FN_GetElapsedTime());
+
+            Load(false, "MarkTime \"alarm\"").Update(At(1000));
+            ScriptProcessor sp = Load(false, "GetElapsedTime \"alarm\", $t", "GetElapsedTime \"never_marked\", $u");
+            sp.Update(At(1250));
+
+            Assert.Equal(250, sp.Runspace["$t"].IntegerValue);
+            Assert.Equal(0, sp.Runspace["$u"].IntegerValue);
+            Assert.Contains("GetElapsedTime [INCOMPLETE] No time entry was marked for: never_marked", mLog.ToString());
+        }
+
         #endregion
 
         #region Errors
+
+        [Theory]
+        [InlineData("Add $missing, 1", "Could not find identifier during ADD: $missing", true)]  // warned, goes on
+        [InlineData("IF $missing, ==, 1\nENDIF", "IF [FAILED] Type mismatch", false)]           // stops the script
+        public void MissingVariable_IsLogged(string lines, string logged, bool scriptGoesOn)
+        {
+            ScriptProcessor sp = RunOneFrame(lines, "Set $after, 1");
+
+            Assert.Contains(logged, mLog.ToString());
+            Assert.Equal(scriptGoesOn, Has(sp, "$after"));
+        }
 
         [Fact]
         public void UnknownCommand_IsLoggedAndStopsTheScript()

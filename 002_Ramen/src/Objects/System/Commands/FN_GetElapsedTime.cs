@@ -1,10 +1,12 @@
+using System;
 using Manticore;
 using Manticore.Objects.System;
 
 namespace Ramen.Objects.System.Commands
 {
     /// <summary>
-    /// Script command taking a time entry id and the name of an output variable.
+    /// Script command taking a time entry id and the name of an output variable. It writes the
+    /// game time in milliseconds since MarkTime marked that id.
     /// </summary>
     public class FN_GetElapsedTime : ICommand
     {
@@ -12,9 +14,19 @@ namespace Ramen.Objects.System.Commands
         public ScriptCommandDispatcher.Result Execute(ScriptProcessor hostProcessor, Variable[] args)
         {
             hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.Advance;
-            // Both arguments are read, but nothing is written to the output variable.
             string idname = args[0].StringOrPropertyValue;
             string outVar = args[1].RawStringValue;
+
+            TimeSpan markedAt;
+            if (idname == null || !FN_MarkTime.TryGetTimeEntry(idname, out markedAt))
+            {
+                // An id never marked reads as 0 ms, so a later IF on the variable still runs.
+                ManticoreEngine.Logger.LogScript(CommandName, "INCOMPLETE", "No time entry was marked for: " + idname);
+                hostProcessor.Runspace.SetVariable(outVar, 0);
+                return ScriptCommandDispatcher.Result.Incomplete;
+            }
+
+            hostProcessor.Runspace.SetVariable(outVar, (int)(hostProcessor.LastGameTime.TotalGameTime - markedAt).TotalMilliseconds);
             return ScriptCommandDispatcher.Result.Success;
         }
 

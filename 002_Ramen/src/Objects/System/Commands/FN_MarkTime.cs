@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using Manticore;
 using Manticore.Objects;
 using Manticore.Objects.System;
@@ -8,7 +10,7 @@ namespace Ramen.Objects.System.Commands
 {
     /// <summary>
     /// MarkTime reads the timer id supplied by the user of the command (the key to the
-    /// RunTime Property). No time value is stored.
+    /// RunTime Property) and records the current game time under it; GetElapsedTime reads it.
     /// </summary>
     /// <example>MarkTime</example>
     /// <param name="Title">MarkTime</param>
@@ -19,6 +21,20 @@ namespace Ramen.Objects.System.Commands
     {
         #region ICommand Members
 
+        /// <summary>
+        /// The time entries: the game time of the last MarkTime for each id. Shared by every
+        /// script, so an entry marked in one state or script can be read from another.
+        /// </summary>
+        private static Dictionary<string, TimeSpan> mTimeEntries = new Dictionary<string, TimeSpan>();
+
+        /// <summary>
+        /// Gives the game time marked under id; false when MarkTime never ran for it.
+        /// </summary>
+        public static bool TryGetTimeEntry(string id, out TimeSpan markedAt)
+        {
+            return mTimeEntries.TryGetValue(id, out markedAt);
+        }
+
         private string[] mDesc = new string[]{
 			"MarkTime [id]",
 			"ID of time entry"
@@ -26,7 +42,6 @@ namespace Ramen.Objects.System.Commands
 
         public ScriptCommandDispatcher.Result Execute(ScriptProcessor hostProcessor, Variable[] args)
         {
-            // Advances the cursor; reads the id only, nothing is recorded.
             hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.Advance;
 
             // Parameter[0] 
@@ -34,6 +49,14 @@ namespace Ramen.Objects.System.Commands
             // As such we need to check if it has PROPERTY value, and then dereference it
             // or we just want to use the value stored in here... 
             string runtimekey = args[0].StringOrPropertyValue;
+            if (runtimekey == null)
+            {
+                ManticoreEngine.Logger.LogScript(CommandName, "FAILED", "Parameter: 'ID' was not valid");
+                return ScriptCommandDispatcher.Result.Failed;
+            }
+
+            // Marking an id again restarts its time.
+            mTimeEntries[runtimekey] = hostProcessor.LastGameTime.TotalGameTime;
 
             return ScriptCommandDispatcher.Result.Success;
         }
