@@ -93,16 +93,20 @@ namespace Ramen
                     break;
                 case HUDMode.FadeOutScreen:
                     mHUD = new FadingScreen(FadingScreen.Mode.FadeOut, FadingScreen.ColorMode.Black);
+                    mHUD.Initialize();
                     break;
                 case HUDMode.FadeInScreen:
                     // Builds a fade-out screen, the same as FadeOutScreen.
                     mHUD = new FadingScreen(FadingScreen.Mode.FadeOut, FadingScreen.ColorMode.Black);
+                    mHUD.Initialize();
                     break;
                 case HUDMode.InstantOutScreen:
                     mHUD = new FadingScreen(FadingScreen.Mode.InstantOut, FadingScreen.ColorMode.Black);
+                    mHUD.Initialize();
                     break;
                 case HUDMode.InstantInScreen:
                     mHUD = new FadingScreen(FadingScreen.Mode.InstantIn, FadingScreen.ColorMode.Black);
+                    mHUD.Initialize();
                     break;
                 case HUDMode.InGamePlaying:
                     mHUD = new InGameHUD();
