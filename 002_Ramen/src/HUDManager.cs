@@ -96,8 +96,7 @@ namespace Ramen
                     mHUD.Initialize();
                     break;
                 case HUDMode.FadeInScreen:
-                    // Builds a fade-out screen, the same as FadeOutScreen.
-                    mHUD = new FadingScreen(FadingScreen.Mode.FadeOut, FadingScreen.ColorMode.Black);
+                    mHUD = new FadingScreen(FadingScreen.Mode.FadeIn, FadingScreen.ColorMode.Black);
                     mHUD.Initialize();
                     break;
                 case HUDMode.InstantOutScreen:
