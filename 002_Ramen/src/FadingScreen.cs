@@ -62,6 +62,8 @@ namespace Ramen
 			// overlay fades away; the names are the inverse of the sprite calls.
 			if (mMode == Mode.FadeOut)
 			{
+				// A new sprite is opaque, so the overlay starts clear to fade in at all.
+				mFadingRect.Sprite.Alpha = 0.0f;
 				mFadingRect.Sprite.FadeIn(2.0f);
 			}
 			else if (mMode == Mode.FadeIn )
