@@ -80,9 +80,9 @@ namespace Ramen
         }
 
         /// <summary>
-        /// Sets the HUD's current mode.
+        /// Sets the HUD's current mode. color is the overlay's color for the two fade modes.
         /// </summary>
-        public void SetHUDMode(HUDMode mode)
+        public void SetHUDMode(HUDMode mode, FadingScreen.ColorMode color = FadingScreen.ColorMode.Black)
         {
             // Only the menu and in-game modes record mMode; the screen fades keep the previous
             // mode and visibility.
@@ -92,11 +92,11 @@ namespace Ramen
                     mHUD = null;
                     break;
                 case HUDMode.FadeOutScreen:
-                    mHUD = new FadingScreen(FadingScreen.Mode.FadeOut, FadingScreen.ColorMode.Black);
+                    mHUD = new FadingScreen(FadingScreen.Mode.FadeOut, color);
                     mHUD.Initialize();
                     break;
                 case HUDMode.FadeInScreen:
-                    mHUD = new FadingScreen(FadingScreen.Mode.FadeIn, FadingScreen.ColorMode.Black);
+                    mHUD = new FadingScreen(FadingScreen.Mode.FadeIn, color);
                     mHUD.Initialize();
                     break;
                 case HUDMode.InstantOutScreen:

@@ -40,9 +40,7 @@ namespace Ramen.Objects.System.Commands
                 return ScriptCommandDispatcher.Result.Failed;
             }
 
-            // The parsed color is only validated here; the fade itself is started through the HUD
-            // mode.
-            Globals.HUDManager.SetHUDMode(HUDManager.HUDMode.FadeInScreen);
+            Globals.HUDManager.SetHUDMode(HUDManager.HUDMode.FadeInScreen, mode);
 
             return ScriptCommandDispatcher.Result.Success;
         }

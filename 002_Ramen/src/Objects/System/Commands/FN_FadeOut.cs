@@ -33,8 +33,7 @@ namespace Ramen.Objects.System.Commands
                 ManticoreEngine.Logger.LogScript(CommandName, "FAILED", "Invalid color choice");
                 return ScriptCommandDispatcher.Result.Failed;
             }
-            // The parsed color is not passed on here; only the HUD mode changes.
-            Globals.HUDManager.SetHUDMode(HUDManager.HUDMode.FadeOutScreen);
+            Globals.HUDManager.SetHUDMode(HUDManager.HUDMode.FadeOutScreen, color);
            
             return ScriptCommandDispatcher.Result.Success;
         }
