@@ -204,6 +204,8 @@ namespace Ramen
             ManticoreEngine.ScriptDispatcher.AddCommand(new Ramen.Objects.System.Commands.FN_SetHearing());
             ManticoreEngine.ScriptDispatcher.AddCommand(new Ramen.Objects.System.Commands.FN_Emote());
             ManticoreEngine.ScriptDispatcher.AddCommand(new Ramen.Objects.System.Commands.FN_CreateEmitter());
+            ManticoreEngine.ScriptDispatcher.AddCommand(new Ramen.Objects.System.Commands.FN_GiveHP());
+            ManticoreEngine.ScriptDispatcher.AddCommand(new Ramen.Objects.System.Commands.FN_CanSeeEntity());
         }
 
         /// <summary>
