@@ -16,12 +16,11 @@ namespace Ramen.Objects.System.Commands
         {
             // Keeps the cursor so the script goes on to the next command.
             hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.Advance;
-            // IsValidSyntax has checked that all four arguments are integers; int.Parse can still
-            // throw on values beyond the int range.
-            int parTime =    int.Parse(args[0].StringValue);
-            int parAlert =    int.Parse(args[1].StringValue);
-            int parNoodles = int.Parse(args[2].StringValue);
-            int parMax =      int.Parse(args[3].StringValue);
+            // IsValidSyntax requires all four arguments to be integers, so they are read as such.
+            int parTime =    args[0].IntegerValue;
+            int parAlert =    args[1].IntegerValue;
+            int parNoodles = args[2].IntegerValue;
+            int parMax =      args[3].IntegerValue;
 
             Globals.CurrentLevelPar.AmountOfTimeToComplete = TimeSpan.FromSeconds(parTime);
             Globals.CurrentLevelPar.AlertEvents = parAlert;
