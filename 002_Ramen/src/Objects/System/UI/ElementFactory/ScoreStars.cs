@@ -89,7 +89,8 @@ namespace Ramen.Objects.System.UI.ElementFactory
             // determine the ratio of percentage
             pctPar = (float)scoreNumber / (float)Globals.CurrentLevelPar.MaxScore * 100.0f;
 
-            // Each band includes its lower edge: 20, 37, 60, 80 and 90 mark steps up.
+            // Each band includes its lower edge: 20, 37, 60, 80 and 90 mark steps up. A score above
+            // MaxScore (noodles have no cap) gets all five stars.
             if (pctPar >= 20 && pctPar < 37)
             {
                 return 1;
@@ -106,7 +107,7 @@ namespace Ramen.Objects.System.UI.ElementFactory
             {
                 return 4;
             }
-            else if (pctPar >= 90 && pctPar <= 100)
+            else if (pctPar >= 90)
             {
                 return 5;
             }
@@ -116,8 +117,8 @@ namespace Ramen.Objects.System.UI.ElementFactory
             }
             else 
             {
-                // A negative score, or one above MaxScore, throws. So does a NaN result, which
-                // comes from 0/0 when both the score and MaxScore are zero.
+                // A negative score throws. So does a NaN result, which comes from 0/0 when both the
+                // score and MaxScore are zero.
                 throw new Exception("The score value is out of the expected range.");
             }
         }
