@@ -169,6 +169,23 @@ namespace Ramen.Tests
             Assert.True(Has(sp, "$near"));
         }
 
+        [Fact]
+        public void RunOnce_RunsOnTheFirstPassOnly_AndAtRandomByItsChance()
+        {
+            ScriptProcessor sp = Load(true,
+                "RUNONCE", "Set $passes, 0", "ENDRUNONCE",
+                "Add $passes, 1",
+                "ATRANDOM 100", "Set $always, 1", "ENDATRANDOM",
+                "ATRANDOM 0", "Set $never, 1", "ENDATRANDOM");
+
+            for (int frame = 0; frame < 3; frame++)
+                sp.Update(Frame(16));
+
+            Assert.Equal(3, sp.Runspace["$passes"].IntegerValue);
+            Assert.True(Has(sp, "$always"));
+            Assert.False(Has(sp, "$never"));
+        }
+
         #endregion
 
         #region Timing
