@@ -35,6 +35,12 @@ namespace Ramen.Tests
             return new GameTime(TimeSpan.Zero, TimeSpan.FromMilliseconds(elapsedMs));
         }
 
+        /// <summary>A frame at the given total game time.</summary>
+        private static GameTime At(int totalMs)
+        {
+            return new GameTime(TimeSpan.FromMilliseconds(totalMs), TimeSpan.FromMilliseconds(16));
+        }
+
         private static ScriptProcessor Load(bool continuous, params string[] lines)
         {
             ScriptProcessor sp = new ScriptProcessor();
@@ -78,19 +84,17 @@ namespace Ramen.Tests
             Assert.Equal(5, sp.Runspace["$copy"].IntegerValue);
         }
 
-        [Fact(Skip = "ENGINE FAULT FN_Add.cs:14,18: Add looks its variable up by args[0].StringValue, the VALUE of $n, "
-            + "not its name; for an integer that is null, the dictionary throws and the script stops with "
-            + "'Script Runtime Error: Value cannot be null'. Also FN_Set.cs:12 stores the line's literal Variable object "
-            + "itself and Add changes it in place, so in a looping script the bare-name form `Set n, 5 / Add n, 2` "
-            + "gives 7, 9, 11 instead of 7 on every pass.")]
-        public void Add_AddsToTheValueSetGave_OnEveryPassOfALoopingScript()
+        [Theory]
+        [InlineData("$n")]
+        [InlineData("n")]   // the bare-name form
+        public void Add_AddsToTheValueSetGave_OnEveryPassOfALoopingScript(string name)
         {
-            ScriptProcessor sp = Load(true, "Set $n, 5", "Add $n, 2");
+            ScriptProcessor sp = Load(true, "Set " + name + ", 5", "Add " + name + ", 2");
 
             sp.Update(Frame(16));
-            Assert.Equal(7, sp.Runspace["$n"].IntegerValue);
+            Assert.Equal(7, sp.Runspace[name].IntegerValue);
             sp.Update(Frame(16));
-            Assert.Equal(7, sp.Runspace["$n"].IntegerValue);
+            Assert.Equal(7, sp.Runspace[name].IntegerValue);
         }
 
         [Fact]
@@ -104,16 +108,16 @@ namespace Ramen.Tests
             Assert.Equal("null", Str(sp, "$other"));
         }
 
-        [Fact(Skip = "ENGINE FAULT FN_SetGlobal.cs:32: the value is read with StringOrPropertyValue, which is null for an "
-            + "integer literal or integer variable, so `SetGlobal g, 3` stores null and GetGlobal gives no value. "
-            + "(002_Ramen InGameMode.cs:83 also reads $g_IsInAlert with IntegerValue == 1, which SetGlobal never produces.)")]
+        [Fact]
         public void SetGlobal_OfANumber_KeepsTheNumber()
         {
             RunGlobal("SetGlobal g_count, 3");
 
             ScriptProcessor sp = RunOneFrame("GetGlobal g_count, $count");
 
-            Assert.Equal("3", Str(sp, "$count"));
+            // Kept as a number all the way, so IF can compare it and the game can read IntegerValue.
+            Assert.Equal(3, ManticoreEngine.GlobalRunSpace["g_count"].IntegerValue);
+            Assert.Equal(3, sp.Runspace["$count"].IntegerValue);
         }
 
         #endregion
@@ -121,10 +125,7 @@ namespace Ramen.Tests
         #region Conditionals
 
         [Theory]
-        [InlineData("ALERT", true, Skip = "ENGINE FAULT COND_ELSE.cs:16: a true IF falls through into its ELSE branch. "
-            + "ELSE only advances, and PreprocessScript (ScriptProcessor.cs:256) gives the ELSE line no jump to its ENDIF, "
-            + "so both branches run. (A false IF jumps ONTO the ELSE line, ScriptProcessor.cs:453-456, so ELSE cannot simply "
-            + "skip to ENDIF unless that jump lands after it.)")]
+        [InlineData("ALERT", true)]
         [InlineData("IDLE", false)]
         public void IfElse_RunsTheBodyWhenTrue_AndTheElseWhenFalse(string state, bool isAlert)
         {
@@ -156,10 +157,7 @@ namespace Ramen.Tests
             Assert.True(Has(sp, "$after"));
         }
 
-        [Fact(Skip = "ENGINE FAULT Variable.cs:55 (ContainsInteger): a $reference always counts as a string, because its "
-            + "name is kept in mStringValue, so COND_IF.cs:128 (DoTypesMatch) sees string vs number, logs 'Type mismatch' "
-            + "and the script stops. No script can test a number held in a variable (GetDistanceToPlayer, GetRamenCount, "
-            + "GetEntityAlert all store integers).")]
+        [Fact]
         public void If_ComparesANumberHeldInAVariable()
         {
             ScriptProcessor sp = RunOneFrame(
@@ -169,6 +167,23 @@ namespace Ramen.Tests
                 "ENDIF");
 
             Assert.True(Has(sp, "$near"));
+        }
+
+        [Fact]
+        public void RunOnce_RunsOnTheFirstPassOnly_AndAtRandomByItsChance()
+        {
+            ScriptProcessor sp = Load(true,
+                "RUNONCE", "Set $passes, 0", "ENDRUNONCE",
+                "Add $passes, 1",
+                "ATRANDOM 100", "Set $always, 1", "ENDATRANDOM",
+                "ATRANDOM 0", "Set $never, 1", "ENDATRANDOM");
+
+            for (int frame = 0; frame < 3; frame++)
+                sp.Update(Frame(16));
+
+            Assert.Equal(3, sp.Runspace["$passes"].IntegerValue);
+            Assert.True(Has(sp, "$always"));
+            Assert.False(Has(sp, "$never"));
         }
 
         #endregion
@@ -208,9 +223,36 @@ namespace Ramen.Tests
             Assert.False(sp.ScriptRunning);
         }
 
+        [Fact]
+        public void MarkTime_InOneScript_GivesGetElapsedTimeInAnother_TheGameMillisecondsSince()
+        {
+            // Game commands, added the way GameMain.SetupExtendedScripts adds them.
+            ManticoreEngine.ScriptDispatcher.AddCommand(new Ramen.Objects.System.Commands.FN_MarkTime());
+            ManticoreEngine.ScriptDispatcher.AddCommand(new Ramen.Objects.System.Commands.FN_GetElapsedTime());
+
+            Load(false, "MarkTime \"alarm\"").Update(At(1000));
+            ScriptProcessor sp = Load(false, "GetElapsedTime \"alarm\", $t", "GetElapsedTime \"never_marked\", $u");
+            sp.Update(At(1250));
+
+            Assert.Equal(250, sp.Runspace["$t"].IntegerValue);
+            Assert.Equal(0, sp.Runspace["$u"].IntegerValue);
+            Assert.Contains("GetElapsedTime [INCOMPLETE] No time entry was marked for: never_marked", mLog.ToString());
+        }
+
         #endregion
 
         #region Errors
+
+        [Theory]
+        [InlineData("Add $missing, 1", "Could not find identifier during ADD: $missing", true)]  // warned, goes on
+        [InlineData("IF $missing, ==, 1\nENDIF", "IF [FAILED] Type mismatch", false)]           // stops the script
+        public void MissingVariable_IsLogged(string lines, string logged, bool scriptGoesOn)
+        {
+            ScriptProcessor sp = RunOneFrame(lines, "Set $after, 1");
+
+            Assert.Contains(logged, mLog.ToString());
+            Assert.Equal(scriptGoesOn, Has(sp, "$after"));
+        }
 
         [Fact]
         public void UnknownCommand_IsLoggedAndStopsTheScript()

@@ -80,9 +80,9 @@ namespace Ramen
         }
 
         /// <summary>
-        /// Sets the HUD's current mode.
+        /// Sets the HUD's current mode. color is the overlay's color for the two fade modes.
         /// </summary>
-        public void SetHUDMode(HUDMode mode)
+        public void SetHUDMode(HUDMode mode, FadingScreen.ColorMode color = FadingScreen.ColorMode.Black)
         {
             // Only the menu and in-game modes record mMode; the screen fades keep the previous
             // mode and visibility.
@@ -92,17 +92,20 @@ namespace Ramen
                     mHUD = null;
                     break;
                 case HUDMode.FadeOutScreen:
-                    mHUD = new FadingScreen(FadingScreen.Mode.FadeOut, FadingScreen.ColorMode.Black);
+                    mHUD = new FadingScreen(FadingScreen.Mode.FadeOut, color);
+                    mHUD.Initialize();
                     break;
                 case HUDMode.FadeInScreen:
-                    // Builds a fade-out screen, the same as FadeOutScreen.
-                    mHUD = new FadingScreen(FadingScreen.Mode.FadeOut, FadingScreen.ColorMode.Black);
+                    mHUD = new FadingScreen(FadingScreen.Mode.FadeIn, color);
+                    mHUD.Initialize();
                     break;
                 case HUDMode.InstantOutScreen:
                     mHUD = new FadingScreen(FadingScreen.Mode.InstantOut, FadingScreen.ColorMode.Black);
+                    mHUD.Initialize();
                     break;
                 case HUDMode.InstantInScreen:
                     mHUD = new FadingScreen(FadingScreen.Mode.InstantIn, FadingScreen.ColorMode.Black);
+                    mHUD.Initialize();
                     break;
                 case HUDMode.InGamePlaying:
                     mHUD = new InGameHUD();
