@@ -16,6 +16,9 @@ namespace Manticore.Objects
             : base(spriteSheet)
         {
             mSprite = Helpers.LoadSprite(spriteSheet);
+            // A custom size starts at the sheet's cell size, so scaling alone resizes it.
+            mOverrideSpriteWidth = mSprite.DefaultAnimation.CellBoxes[0].Width;
+            mOverrideSpriteHeight = mSprite.DefaultAnimation.CellBoxes[0].Height;
             mIgnorePartitionSystem = true;
             mIgnorePartitionCulling = true;
         }
