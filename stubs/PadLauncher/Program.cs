@@ -11,8 +11,10 @@
 //   Backspace         Back
 //   F9                unplug / plug in the pad again (the game's "controller disconnected" path)
 //
-// A key tapped within one tick (e.g. `xdotool key`) still counts as held for that tick.
+// A key tapped within one tick (e.g. `xdotool key`) still counts as held for a tenth of a second, so
+// the game reads it even when it runs several updates between two reads of the pad.
 // Content/... is read relative to the working directory, so start it from the folder holding Content.
+using System;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
@@ -47,8 +49,8 @@ namespace PadLauncher
             (Keys.A, Buttons.DPadLeft), (Keys.D, Buttons.DPadRight),
         };
 
-        /// <summary>Keys that went down since the last Update, so a tap between two ticks is not lost.</summary>
-        readonly HashSet<Keys> mTapped = new HashSet<Keys>();
+        /// <summary>Keys that went down lately and until when they count as held, so a quick tap is not lost.</summary>
+        readonly Dictionary<Keys, DateTime> mTapped = new Dictionary<Keys, DateTime>();
         KeyboardState mKeys;
         bool mLastF9;
 
@@ -58,7 +60,7 @@ namespace PadLauncher
         public override void Initialize()
         {
             VirtualPad.Attach();
-            Game.Window.KeyDown += (sender, e) => mTapped.Add(e.Key);
+            Game.Window.KeyDown += (sender, e) => mTapped[e.Key] = DateTime.Now.AddMilliseconds(100);
             base.Initialize();
         }
 
@@ -76,10 +78,13 @@ namespace PadLauncher
             mLastF9 = f9;
             if (VirtualPad.IsAttached)
                 Feed();
-            mTapped.Clear();
         }
 
-        bool Down(Keys key) { return mKeys.IsKeyDown(key) || mTapped.Contains(key); }
+        bool Down(Keys key)
+        {
+            DateTime until;
+            return mKeys.IsKeyDown(key) || (mTapped.TryGetValue(key, out until) && DateTime.Now < until);
+        }
 
         void Feed()
         {

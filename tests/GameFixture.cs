@@ -1,0 +1,196 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO.IsolatedStorage;
+using System.Reflection;
+using System.Threading;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using XnaStubs;
+using Xunit;
+
+namespace Ramen.Tests
+{
+    [CollectionDefinition("Game")]
+    public class GameCollection : ICollectionFixture<GameFixture> { }
+
+    /// <summary>
+    /// The one GameMain of the test run (MonoGame allows one Game a process), booted from its start
+    /// on a thread of its own with the pad stand-in plugged in. The game only moves while a test
+    /// asks it to: between requests its thread waits at the start of a frame, so tests read its
+    /// state safely and the engine's other tests never run beside it.
+    /// </summary>
+    public sealed class GameFixture
+    {
+        private sealed class Job
+        {
+            public Action Action;
+            public int Frames;
+            public bool Started;
+            public Exception Error;
+            public readonly ManualResetEventSlim Done = new ManualResetEventSlim();
+        }
+
+        private readonly BlockingCollection<Job> mJobs = new BlockingCollection<Job>();
+        private Exception mCrash;
+        private Job mCurrent;
+        private string mLastMode;
+
+        public GameMain Game { get; private set; }
+
+        /// <summary>Each game mode the game has entered since its start, in order.</summary>
+        public readonly ConcurrentQueue<string> ModeHistory = new ConcurrentQueue<string>();
+
+        public GameFixture()
+        {
+            // The game reads Content/ from its working directory; a first run starts with no saves.
+            Environment.CurrentDirectory = AppContext.BaseDirectory;
+            using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication())
+            {
+                foreach (string file in store.GetFileNames("*.sav"))
+                    store.DeleteFile(file);
+            }
+            Thread thread = new Thread(() =>
+            {
+                try
+                {
+                    Game = new GameMain();
+                    Game.Components.Add(new Driver(Game, this));
+                    Game.Run();
+                }
+                catch (Exception e)
+                {
+                    mCrash = e;
+                    Job job;
+                    while (mJobs.TryTake(out job))
+                        job.Done.Set();
+                    mCurrent?.Done.Set();
+                }
+            });
+            thread.IsBackground = true;
+            thread.Start();
+            Do(() => { });
+        }
+
+        /// <summary>Runs the action on the game's thread at the start of a frame, then lets the game run the frames.</summary>
+        public void Run(Action action, int frames)
+        {
+            Job job = new Job { Action = action, Frames = frames };
+            mJobs.Add(job);
+            if (!job.Done.Wait(TimeSpan.FromSeconds(120)) || mCrash != null)
+                throw new Exception("The game stopped", mCrash);
+            if (job.Error != null)
+                throw new Exception("Failed on the game's thread", job.Error);
+        }
+
+        public void Do(Action action) { Run(action, 0); }
+
+        public T Get<T>(Func<T> read)
+        {
+            T value = default(T);
+            Run(() => value = read(), 0);
+            return value;
+        }
+
+        public void Frames(int count) { Run(null, count); }
+
+        /// <summary>Lets the game run frame by frame until the condition holds; false if it never does.</summary>
+        public bool WaitFor(Func<bool> condition, int maxFrames = 1200)
+        {
+            for (int i = 0; i < maxFrames; i++)
+            {
+                if (Get(condition))
+                    return true;
+                Frames(1);
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Presses and releases a pad button. Each change is held until the pad reads it, then for
+        /// two more frames, so the game's own input state sees it (SDL reads the pad once a tick).
+        /// </summary>
+        public void Press(Buttons button)
+        {
+            Do(() => VirtualPad.Press(button));
+            Assert.True(WaitFor(() => GamePad.GetState(PlayerIndex.One).IsButtonDown(button), 60));
+            Frames(2);
+            Do(() => VirtualPad.Release(button));
+            Assert.True(WaitFor(() => GamePad.GetState(PlayerIndex.One).IsButtonUp(button), 60));
+            Frames(2);
+        }
+
+        public void HoldLeftStick(Vector2 direction, int frames)
+        {
+            Do(() => VirtualPad.SetLeftStick(direction));
+            Assert.True(WaitFor(() => GamePad.GetState(PlayerIndex.One).ThumbSticks.Left != Vector2.Zero, 60));
+            Frames(frames);
+            Do(() => VirtualPad.SetLeftStick(Vector2.Zero));
+            Assert.True(WaitFor(() => GamePad.GetState(PlayerIndex.One).ThumbSticks.Left == Vector2.Zero, 60));
+            Frames(2);
+        }
+
+        /// <summary>The current game mode.</summary>
+        public GameMode Mode { get { return Get(() => Globals.GameModeMgr.CurrentMode); } }
+
+        /// <summary>
+        /// Brings the game back to the title screen's "Press Start", as the game's own Back paths do,
+        /// so a test does not depend on where the one game was left.
+        /// </summary>
+        public void ToTitle()
+        {
+            Assert.True(WaitFor(() => Globals.GameModeMgr.CurrentMode is Ramen.Modes.TitleScreenMode));
+            Run(() => Globals.GameModeMgr.ChangeGameMode("TitleScreenMode", null), 2);
+        }
+
+        /// <summary>Reads a private field of one of the game's objects.</summary>
+        public static T Field<T>(object owner, string name)
+        {
+            FieldInfo field = owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+            return (T)field.GetValue(owner);
+        }
+
+        /// <summary>
+        /// Runs queued test requests at the start of each frame, and holds the game there while none
+        /// is left. It also plugs the pad in once the game has started SDL.
+        /// </summary>
+        private sealed class Driver : GameComponent
+        {
+            private readonly GameFixture mFixture;
+
+            public Driver(Game game, GameFixture fixture) : base(game) { mFixture = fixture; }
+
+            public override void Initialize()
+            {
+                VirtualPad.Attach();
+                base.Initialize();
+            }
+
+            public override void Update(GameTime gameTime)
+            {
+                string mode = Globals.GameModeMgr.CurrentMode.GetType().Name;
+                if (mFixture.ModeHistory.IsEmpty || mFixture.mLastMode != mode)
+                    mFixture.ModeHistory.Enqueue(mode);
+                mFixture.mLastMode = mode;
+                while (true)
+                {
+                    if (mFixture.mCurrent == null)
+                        mFixture.mCurrent = mFixture.mJobs.Take();
+                    Job job = mFixture.mCurrent;
+                    if (!job.Started)
+                    {
+                        job.Started = true;
+                        try { job.Action?.Invoke(); }
+                        catch (Exception e) { job.Error = e; job.Frames = 0; }
+                    }
+                    if (job.Frames > 0)
+                    {
+                        job.Frames--;
+                        return;
+                    }
+                    mFixture.mCurrent = null;
+                    job.Done.Set();
+                }
+            }
+        }
+    }
+}
