@@ -34,6 +34,7 @@ namespace Ramen.Tests
         private Exception mCrash;
         private Job mCurrent;
         private string mLastMode;
+        private readonly Thread mThread;
 
         public GameMain Game { get; private set; }
 
@@ -49,7 +50,7 @@ namespace Ramen.Tests
                 foreach (string file in store.GetFileNames("*.sav"))
                     store.DeleteFile(file);
             }
-            Thread thread = new Thread(() =>
+            mThread = new Thread(() =>
             {
                 try
                 {
@@ -66,14 +67,20 @@ namespace Ramen.Tests
                     mCurrent?.Done.Set();
                 }
             });
-            thread.IsBackground = true;
-            thread.Start();
+            mThread.IsBackground = true;
+            mThread.Start();
             Do(() => { });
         }
 
         /// <summary>Runs the action on the game's thread at the start of a frame, then lets the game run the frames.</summary>
         public void Run(Action action, int frames)
         {
+            // Already on the game's thread (inside another request): run it right away.
+            if (Thread.CurrentThread == mThread && frames == 0)
+            {
+                action?.Invoke();
+                return;
+            }
             Job job = new Job { Action = action, Frames = frames };
             mJobs.Add(job);
             if (!job.Done.Wait(TimeSpan.FromSeconds(120)) || mCrash != null)
@@ -138,7 +145,7 @@ namespace Ramen.Tests
         /// </summary>
         public void ToTitle()
         {
-            Assert.True(WaitFor(() => Globals.GameModeMgr.CurrentMode is Ramen.Modes.TitleScreenMode));
+            Assert.True(WaitFor(() => !(Globals.GameModeMgr.CurrentMode is Ramen.Modes.BootGraphicsMode)));
             Run(() => Globals.GameModeMgr.ChangeGameMode("TitleScreenMode", null), 2);
         }
 
