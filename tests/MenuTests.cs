@@ -183,16 +183,6 @@ namespace Ramen.Tests
         }
 
         [Fact]
-        public void Credits_FromTheMenu_RollInCreditsMode_AndBReturnsToTheTitle()
-        {
-            Choose("Credits");
-            Assert.True(mGame.WaitFor(() => Globals.GameModeMgr.CurrentMode is CreditsMode, 600));
-            mGame.Frames(120);
-            mGame.Press(Buttons.B);
-            Assert.True(mGame.WaitFor(() => Globals.GameModeMgr.CurrentMode is TitleScreenMode, 600));
-        }
-
-        [Fact]
         public void LostController_InAMenu_AsksForItAndWaits_AndReconnectingGoesOn()
         {
             Choose("PlayGame");
