@@ -13,6 +13,7 @@ namespace Ramen
         public const string CinematicMode = "CinematicMode";
         public const string CreditsMode = "CreditsMode";
         public const string BootGraphicsMode = "BootGraphicsMode";
+        public const string DevMode = "DevMode";
 
         private GameMode mCurrentGameMode = null;
         
@@ -67,6 +68,9 @@ namespace Ramen
                     break;
                 case BootGraphicsMode:
                     mCurrentGameMode = new Ramen.Modes.BootGraphicsMode();
+                    break;
+                case DevMode:
+                    mCurrentGameMode = new Ramen.Modes.DevMode();
                     break;
                 default:
                     throw new NPException("Unknown Game Mode: " + gameModeName);
