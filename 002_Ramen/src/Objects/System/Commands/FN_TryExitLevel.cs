@@ -54,6 +54,9 @@ namespace Ramen.Objects.System.Commands
                 Globals.HUDManager.SetHUDMode(HUDManager.HUDMode.LevelWonMenu);
                 Globals.GameModeMgr.CurrentMode.ExecMode =
                             GameMode.ExecutionMode.Paused_Partial;
+                // The level is exited, so the script moves on and ends instead of opening the
+                // menu again once Next or Retry has closed it.
+                hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.Advance;
 
                 // SOUND EFFECT PLAYED IN "HUD::HUDLevelWonMenu.cs::Initialize()"
                 // OTHERWISE, this script cmd gets executed multiple times
