@@ -83,13 +83,7 @@ namespace Ramen.Tests
             Assert.Equal(new[] { -1 }, route);
         }
 
-        [Fact(Skip = "ENGINE FAULT GraphManager.cs GenerateNeighborIds / FillCornerNeighbors (lines 126-233): the grid's "
-            + "border cells get wrong neighbours. Cell id == width (row 1, column 0) is taken for the top-right corner "
-            + "(line 211) and linked to cell width-1 across the grid; `myId % W != W` (line 129) is always true, so the "
-            + "right column is treated as interior and linked to the next row's first cell; the left-column test uses "
-            + "NumNodesVertically (line 141); the corner tests use W and W*H instead of W-1 and W*H-1 (line 202), giving "
-            + "ids -1 and W*H that make A* index out of range. Here the route is 0,5,4 (through the wall); on the game's "
-            + "40 x 23 grid 25 links are wrong and 20 cells have none.")]
+        [Fact]
         public void GraphManager_MovePath_TakesTheShortestRouteAroundAWall()
         {
             GraphManager graph = new GraphManager(Width, Height);

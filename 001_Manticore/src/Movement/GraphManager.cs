@@ -121,12 +121,12 @@ namespace Manticore.Movement
         {
             var validNeighbors = new Dictionary<int, int>();
           
-            // Interior test: a cell not in the first row or column and not in the last row gets
-            // all eight neighbours.
+            // Interior test: a cell not in the first or last row or column gets all eight
+            // neighbours.
             if (myId - NumNodesHorizontally > 0
 				&& myId%NumNodesHorizontally != 0
                 && myId + NumNodesHorizontally < NumNodesHorizontally * NumNodesVertically
-                && myId % NumNodesHorizontally != NumNodesHorizontally)
+                && myId % NumNodesHorizontally != NumNodesHorizontally - 1)
             {
                 FillNeighborsForGraphCenteredNode(myId, validNeighbors);
                 return validNeighbors;
@@ -136,9 +136,7 @@ namespace Manticore.Movement
 			if(FillCornerNeighbors(myId, validNeighbors))
 				return validNeighbors;
 
-			// Row edge tests below use modulo and sums that are exact only for some grid shapes,
-			// so which branch a border cell reaches depends on the dimensions.
-			if(myId%NumNodesVertically == 0) //left column. 
+			if(myId%NumNodesHorizontally == 0) //left column. 
             {
                 
                 validNeighbors.Add(2, myId - NumNodesHorizontally);
@@ -150,7 +148,7 @@ namespace Manticore.Movement
             }
 
 
-            if (myId % NumNodesHorizontally == NumNodesHorizontally) //right column. 
+            if (myId % NumNodesHorizontally == NumNodesHorizontally - 1) //right column. 
             {
                 validNeighbors.Add(2, myId - NumNodesHorizontally);
                 validNeighbors.Add(1, myId - NumNodesHorizontally - 1);
@@ -199,7 +197,7 @@ namespace Manticore.Movement
         {
             // Corner ids are compared exactly as written, so a cell matching none of them returns
             // false and falls to the edge checks.
-            if (myId == 0 || myId == NumNodesHorizontally || myId == (NumNodesHorizontally*NumNodesVertically) - NumNodesHorizontally || myId == (NumNodesHorizontally*NumNodesVertically))
+            if (myId == 0 || myId == NumNodesHorizontally - 1 || myId == (NumNodesHorizontally*NumNodesVertically) - NumNodesHorizontally || myId == (NumNodesHorizontally*NumNodesVertically) - 1)
             {
                 if (myId == 0)//top left.
                 {
@@ -208,7 +206,7 @@ namespace Manticore.Movement
                     neighbors.Add(8, myId + NumNodesHorizontally + 1);
                     return true;
                 }
-                if (myId == NumNodesHorizontally) //top right
+                if (myId == NumNodesHorizontally - 1) //top right
                 {
                     neighbors.Add(4, myId -1);
                     neighbors.Add(7, myId + NumNodesHorizontally);
