@@ -190,6 +190,8 @@ namespace Manticore.Objects.System.Tasks
         {
             if (mHost.EntityExists)
             {
+                // Walks at the patrol speed in the patrol direction; the checks below turn it.
+                mHost.Entity.Script_Move(mPatrolDir == BaseEntity.Direction.Left ? -mPatrolSpeed : mPatrolSpeed);
                 mElapsedTime += gameTime.ElapsedGameTime.Milliseconds;
 
                 // Checks run about every 90 ms instead of every frame. If the host made no
