@@ -243,7 +243,7 @@ namespace Ramen.Objects
 					break;
 				case Direction.Down:
 					mInteractionBox.X = (int)(mBoundingBoxForPartition.Left + mBoundingBoxForPartition.Width / 4);
-					mInteractionBox.Y = (int)(mBoundingBoxForPartition.Bottom + mInteractionBox.Height / 2);
+					mInteractionBox.Y = (int)(mBoundingBoxForPartition.Bottom - mInteractionBox.Height / 2);
 					break;
 			}
 
