@@ -98,10 +98,10 @@ namespace Ramen.Objects.System
             mHalfWallIsOnlyIntersectingSurface = false;
 
             // Recalculate the line
-            mLOS.StartPoint = mHost.Entity.Collision.AttackBox.Center;
+            mLOS.StartPoint = mHost.Entity.Collision.AttackBox.TransformedCenter;
             // The line starts at the host's attack box centre and ends at the target's bounding
-            // box centre, not at either entity's position.
-            mLOS.EndPoint = mTarget.Entity.Collision.BoundingBox.Center;
+            // box centre, both in world space, not at either entity's position.
+            mLOS.EndPoint = mTarget.Entity.Collision.BoundingBox.TransformedCenter;
             mLOS.Refresh();
 
             if (mTarget.Entity is PlayerEntity)
