@@ -25,12 +25,6 @@ namespace Ramen.Tests
             mGame = game;
         }
 
-        private void Tap(Buttons button)
-        {
-            mGame.Press(button);
-            mGame.Frames(12);
-        }
-
         private WorldStatus World1Status()
         {
             return GameSession.Instance().GetPrimarySession().PlayerSaveData.WorldProgressInfo.First(w => w.WorldName == "World1");
@@ -46,16 +40,7 @@ namespace Ramen.Tests
                 changeSave(World1Status());
                 GameSession.Instance().GetPrimarySession().SaveToDisk();
             });
-            mGame.ToTitle();
-            mGame.Press(Buttons.Start);
-            while (mGame.Get(() => GameFixture.Field<object>(Globals.GameModeMgr.CurrentMode, "mSelectedMenuItem").ToString()) != "PlayGame")
-                Tap(Buttons.DPadRight);
-            Tap(Buttons.A);
-            Assert.True(mGame.WaitFor(() => GameFixture.Field<object>(Globals.GameModeMgr.CurrentMode, "mWorldListElement") != null, 300));
-            mGame.Frames(12);
-            Tap(Buttons.A);
-            Assert.True(mGame.WaitFor(() => GameFixture.Field<object>(Globals.GameModeMgr.CurrentMode, "mWorldScreenElement") != null, 300));
-            mGame.Frames(35);
+            mGame.OpenWorld(0);
         }
 
         /// <summary>Runs the game until the cinematic is over, noting each scene it plays.</summary>
@@ -79,14 +64,13 @@ namespace Ramen.Tests
         public void Prologue_PlaysSceneAfterScene_ThenStartsLevelOne_AndIsNotShownTheNextTime()
         {
             OpenWorld1(world => world.DoNotShowIntro = false);
-            Tap(Buttons.A);
+            mGame.Tap(Buttons.A);
             Assert.Equal(new[] { "Prologue_0", "Prologue_1", "Prologue_2_1", "Prologue_2_2" }, WatchScenes());
-            Assert.True(mGame.WaitFor(() => Globals.GameModeMgr.CurrentMode is InGameMode && ManticoreEngine.GOM.CurrentLevel != null, 600));
-            Assert.Equal("Level 1", mGame.Get(() => ManticoreEngine.GOM.CurrentLevel.Name));
+            Assert.True(mGame.WaitFor(() => GameFixture.InLevel("Level 1"), 600));
             Assert.True(mGame.Get(() => World1Status().DoNotShowIntro));
 
             OpenWorld1(world => { });
-            Tap(Buttons.A);
+            mGame.Tap(Buttons.A);
             Assert.True(mGame.WaitFor(() => Globals.GameModeMgr.CurrentMode is InGameMode, 300));
             Assert.DoesNotContain("CinematicMode", mGame.ModeHistory.Reverse().TakeWhile(m => m != "TitleScreenMode"));
         }
@@ -99,10 +83,9 @@ namespace Ramen.Tests
                 mGame.Do(() => Guide.IsTrialMode = false);
                 OpenWorld1(world => { world.DoNotShowIntro = true; world.LevelStatuses[5].LevelLocked = false; });
                 for (int i = 0; i < 5; i++)
-                    Tap(Buttons.DPadRight);
-                Tap(Buttons.A);
-                Assert.True(mGame.WaitFor(() => Globals.GameModeMgr.CurrentMode is InGameMode && ManticoreEngine.GOM.CurrentLevel != null, 600));
-                Assert.Equal("Level 6", mGame.Get(() => ManticoreEngine.GOM.CurrentLevel.Name));
+                    mGame.Tap(Buttons.DPadRight);
+                mGame.Tap(Buttons.A);
+                Assert.True(mGame.WaitFor(() => GameFixture.InLevel("Level 6"), 600));
 
                 // The level's ramen is in the player's score when the exit runs TryExitLevel.
                 mGame.Do(() =>
@@ -112,13 +95,13 @@ namespace Ramen.Tests
                 });
                 Assert.True(mGame.WaitFor(() => Globals.HUDManager.Mode == HUDManager.HUDMode.LevelWonMenu, 300));
                 mGame.Frames(35);
-                Tap(Buttons.A);
+                mGame.Tap(Buttons.A);
                 Assert.Equal(new[] { "Epilogue_0_1", "Epilogue_0_2", "Epilogue_0_3", "Epilogue_0_4" }, WatchScenes());
                 Assert.True(mGame.WaitFor(() => Globals.GameModeMgr.CurrentMode is CreditsMode, 300));
 
                 // The credits that follow the epilogue end on the title too.
                 mGame.Frames(60);
-                Tap(Buttons.B);
+                mGame.Tap(Buttons.B);
                 Assert.True(mGame.WaitFor(() => Globals.GameModeMgr.CurrentMode is TitleScreenMode, 300));
             }
             finally
@@ -131,23 +114,18 @@ namespace Ramen.Tests
         public void PlayCinematic_FromAScript_PlaysIt_ThenGoesOnToTheLevelItNames()
         {
             OpenWorld1(world => world.DoNotShowIntro = true);
-            Tap(Buttons.A);
-            Assert.True(mGame.WaitFor(() => Globals.GameModeMgr.CurrentMode is InGameMode && ManticoreEngine.GOM.CurrentLevel != null, 600));
+            mGame.Tap(Buttons.A);
+            Assert.True(mGame.WaitFor(() => GameFixture.InLevel("Level 1"), 600));
 
             mGame.Do(() => ManticoreEngine.GlobalScriptProcessor.LoadScript("PlayCinematic \"Epilogue\", \"main02.xml\"", false, null, null));
             Assert.Equal("Epilogue_0_1", WatchScenes().First());
-            Assert.True(mGame.WaitFor(() => Globals.GameModeMgr.CurrentMode is InGameMode && ManticoreEngine.GOM.CurrentLevel != null, 600));
-            Assert.Equal("Level 2", mGame.Get(() => ManticoreEngine.GOM.CurrentLevel.Name));
+            Assert.True(mGame.WaitFor(() => GameFixture.InLevel("Level 2"), 600));
         }
 
         [Fact]
         public void Credits_Scroll_AMakesCoCoRun_AndBReturnsToTheTitleMenu()
         {
-            mGame.ToTitle();
-            mGame.Press(Buttons.Start);
-            while (mGame.Get(() => GameFixture.Field<object>(Globals.GameModeMgr.CurrentMode, "mSelectedMenuItem").ToString()) != "Credits")
-                Tap(Buttons.DPadRight);
-            Tap(Buttons.A);
+            mGame.Choose("Credits");
             Assert.True(mGame.WaitFor(() => Globals.GameModeMgr.CurrentMode is CreditsMode, 600));
             mGame.Frames(60);
 
@@ -157,7 +135,7 @@ namespace Ramen.Tests
             Assert.True(mGame.Get(() => GameFixture.Field<float>(credits, "mRunRate")) > walking);
             mGame.Run(() => XnaStubs.VirtualPad.Release(Buttons.A), 3);
 
-            Tap(Buttons.B);
+            mGame.Tap(Buttons.B);
             Assert.True(mGame.WaitFor(() => Globals.GameModeMgr.CurrentMode is TitleScreenMode, 600));
             Assert.Equal("WaitForMenuInput", mGame.Get(() => GameFixture.Field<object>(Globals.GameModeMgr.CurrentMode, "mMode").ToString()));
         }

@@ -3,6 +3,7 @@ using System.Collections.Concurrent;
 using System.IO.IsolatedStorage;
 using System.Reflection;
 using System.Threading;
+using Manticore;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using XnaStubs;
@@ -149,11 +150,59 @@ namespace Ramen.Tests
             Run(() => Globals.GameModeMgr.ChangeGameMode("TitleScreenMode", null), 2);
         }
 
+        /// <summary>Presses a button, then waits out the menus' input delay (180 ms).</summary>
+        public void Tap(Buttons button)
+        {
+            Press(button);
+            Frames(12);
+        }
+
+        public T TitleField<T>(string field)
+        {
+            return Get(() => Field<T>(Globals.GameModeMgr.CurrentMode, field));
+        }
+
+        /// <summary>From "Press Start", moves the main menu to the item and picks it with A.</summary>
+        public void Choose(string item)
+        {
+            ToTitle();
+            Press(Buttons.Start);
+            while (TitleField<object>("mSelectedMenuItem").ToString() != item)
+                Tap(Buttons.DPadRight);
+            Tap(Buttons.A);
+        }
+
+        /// <summary>Play, then the world at that place in the list: its level screen, ready for input.</summary>
+        public void OpenWorld(int index)
+        {
+            Choose("PlayGame");
+            Assert.True(WaitFor(() => Field<object>(Globals.GameModeMgr.CurrentMode, "mWorldListElement") != null, 300));
+            Frames(12);
+            for (int i = 0; i < index; i++)
+                Tap(Buttons.DPadRight);
+            Tap(Buttons.A);
+            Assert.True(WaitFor(() => Field<object>(Globals.GameModeMgr.CurrentMode, "mWorldScreenElement") != null, 300));
+            // The level screen takes no input for its first half second.
+            Frames(35);
+        }
+
+        /// <summary>True once the level is loaded and played (a level change fades the old one out first).</summary>
+        public static bool InLevel(string name)
+        {
+            return Globals.GameModeMgr.CurrentMode is Ramen.Modes.InGameMode && ManticoreEngine.GOM.CurrentLevel != null
+                && ManticoreEngine.GOM.CurrentLevel.Name == name && Field<object>(ManticoreEngine.GOM, "mUpdateMode").ToString() == "Normal";
+        }
+
         /// <summary>Reads a private field of one of the game's objects.</summary>
         public static T Field<T>(object owner, string name)
         {
-            FieldInfo field = owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-            return (T)field.GetValue(owner);
+            for (Type type = owner.GetType(); type != null; type = type.BaseType)
+            {
+                FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+                if (field != null)
+                    return (T)field.GetValue(owner);
+            }
+            throw new MissingFieldException(owner.GetType().Name, name);
         }
 
         /// <summary>

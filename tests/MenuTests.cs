@@ -37,36 +37,6 @@ namespace Ramen.Tests
             return Title<TitleScreenMode.TitleScreenState>("mMode").ToString();
         }
 
-        /// <summary>Presses a button, then waits out the menus' input delay (180 ms).</summary>
-        private void Tap(Buttons button)
-        {
-            mGame.Press(button);
-            mGame.Frames(12);
-        }
-
-        /// <summary>From "Press Start", moves the menu to the item and picks it with A.</summary>
-        private void Choose(string item)
-        {
-            mGame.ToTitle();
-            mGame.Press(Buttons.Start);
-            while (Title<object>("mSelectedMenuItem").ToString() != item)
-                Tap(Buttons.DPadRight);
-            Tap(Buttons.A);
-        }
-
-        private void OpenWorld(int index)
-        {
-            Choose("PlayGame");
-            Assert.True(mGame.WaitFor(() => State() == "WaitForWorld" && Title<UIWorldList>("mWorldListElement") != null, 300));
-            mGame.Frames(12);
-            for (int i = 0; i < index; i++)
-                Tap(Buttons.DPadRight);
-            Tap(Buttons.A);
-            Assert.True(mGame.WaitFor(() => Title<UIWorldScreen>("mWorldScreenElement") != null, 300));
-            // The level screen takes no input for its first half second.
-            mGame.Frames(35);
-        }
-
         private LevelButton[] LevelButtons()
         {
             return mGame.Get(() => Title<UIWorldScreen>("mWorldScreenElement").Controls.OfType<LevelButton>().ToArray());
@@ -75,7 +45,7 @@ namespace Ramen.Tests
         [Fact]
         public void WorldList_ShowsThreeWorldsAPage_NextTurnsThePage_APicksAWorld_BGoesBack()
         {
-            Choose("PlayGame");
+            mGame.Choose("PlayGame");
             Assert.True(mGame.WaitFor(() => Title<UIWorldList>("mWorldListElement") != null, 300));
             UIWorldList list = Title<UIWorldList>("mWorldListElement");
             Assert.Equal(2, list.NumScrollPages);
@@ -84,18 +54,18 @@ namespace Ramen.Tests
             // Three steps right reach the next button.
             mGame.Frames(12);
             for (int i = 0; i < 3; i++)
-                Tap(Buttons.DPadRight);
-            Tap(Buttons.A);
+                mGame.Tap(Buttons.DPadRight);
+            mGame.Tap(Buttons.A);
             Assert.Equal(1, list.CurrentPage);
-            Tap(Buttons.A);
+            mGame.Tap(Buttons.A);
             Assert.True(mGame.WaitFor(() => State() == "WaitForLevel", 300));
             Assert.Equal("World4", mGame.Get(() => GameSession.Instance().GetPrimarySession().SelectedWorldInfo.WorldName));
 
             mGame.Frames(35);
-            Tap(Buttons.B);
+            mGame.Tap(Buttons.B);
             Assert.True(mGame.WaitFor(() => State() == "WaitForWorld", 300));
             mGame.Frames(12);
-            Tap(Buttons.B);
+            mGame.Tap(Buttons.B);
             Assert.True(mGame.WaitFor(() => State() == "WaitForMenuInput", 300));
         }
 
@@ -116,7 +86,7 @@ namespace Ramen.Tests
             });
             try
             {
-                OpenWorld(0);
+                mGame.OpenWorld(0);
                 LevelButton[] levels = LevelButtons();
                 Assert.Equal(Globals.TrialModeLevelCount, levels.Length);
                 Assert.Equal(new[] { false, false, true, true }, levels.Select(l => l.LevelStats.LevelLocked).ToArray());
@@ -127,7 +97,7 @@ namespace Ramen.Tests
                 mGame.Do(() => Guide.IsTrialMode = false);
                 Assert.True(mGame.WaitFor(() => State() == "WaitForWorld", 120));
                 mGame.Frames(12);
-                Tap(Buttons.A);
+                mGame.Tap(Buttons.A);
                 Assert.True(mGame.WaitFor(() => Title<UIWorldScreen>("mWorldScreenElement") != null, 300));
                 Assert.Equal(6, LevelButtons().Length);
             }
@@ -140,8 +110,8 @@ namespace Ramen.Tests
         [Fact]
         public void LevelSelect_A_OnAnOpenLevel_StartsIt()
         {
-            OpenWorld(1);
-            Tap(Buttons.A);
+            mGame.OpenWorld(1);
+            mGame.Tap(Buttons.A);
             Assert.True(mGame.WaitFor(() => Globals.GameModeMgr.CurrentMode is InGameMode, 300));
             Assert.Equal("Level 1", mGame.Get(() => ManticoreEngine.GOM.CurrentLevel.Name));
         }
@@ -149,12 +119,12 @@ namespace Ramen.Tests
         [Fact]
         public void Tutorial_OpensTheTutorialWorldsLevels_AndBReturnsToTheMenu()
         {
-            Choose("Tutorial");
+            mGame.Choose("Tutorial");
             Assert.True(mGame.WaitFor(() => Title<UIWorldScreen>("mWorldScreenElement") != null, 300));
             Assert.Equal("Tutorial", mGame.Get(() => GameSession.Instance().GetPrimarySession().SelectedWorldInfo.WorldName));
             Assert.Equal(2, LevelButtons().Length);
             mGame.Frames(35);
-            Tap(Buttons.B);
+            mGame.Tap(Buttons.B);
             Assert.True(mGame.WaitFor(() => State() == "WaitForMenuInput", 300));
         }
 
@@ -162,15 +132,15 @@ namespace Ramen.Tests
         public void Options_TheStickStepsAVolume_TheSoundManagerFollows_AndBSavesThem()
         {
             float effects = mGame.Get(() => ManticoreEngine.Sound.FgSoundVolume);
-            Choose("Options");
+            mGame.Choose("Options");
             Assert.True(mGame.WaitFor(() => Title<UIOptionsScreen>("mOptionsScreenElement") != null, 300));
-            Tap(Buttons.DPadUp);
-            Tap(Buttons.DPadUp);
-            Tap(Buttons.DPadLeft);
+            mGame.Tap(Buttons.DPadUp);
+            mGame.Tap(Buttons.DPadUp);
+            mGame.Tap(Buttons.DPadLeft);
             float lowered = mGame.Get(() => ManticoreEngine.Sound.FgSoundVolume);
             Assert.True(lowered < effects);
 
-            Tap(Buttons.B);
+            mGame.Tap(Buttons.B);
             Assert.True(mGame.WaitFor(() => State() == "WaitForMenuInput", 300));
             using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication())
             using (StreamReader reader = new StreamReader(store.OpenFile("General.sav", FileMode.Open)))
@@ -185,7 +155,7 @@ namespace Ramen.Tests
         [Fact]
         public void LostController_InAMenu_AsksForItAndWaits_AndReconnectingGoesOn()
         {
-            Choose("PlayGame");
+            mGame.Choose("PlayGame");
             Assert.True(mGame.WaitFor(() => State() == "WaitForWorld", 300));
             mGame.Do(() => XnaStubs.VirtualPad.Detach());
             Assert.True(mGame.WaitFor(() => State() == "WaitForStart", 120));
