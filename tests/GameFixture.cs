@@ -169,7 +169,9 @@ namespace Ramen.Tests
             Press(Buttons.Start);
             while (TitleField<object>("mSelectedMenuItem").ToString() != item)
                 Tap(Buttons.DPadRight);
-            Tap(Buttons.A);
+            // A press the menu drops (its input cooldown) is pressed again, as a player would.
+            for (int i = 0; i < 3 && TitleField<object>("mMode").ToString() == "WaitForMenuInput"; i++)
+                Tap(Buttons.A);
         }
 
         /// <summary>Play, then the world at that place in the list: its level screen, ready for input.</summary>

@@ -207,6 +207,10 @@ namespace Ramen.Tests
         [Fact]
         public void DevMode_StartsALevelDirectly()
         {
+            // DevMode pauses while its window is not the active one (another test's window may
+            // have taken the focus).
+            System.Diagnostics.Process.Start("xdotool", "search --all --pid " + Environment.ProcessId + " --name Ramen windowfocus %1").WaitForExit();
+            Assert.True(mGame.WaitFor(() => Globals.MainGame.IsActive, 120));
             mGame.ToTitle();
             mGame.Press(Buttons.Start);
             mGame.Do(() => Globals.GameModeMgr.ChangeGameMode("DevMode", "main02.xml", "SpawnA"));
