@@ -170,7 +170,8 @@ namespace Ramen.Tests
             while (TitleField<object>("mSelectedMenuItem").ToString() != item)
                 Tap(Buttons.DPadRight);
             // A press the menu drops (its input cooldown) is pressed again, as a player would.
-            for (int i = 0; i < 3 && TitleField<object>("mMode").ToString() == "WaitForMenuInput"; i++)
+            for (int i = 0; i < 3 && Get(() => Globals.GameModeMgr.CurrentMode is Ramen.Modes.TitleScreenMode
+                && Field<object>(Globals.GameModeMgr.CurrentMode, "mMode").ToString() == "WaitForMenuInput"); i++)
                 Tap(Buttons.A);
         }
 
