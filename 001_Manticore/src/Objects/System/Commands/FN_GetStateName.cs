@@ -4,7 +4,7 @@ namespace Manticore.Objects.System.Commands
 {
 	public class FN_GetStateName : ICommand
 	{
-		private readonly string[] mDesc = { "GetGlobal [entity name], [out var]",
+		private readonly string[] mDesc = { "GetStateName [entity name], [out var]",
 												"The name of the entity to query", 
 												"The name of the local variable to write the state name to" };
 

@@ -52,7 +52,7 @@ namespace Ramen.Objects.System.Commands
                 return false;
             }
 
-            if (args[1].ContainsIntegerOrProperty == false)
+            if (args[1].ContainsStringOrProperty == false)
             {
                 Manticore.ManticoreEngine.Logger.LogScript(CommandName, "FAILED", "Parameter: 'Out Var' was not valid");
                 return false;

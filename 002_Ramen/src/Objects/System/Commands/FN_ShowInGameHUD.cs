@@ -19,9 +19,9 @@ namespace Ramen.Objects.System.Commands
             // The script pauses before its next command, giving the HUD a frame to react.
             hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.Advance;
             
-            // If already in playing mode only visibility is restored; otherwise switching mode is
-            // left to bring the HUD up.
-            if (Globals.HUDManager.Mode == HUDManager.HUDMode.InGamePlaying)
+            // If the in-game HUD is already up only visibility is restored; otherwise (another mode,
+            // or a fade screen in its place) switching mode brings the HUD up.
+            if (Globals.HUDManager.Mode == HUDManager.HUDMode.InGamePlaying && Globals.HUDManager.CurrentHUD is InGameHUD)
             {
                 Globals.HUDManager.HUDVisible = true;
             }
