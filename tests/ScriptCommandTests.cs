@@ -60,6 +60,8 @@ namespace Ramen.Tests
             mGame.Choose("Tutorial");
             Assert.True(mGame.WaitFor(() => GameFixture.Field<object>(Globals.GameModeMgr.CurrentMode, "mWorldScreenElement") != null, 300));
             mGame.Frames(35);
+            // The level screen keeps the level picked last.
+            mGame.Tap(Buttons.DPadLeft);
             for (int i = 0; i < index; i++)
                 mGame.Tap(Buttons.DPadRight);
             mGame.Tap(Buttons.A);

@@ -79,6 +79,8 @@ namespace Ramen
                 // stored as 1.
                 Globals.LastLevelLoaded = stateDataIndex + 1;
                 Globals.LastWorldLoaded = worldParam.WorldName;
+                // ChangeLevel and LoadLevel name levels of the world being played.
+                ManticoreEngine.LevelTable = table;
             }
         }
 
