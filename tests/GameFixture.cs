@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Concurrent;
 using System.IO.IsolatedStorage;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using Manticore;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
+using Ramen.Objects;
 using XnaStubs;
 using Xunit;
 
@@ -187,6 +189,39 @@ namespace Ramen.Tests
             Assert.True(WaitFor(() => Field<object>(Globals.GameModeMgr.CurrentMode, "mWorldScreenElement") != null, 300));
             // The level screen takes no input for its first half second.
             Frames(35);
+        }
+
+        /// <summary>
+        /// Starts a level from the title: the save opens the world's first level and this one (and
+        /// locks the rest), then Play and the world (or Tutorial), and A on the level at that place.
+        /// Waits until it plays.
+        /// </summary>
+        public void StartLevel(string world, int index, string name)
+        {
+            ToTitle();
+            Press(Buttons.Start);
+            int worldIndex = Get(() =>
+            {
+                PlayerSession session = GameSession.Instance().GetPrimarySession();
+                foreach (LevelStatus level in session.PlayerSaveData.WorldProgressInfo.First(w => w.WorldName == world).LevelStatuses)
+                    level.LevelLocked = level.LevelNumber != 1 && level.LevelNumber != index + 1;
+                session.SaveToDisk();
+                return GameSession.Instance().WorldList.Worlds.FindIndex(w => w.WorldName == world);
+            });
+            if (worldIndex < 0)
+            {
+                Choose("Tutorial");
+                Assert.True(WaitFor(() => Field<object>(Globals.GameModeMgr.CurrentMode, "mWorldScreenElement") != null, 300));
+                Frames(35);
+            }
+            else
+                OpenWorld(worldIndex);
+            // The level screen keeps the level picked last.
+            Tap(Buttons.DPadLeft);
+            for (int i = 0; i < index; i++)
+                Tap(Buttons.DPadRight);
+            Tap(Buttons.A);
+            Assert.True(WaitFor(() => InLevel(name), 600));
         }
 
         /// <summary>True once the level is loaded and played (a level change fades the old one out first).</summary>

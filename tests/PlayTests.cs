@@ -40,25 +40,6 @@ namespace Ramen.Tests
             return mGame.Get(() => ManticoreEngine.GOM.FindAllEntitiesByType<ActorEntity>().First(a => a.Name == name));
         }
 
-        /// <summary>World2's level screen, then A on the level at that place; waits until it plays.</summary>
-        private void StartLevel(int index, string name)
-        {
-            mGame.ToTitle();
-            mGame.Press(Buttons.Start);
-            mGame.Do(() =>
-            {
-                PlayerSession session = GameSession.Instance().GetPrimarySession();
-                foreach (LevelStatus level in session.PlayerSaveData.WorldProgressInfo.First(w => w.WorldName == "World2").LevelStatuses)
-                    level.LevelLocked = level.LevelNumber != 1 && level.LevelNumber != index + 1;
-                session.SaveToDisk();
-            });
-            mGame.OpenWorld(1);
-            for (int i = 0; i < index; i++)
-                mGame.Tap(Buttons.DPadRight);
-            mGame.Tap(Buttons.A);
-            Assert.True(mGame.WaitFor(() => GameFixture.InLevel(name), 600));
-        }
-
         /// <summary>The safe way to the exit in layout A: down, then right past Ramen2.</summary>
         private void WalkToTheExit()
         {
@@ -69,7 +50,7 @@ namespace Ramen.Tests
         [Fact]
         public void Level_LoadsWithThePlayerAtSpawnA_ItsGuardsRamenAndHud_AndTheCameraFollows()
         {
-            StartLevel(0, "Level 1");
+            mGame.StartLevel("World2", 0, "Level 1");
             Assert.Equal(new Vector2(96, 352), Player.Position);
             Assert.Equal(HUDManager.HUDMode.InGamePlaying, mGame.Get(() => Globals.HUDManager.Mode));
             Assert.Equal(new[] { "Guard1", "Guard2" }, mGame.Get(() => ManticoreEngine.GOM.FindAllEntitiesByType<ActorEntity>().Select(a => a.Name).OrderBy(n => n).ToArray()));
@@ -77,7 +58,7 @@ namespace Ramen.Tests
             Assert.NotNull(mGame.Get(() => ManticoreEngine.GOM.FindRegion("SpawnA")));
 
             // Level 2 is wider than the screen: the camera follows the player.
-            StartLevel(1, "Level 2");
+            mGame.StartLevel("World2", 1, "Level 2");
             Vector2 camera = mGame.Get(() => ManticoreEngine.Camera.LocationF);
             mGame.HoldLeftStick(Down, 100);
             mGame.HoldLeftStick(Right, 150);
@@ -87,7 +68,7 @@ namespace Ramen.Tests
         [Fact]
         public void Moving_TheStickRuns_ASneaks_XCrawls_YStomps_WallsStop_AndBUsesTheSwitch()
         {
-            StartLevel(0, "Level 1");
+            mGame.StartLevel("World2", 0, "Level 1");
             mGame.Do(() => XnaStubs.VirtualPad.SetLeftStick(Right));
             mGame.Frames(20);
             Assert.Equal("Running", PlayerState());
@@ -110,7 +91,7 @@ namespace Ramen.Tests
             Assert.Equal("Stomping", PlayerState());
 
             // Back to the switch below the spawn, and B uses it.
-            StartLevel(0, "Level 1");
+            mGame.StartLevel("World2", 0, "Level 1");
             mGame.HoldLeftStick(Right, 18);
             mGame.HoldLeftStick(Down, 48);
             mGame.Press(Buttons.B);
@@ -120,7 +101,7 @@ namespace Ramen.Tests
         [Fact]
         public void Guards_Patrol_HearANoiseAndInvestigate_AndSeeThePlayerInTheirCone()
         {
-            StartLevel(0, "Level 1");
+            mGame.StartLevel("World2", 0, "Level 1");
             Vector2 start = Guard("Guard1").Position;
             mGame.Frames(120);
             Assert.NotEqual(start, Guard("Guard1").Position);
@@ -129,7 +110,7 @@ namespace Ramen.Tests
             Assert.True(mGame.WaitFor(() => Guard("Guard1").Script_CurrentState == ActorEntity.InvestigateSoundStateName, 120));
 
             // In front of Guard2 on its ledge, facing left.
-            StartLevel(0, "Level 1");
+            mGame.StartLevel("World2", 0, "Level 1");
             mGame.Do(() => Player.Position = new Vector2(960, 171));
             Assert.True(mGame.WaitFor(() => Guard("Guard2").Script_CurrentState == ActorEntity.AlertStateName, 120));
             Assert.True(mGame.WaitFor(() => GameFixture.Field<object>(ManticoreEngine.Sound, "mPrimaryBgMusic") != null
@@ -139,7 +120,7 @@ namespace Ramen.Tests
         [Fact]
         public void Caught_ByAnAlertGuard_ShowsTheLostMenu_RetryReloads_BackGoesToTheLevels()
         {
-            StartLevel(0, "Level 1");
+            mGame.StartLevel("World2", 0, "Level 1");
             mGame.Do(() => Player.Position = new Vector2(1010, 171));
             Assert.True(mGame.WaitFor(() => Globals.HUDManager.CurrentHUD is LevelLostMenu, 600));
             Assert.Equal(GameMode.ExecutionMode.Paused_Partial, mGame.Get(() => Globals.GameModeMgr.CurrentMode.ExecMode));
@@ -160,7 +141,7 @@ namespace Ramen.Tests
         [Fact]
         public void RamenAndWin_PickingUpRamenScores_TheExitWins_TheSaveRecordsIt_AndNextStartsLevelTwo()
         {
-            StartLevel(0, "Level 1");
+            mGame.StartLevel("World2", 0, "Level 1");
             mGame.HoldLeftStick(Down, 81);
             mGame.HoldLeftStick(Right, 200);
             Assert.Equal(1, Player.PlayerScore.NoodlesCollected);
@@ -180,7 +161,7 @@ namespace Ramen.Tests
         [Fact]
         public void Pause_StartOpensThePauseMenu_AndStartAgainPlaysOn()
         {
-            StartLevel(0, "Level 1");
+            mGame.StartLevel("World2", 0, "Level 1");
             mGame.Tap(Buttons.Start);
             Assert.Equal(HUDManager.HUDMode.InGameMenu, mGame.Get(() => Globals.HUDManager.Mode));
             Assert.Equal(GameMode.ExecutionMode.Paused_Partial, mGame.Get(() => Globals.GameModeMgr.CurrentMode.ExecMode));
@@ -192,7 +173,7 @@ namespace Ramen.Tests
         [Fact]
         public void SpecialMove_AGuardTriesOnThePlayer_TakesEffect()
         {
-            StartLevel(0, "Level 1");
+            mGame.StartLevel("World2", 0, "Level 1");
             mGame.Do(() => ManticoreEngine.GlobalScriptProcessor.LoadScript("TryToCatchPlayerSpecialMove Guard1, Player_One, Sleep", false, null, null));
             // The player keeps 150 px below the chasing guard, out of its bust radius: three
             // seconds in, Guard1's special move (Sleep) puts it to sleep.

@@ -44,28 +44,11 @@ namespace Ramen.Tests
             return mGame.Get(() => ManticoreEngine.GlobalRunSpace.VariableExists(name) ? ManticoreEngine.GlobalRunSpace[name] : null);
         }
 
-        /// <summary>The Tutorial world's level screen, then A on the level at that place; waits until it plays.</summary>
+        /// <summary>The Tutorial world's level at that place, started from the title with no globals left over.</summary>
         private void StartTutorial(int index, string name)
         {
-            mGame.ToTitle();
-            mGame.Press(Buttons.Start);
-            mGame.Do(() =>
-            {
-                PlayerSession session = GameSession.Instance().GetPrimarySession();
-                foreach (LevelStatus level in session.PlayerSaveData.WorldProgressInfo.First(w => w.WorldName == "Tutorial").LevelStatuses)
-                    level.LevelLocked = false;
-                session.SaveToDisk();
-                ManticoreEngine.GlobalRunSpace.WipeMemory();
-            });
-            mGame.Choose("Tutorial");
-            Assert.True(mGame.WaitFor(() => GameFixture.Field<object>(Globals.GameModeMgr.CurrentMode, "mWorldScreenElement") != null, 300));
-            mGame.Frames(35);
-            // The level screen keeps the level picked last.
-            mGame.Tap(Buttons.DPadLeft);
-            for (int i = 0; i < index; i++)
-                mGame.Tap(Buttons.DPadRight);
-            mGame.Tap(Buttons.A);
-            Assert.True(mGame.WaitFor(() => GameFixture.InLevel(name), 600));
+            mGame.Do(() => ManticoreEngine.GlobalRunSpace.WipeMemory());
+            mGame.StartLevel("Tutorial", index, name);
         }
 
         /// <summary>Places the player in the middle of the zone.</summary>
