@@ -161,6 +161,21 @@ namespace Ramen.Tests
         }
 
         [Fact]
+        public void GiveHP_OffsetsThePlayersHPUpToItsMax_AndTheScriptGoesOn()
+        {
+            StartTutorial(0, "Tutorial 1");
+            mGame.Do(() =>
+            {
+                Stats stats = GameSession.Instance().GetPrimarySession().Player.EntityStats;
+                stats.SetBaseStats(new StatMod { HPMod = 10 });
+                stats.HP = 4;
+                ManticoreEngine.GlobalScriptProcessor.LoadScript("GiveHP 20\nSetGlobal tut_hp, 1", false, null, null);
+            });
+            Assert.True(mGame.WaitFor(() => ManticoreEngine.GlobalRunSpace.VariableExists("tut_hp"), 60));
+            Assert.Equal(10, Player.EntityStats.HP);
+        }
+
+        [Fact]
         public void LevelChange_Tutorial2sCornersLoadAndChangeToTutorial1()
         {
             StartTutorial(1, "Tutorial 2");

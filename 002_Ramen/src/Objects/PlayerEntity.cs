@@ -151,6 +151,7 @@ namespace Ramen.Objects
 
 			mHitCooldownSetting = 600;
 			mStompCooldown = 0;
+			mStats = new Stats();
 
 			mEnableInput = true;
 			mInteractingEntity = EntityHandle.Empty;
