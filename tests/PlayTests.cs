@@ -186,17 +186,41 @@ namespace Ramen.Tests
         }
 
         [Fact]
-        public void DevMode_StartsALevelDirectly()
+        public void DevMode_TheCommandLinesLevelStartsOnStart_AndAWinWithNoWorldChosenShowsTheWonMenu()
         {
             // DevMode pauses while its window is not the active one (another test's window may
             // have taken the focus).
             System.Diagnostics.Process.Start("xdotool", "search --all --pid " + Environment.ProcessId + " --name Ramen windowfocus %1").WaitForExit();
             Assert.True(mGame.WaitFor(() => Globals.MainGame.IsActive, 120));
             mGame.ToTitle();
-            mGame.Press(Buttons.Start);
-            mGame.Do(() => Globals.GameModeMgr.ChangeGameMode("DevMode", "main02.xml", "SpawnA"));
-            Assert.True(mGame.WaitFor(() => ManticoreEngine.GOM.CurrentLevel != null && ManticoreEngine.GOM.CurrentLevel.Name == "Level 2", 600));
-            Assert.IsType<DevMode>(mGame.Mode);
+            // As Program.Main with "main01.xml SpawnA", in a run where no world was chosen yet.
+            mGame.Do(() =>
+            {
+                Globals.DevModeArgs = new[] { "main01.xml", "SpawnA" };
+                if (GameSession.Instance().GetPrimarySession() != null)
+                    GameSession.Instance().GetPrimarySession().SelectedWorldInfo = null;
+            });
+            try
+            {
+                mGame.Press(Buttons.Start);
+                Assert.IsType<DevMode>(mGame.Mode);
+                Assert.True(mGame.WaitFor(() => ManticoreEngine.GOM.CurrentLevel != null && ManticoreEngine.GOM.CurrentLevel.Name == "Level 1"
+                    && GameFixture.Field<object>(ManticoreEngine.GOM, "mUpdateMode").ToString() == "Normal", 600));
+
+                WalkToTheExit();
+                Assert.True(mGame.WaitFor(() => Globals.HUDManager.Mode == HUDManager.HUDMode.LevelWonMenu, 120));
+                Assert.IsType<DevMode>(mGame.Mode);
+
+                // Back (left of Next) returns to the title.
+                mGame.Frames(35);
+                mGame.Tap(Buttons.DPadLeft);
+                mGame.Tap(Buttons.A);
+                Assert.True(mGame.WaitFor(() => Globals.GameModeMgr.CurrentMode is TitleScreenMode, 600));
+            }
+            finally
+            {
+                mGame.Do(() => Globals.DevModeArgs = null);
+            }
         }
     }
 }

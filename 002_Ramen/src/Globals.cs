@@ -126,6 +126,12 @@ namespace Ramen
         public static Score CurrentLevelPar = new Score();
 
         /// <summary>
+        /// The level file and spawn name given on the command line. When set, Start on the title
+        /// screen plays that level in DevMode instead of showing the menu.
+        /// </summary>
+        public static string[] DevModeArgs = null;
+
+        /// <summary>
         /// Tracks the actor entity count for the prior frame.
         /// </summary>
         public static int ActorEntityCountLastFrame = 0;

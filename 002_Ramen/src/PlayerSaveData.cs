@@ -53,14 +53,14 @@ namespace Ramen
         }
         /// <summary>
         /// Updates the first world whose name matches the selected one. It still saves to disk when
-        /// no world matches.
+        /// no world was selected (DevMode) or none matches.
         /// </summary>
         internal void MakeProgressReport(LevelStatus stat)
         {
             WorldInfo worldInfo = GameSession.Instance().GetPrimarySession().SelectedWorldInfo;
             foreach (WorldStatus world in mWorldProgress)
             {
-                if (world.WorldName == worldInfo.WorldName)
+                if (worldInfo != null && world.WorldName == worldInfo.WorldName)
                 {
                     // Overwrites the path and name of the status that was passed in, so the
                     // caller's values for them are replaced.

@@ -9,6 +9,8 @@ namespace Ramen
         /// </summary>
         static void Main(string[] args)
         {
+            if (args.Length == 2)
+                Globals.DevModeArgs = args;
             using (GameMain game = new GameMain())
                 game.Run();
         }

@@ -26,6 +26,9 @@ namespace PadLauncher
     {
         static void Main(string[] args)
         {
+            // As Ramen's Program.Main: a level file and a spawn name start DevMode from the title.
+            if (args.Length == 2)
+                Ramen.Globals.DevModeArgs = args;
             using (Ramen.GameMain game = new Ramen.GameMain())
             {
                 game.Components.Add(new KeyboardPadFeeder(game));

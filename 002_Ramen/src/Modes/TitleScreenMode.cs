@@ -570,7 +570,10 @@ namespace Ramen.Modes
 						CreatePlayerSession(mConnectedControllers[i]);
 						GameSession.Instance().GetPrimarySession().LoadFromDisk();
 						GameSession.Instance().GetPrimarySession().SaveToDisk();
-						GoToWaitForMenuInput();
+						if (Globals.DevModeArgs != null)
+							Globals.GameModeMgr.ChangeGameMode("DevMode", Globals.DevModeArgs);
+						else
+							GoToWaitForMenuInput();
 					}
 				}
 			}
