@@ -31,7 +31,7 @@ namespace Manticore
 
         /// <summary>
         /// This is not a running count of disconnected pads. It is reset at every check and then
-        /// counts only the pads that connected in that check.
+        /// counts only the monitored pads that are disconnected in that check.
         /// </summary>
         private int mDisconnectedControllers = 0;
 
@@ -69,9 +69,9 @@ namespace Manticore
         {
             if (mConnectionStateTable.ContainsKey(playerIndex))
             {
-                // The entry is removed from the table only. The index stays in the connected list,
-                // and the count is not changed.
+                // The entry is removed from the table and from the connected list.
                 mConnectionStateTable.Remove(playerIndex);
+                mActivelyConnectedControllersList.Remove(playerIndex);
             }
         }
 
@@ -132,6 +132,7 @@ namespace Manticore
             {
                 prevState = kvp.Value;
                 curState = GamePad.GetState(kvp.Key).IsConnected;
+                if (!curState) mDisconnectedControllers++;
 
 
                 // Each pad falls into one of two cases: it just lost its connection, or it just
@@ -151,7 +152,6 @@ namespace Manticore
 
                             mConnectionStateTable[kvp.Key] = curState;
                             mActivelyConnectedControllersList.Add(kvp.Key);
-                            mDisconnectedControllers++;
                             reconnectedControllers.Add(kvp.Key);
                         }
                     }
