@@ -52,9 +52,8 @@ namespace Manticore.Graphics
 			mGDM.SynchronizeWithVerticalRetrace = true;
 			mGDM.PreferredBackBufferWidth = mScreenSize.X;
 			mGDM.PreferredBackBufferHeight = mScreenSize.Y;
-			// The fullscreen flag given to the constructor is not applied here; the window is
-			// always set to windowed.
-			mGDM.IsFullScreen = false;
+			// Apply the fullscreen flag given to the constructor.
+			mGDM.IsFullScreen = mFullScreen;
 			if ( applyChanges ) 
 				mGDM.ApplyChanges();
 
