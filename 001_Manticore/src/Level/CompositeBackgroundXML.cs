@@ -75,7 +75,7 @@ namespace Manticore.Level
                 serializer.Serialize(writer, this);
                 return true;
             }
-            catch (CoreData2D.NPException Ex)
+            catch (Exception Ex)
             {
                 ManticoreEngine.Logger.LogError("Failed to save CBG: " + file + " because: " + Ex.Message);
                 return false;
