@@ -29,6 +29,7 @@ namespace Manticore.Level
         /// </summary>
         public EntityTemplateLibraryXML()
         {
+            this.mEntities = new List<EntityStubXML>();
         }
 
         #endregion
