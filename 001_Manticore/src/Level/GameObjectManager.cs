@@ -357,8 +357,11 @@ namespace Manticore.Level
             // Save off any entities we want to save off. This also sets the always updating list.
             Extension_SaveEntitiesForNextLevel();
 
-            // Load the level
+            // Load the level; ClearAll empties the always updating list, so it is restored after
+            List<BaseEntity> savedAlwaysUpdate = new List<BaseEntity>(mAlwaysUpdateList);
             LoadLevel(mNextLevelXML, mNextSpawnName, false);
+            for (int i = 0; i < savedAlwaysUpdate.Count; i++)
+                AddToAlwaysActiveList(savedAlwaysUpdate[i]);
 
             // Spawn the players for this level
             SpawnPlayers(mNextSpawnName, mNextSpawnDirection);
@@ -756,16 +759,16 @@ namespace Manticore.Level
 
         /// <summary>
         /// Points on the far edge, x equal to the level width, are accepted and go to the last
-        /// column or row. Width per column is level width over the column count, which differs from
-        /// the target width. Points outside the level give null.
+        /// column or row. Width per column is the target width, matching the zone layout. Points
+        /// outside the level give null.
         /// </summary>
         public LevelPartition FindContainingPartitionAtPoint(int x, int y)
         {
             if (x < 0 || y < 0 || x > mLevelWidth || y > mLevelHeight)
                 return null;
 
-            int widthpercolumn = mLevelWidth / mPartitionColumns;
-            int heightperrow   = mLevelHeight / mPartitionRows;
+            int widthpercolumn = GameObjectManager.TargetPartitionWidth;
+            int heightperrow   = GameObjectManager.TargetPartitionHeight;
 
             int column   = x / widthpercolumn;
             int row      = y / heightperrow;
