@@ -125,8 +125,8 @@ namespace Manticore.Objects
             mProperties["HotspotX"] = new TableData(0);
             mProperties["HotspotY"] = new TableData(0);
             mProperties["Name"] = new TableData(mEntityName, false);
-            // Stored as whole degrees, truncated; ApplyPropertySettings reads "Rotation" straight
-            // into radians, so a value of 90 becomes 90 radians, not a quarter turn.
+            // Stored as whole degrees, truncated; ApplyPropertySettings converts "Rotation" back
+            // to radians, so a value of 90 becomes a quarter turn.
             mProperties["Rotation"] = new TableData((int)RotationDegrees);
         }
 
@@ -379,9 +379,8 @@ namespace Manticore.Objects
 
             if (mProperties.ContainsProperty("Rotation"))
             {
-                // Taken as radians, with no conversion from the degrees that UpdateProperties
-                // stores.
-                mRotation = mProperties["Rotation"].Number;
+                // Converted to radians from the degrees that UpdateProperties stores.
+                mRotation = MathHelper.ToRadians(mProperties["Rotation"].Number);
             }
 
             if (mProperties.ContainsProperty("Movable"))
