@@ -245,12 +245,13 @@ namespace Manticore.Objects
                     }
 
                     // See if we qualify for a On-Enter Trigger
-                    if (mTriggered && mOverlappingEntities.Count == 0)
+                    if (mTriggered)
                     {
-                        if (AddOverlappingEntity(entity.Handle))
+                        if (AddOverlappingEntity(entity.Handle) && mOverlappingEntities.Count == 1)
                         {
                             ExecuteOnEnterTrigger();
                         }
+                        mTriggered = false;
                     }
                     
                 }
