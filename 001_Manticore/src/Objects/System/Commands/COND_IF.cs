@@ -55,8 +55,8 @@ namespace Manticore.Objects.System.Commands
         {
             if (lhs.ContainsIntegerOrProperty)
             {
-                int leftOperand = lhs.IntegerValue;
-                int rightOperand = rhs.IntegerValue;
+                int leftOperand = lhs.IntegerOrPropertyValue;
+                int rightOperand = rhs.IntegerOrPropertyValue;
 
                 return TestOperands(leftOperand, rightOperand, op);
             }
