@@ -24,11 +24,11 @@ namespace Manticore.Objects.System.Commands
 
 
         /// <summary>
-        /// Counts the command token itself, so a bare "ExitGame" with no parameters passes.
+        /// Arguments exclude the command token, so a bare "ExitGame" with no parameters passes.
         /// </summary>
         public bool IsValidSyntax(Variable[] args)
         {
-            return (args.Length == 1);
+            return (args.Length == 0);
         }
 
 
