@@ -20,7 +20,7 @@ namespace Manticore.Objects.System.Commands
             // entity is not found.
             hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.Advance;
 
-            BaseEntity entity = ManticoreEngine.EntityManager[args[0].StringValue];
+            BaseEntity entity = ManticoreEngine.EntityManager[args[0].StringOrPropertyValue];
 
             // The values are read as integers or properties and then widened to float, so
             // fractional forces cannot come from a literal.
@@ -38,7 +38,7 @@ namespace Manticore.Objects.System.Commands
             {
                 // A missing entity returns Incomplete instead of Success; the collision response
                 // stays unchanged.
-                ManticoreEngine.Logger.LogScript(CommandName, "INCOMPLETE", "Could not find entity: " + args[0].StringValue); return ScriptCommandDispatcher.Result.Incomplete;
+                ManticoreEngine.Logger.LogScript(CommandName, "INCOMPLETE", "Could not find entity: " + args[0].StringOrPropertyValue); return ScriptCommandDispatcher.Result.Incomplete;
             }
             return ScriptCommandDispatcher.Result.Success;
         }
