@@ -88,16 +88,16 @@ namespace Manticore.Objects.System.Commands
             if (FiringEntity.Facing == BaseEntity.Direction.Right)
             {
                 // The velocity arguments are given for a right-facing shooter. A left-facing
-                // shooter mirrors them, so (5, -2) with rotation 3 becomes (-5, 2) with rotation
+                // shooter mirrors them, so (5, -2) with rotation 3 becomes (-5, -2) with rotation
                 // -3.
                 shotEntity.Movement.Velocity = new Vector2(velx, vely);
                 shotEntity.RotationSpeed = rot;
             }
             else if (FiringEntity.Facing == BaseEntity.Direction.Left)
             {
-                // Negating vely as well flips the shot's vertical direction, not only the
-                // horizontal one.
-                shotEntity.Movement.Velocity = new Vector2(-velx, -vely);
+                // Only velx is negated, so the shot is mirrored horizontally and keeps its
+                // vertical direction.
+                shotEntity.Movement.Velocity = new Vector2(-velx, vely);
                 shotEntity.RotationSpeed = -rot;
             }
 
