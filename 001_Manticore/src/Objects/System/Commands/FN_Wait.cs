@@ -25,7 +25,8 @@ public class FN_Wait : ICommand
     {
         int timeToWait = args[0].IntegerOrPropertyValue;
 
-        if (hostProcessor.Runspace.VariableExists(ElapsedTimeVarName))
+        if (hostProcessor.Runspace.VariableExists(ElapsedTimeVarName)
+            && hostProcessor.Runspace[ElapsedTimeVarName].IntegerValue != int.MinValue)
         {
             int currentTimeRemaining = hostProcessor.Runspace[ElapsedTimeVarName].IntegerValue;
             // ElapsedGameTime.Milliseconds is only the millisecond component of the frame time,
@@ -43,9 +44,9 @@ public class FN_Wait : ICommand
 
         if (elapsedTime <= 0)
         {
-            // The counter is reset to the full wait instead of removed, so the next Wait to run
-            // here subtracts from this value rather than starting fresh.
-            hostProcessor.Runspace.SetVariable(ElapsedTimeVarName, timeToWait);
+            // The counter is marked as idle so the next Wait to run here starts fresh from its
+            // own time.
+            hostProcessor.Runspace.SetVariable(ElapsedTimeVarName, int.MinValue);
             hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.Advance;
         }
         else
