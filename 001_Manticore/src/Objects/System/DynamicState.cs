@@ -60,6 +60,7 @@ namespace Manticore.Objects.System
         // Resets the state by replaying the state script
         public void ResetState()
         {
+            mCompletedScript = false;
             mScriptProc.ReplayScript();
         }
 
@@ -102,8 +103,8 @@ namespace Manticore.Objects.System
             }
             else
             {
-                // The flag is set only once the processor stops running and is never cleared here,
-                // so a ResetState replay leaves it true.
+                // The flag is set only once the processor stops running and is never cleared here;
+                // ResetState clears it when the script is replayed.
                 if (!mCompletedScript)
                 {
                     mCompletedScript = true;
