@@ -120,8 +120,8 @@ namespace Manticore.Objects.System
         #region Add State
         public virtual void AddState(DynamicStateInfo stateInfo)
         {
-            // The duplicate check is on AnimationName, while the dictionary key is StateName.
-            if (!mStates.ContainsKey(stateInfo.AnimationName))
+            // The duplicate check is on StateName, which is also the dictionary key.
+            if (!mStates.ContainsKey(stateInfo.StateName))
             {
                 DynamicState newState = new DynamicState(stateInfo, mHost, this);
                
@@ -136,7 +136,7 @@ namespace Manticore.Objects.System
             else
             {
                 ManticoreEngine.Logger.LogError(string.Format("DSM: The State: {0} already exists in entity: {1}", 
-                    stateInfo.AnimationName, mHost.EntityId));
+                    stateInfo.StateName, mHost.EntityId));
             }
         }
         #endregion
