@@ -29,6 +29,7 @@ namespace Manticore.Objects.System
             public string Script;
             public bool Continuous;
             public EntityHandle CustomHostHandle;
+            public bool HasCustomHost;
             public string RunSpaceInitializer;
         }
 
@@ -157,8 +158,12 @@ namespace Manticore.Objects.System
                     QueuedScript queueScript = new QueuedScript();
                     queueScript.Script = script;
                     queueScript.Continuous = continuous;
-                    // The host is read here, so queuing needs a non-null customHost.
-                    queueScript.CustomHostHandle = customHost.Handle;
+                    // The host is read here when one is given; a null customHost is queued without one.
+                    queueScript.HasCustomHost = customHost != null;
+                    if (customHost != null)
+                    {
+                        queueScript.CustomHostHandle = customHost.Handle;
+                    }
                     queueScript.RunSpaceInitializer = rsi;
 
                     mQueuedScripts.Enqueue(queueScript);
@@ -231,11 +236,11 @@ namespace Manticore.Objects.System
 
                 if (string.IsNullOrEmpty(qs.RunSpaceInitializer))
                 {
-                    LoadScript(qs.Script, qs.Continuous, qs.CustomHostHandle.GetEntity(), null);
+                    LoadScript(qs.Script, qs.Continuous, qs.HasCustomHost ? qs.CustomHostHandle.GetEntity() : null, null);
                 }
                 else
                 {
-                    LoadScript(qs.Script, qs.Continuous, qs.CustomHostHandle.GetEntity(), qs.RunSpaceInitializer);
+                    LoadScript(qs.Script, qs.Continuous, qs.HasCustomHost ? qs.CustomHostHandle.GetEntity() : null, qs.RunSpaceInitializer);
                 }
             }
         }
