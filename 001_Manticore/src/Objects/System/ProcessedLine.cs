@@ -46,7 +46,7 @@ namespace Manticore.Objects.System
 		private Variable ResolveStringLiteral(string token)
 		{
 			//Strip quotes if needed, then yield a simple non-dynamic variable
-			if(token.Length >= 3)
+			if(token.Length >= 2)
 			{
 				token = token.Substring(1, token.Length - 2);
 			}
