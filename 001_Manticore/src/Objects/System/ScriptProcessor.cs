@@ -81,8 +81,8 @@ namespace Manticore.Objects.System
 			mScriptIsRunning = false;
 			mHost = null;
 
-			// Clearing the list also empties any cache entry that shares the same list instance.
-			if(mCurrentScript != null)
+			// The list is cleared only when no cache entry shares the same list instance.
+			if(mCurrentScript != null && (mScriptCache == null || !mScriptCache.ContainsValue(mCurrentScript)))
 				mCurrentScript.Clear();
 
 			mCurrentScript = null;
@@ -359,18 +359,20 @@ namespace Manticore.Objects.System
 					}
 				}
 
-				// Only a leftover IF is logged here; other unclosed blocks pass and the list is
-				// still returned.
+				// Only a leftover IF is logged by line here; any block still open makes the
+				// script invalid.
 				if(ifStack.Count > 0)
 				{
 					ProcessedLine peek = ifStack.Peek();
 					if(String.Equals(peek.Command, "IF", StringComparison.CurrentCultureIgnoreCase))
 						Manticore.ManticoreEngine.Logger.LogError(String.Format("Script Error: IF without ENDIF on line: {0} - {1}", peek.LineNumber, peek.OriginalLine));
+					Manticore.ManticoreEngine.Logger.LogError(String.Format("There were errors in the script"));
+					return null;
 				}
 				else
 				{
-					// Mismatch errors only return null when the stack is empty; with blocks still
-					// open the error is logged and the list is still returned.
+					// Mismatch errors with the stack empty are handled here; with blocks still
+					// open the branch above returns null.
 					if(!errorFlag)
 					{
 						Manticore.ManticoreEngine.Logger.LogError(String.Format("There were errors in the script"));
@@ -476,10 +478,10 @@ namespace Manticore.Objects.System
 										else
 											throw new NPException("Unable to determine next position, missing END target");
 										break;
-									// Leaves both cursors as they are and loops again in the same
-									// update, so the same line reruns right away unless it changes
-									// the action.
+									// Leaves both cursors as they are and ends this update, so the
+									// same line reruns next update unless it changes the action.
 									case CursorAction.DontAdvance:		//keep here next round
+										go = false;
 										break;
 									default:							//brobably a mistake
 										Manticore.ManticoreEngine.Logger.LogWarning(String.Format("Command: {0} did not specify next position, advancing by default", line.OriginalLine));
