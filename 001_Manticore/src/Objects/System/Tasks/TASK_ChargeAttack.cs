@@ -28,11 +28,12 @@ namespace Manticore.Objects.System.Tasks
         /// </summary>
         const int CheckInterval = 300;
         /// <summary>
-        /// Milliseconds of charging after which the host gives up and patrols; the timer is reset
-        /// at every check, so this limit only applies if the check interval is at least this long.
+        /// Milliseconds of charging after which the host gives up and patrols; this is counted
+        /// separately from the check timer and restarts whenever charging begins.
         /// </summary>
         const int LeashTime = 8000;
         int mElapsedTime;
+        int mChargeTime;
 
         public TASK_ChargeAttack(EntityHandle automatedHost)
             : base(automatedHost)
@@ -134,6 +135,7 @@ namespace Manticore.Objects.System.Tasks
 	            // Restores the unsigned speed; DoCharging flips it for a leftward target on the
 	            // next check.
 	            mLastMoveVelocity = mMoveVelocity;
+	            mChargeTime = 0;
 	            mState = State.Charging;
 			}
         }
@@ -156,11 +158,12 @@ namespace Manticore.Objects.System.Tasks
 			Vector2 target = Vector2.Zero;
             // Elapsed time is truncated to whole milliseconds each frame, e.g. 16.67 ms adds 16.
             mElapsedTime += gameTime.ElapsedGameTime.Milliseconds;
+            mChargeTime += gameTime.ElapsedGameTime.Milliseconds;
 			if (mTargetEntity.EntityExists)
 			{
             	target = GetTargetPosition();
 
-	            if (mElapsedTime >= LeashTime)
+	            if (mChargeTime >= LeashTime)
 	            {
 	                mHost.Entity.Script_ExecuteTask(TaskFactory.PatrolTask, new object[] { mHost.Entity, this });
 	            }
