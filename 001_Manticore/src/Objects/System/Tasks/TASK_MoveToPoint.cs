@@ -346,6 +346,7 @@ namespace Manticore.Objects.System.Tasks
 
             if (forceImmediate)
             {
+                mSpaceBetweenPoints = int.MaxValue;
                 // Forcing applies the change toward the new route's first point; ApplyRouteChange
                 // only switches if that point also appears in the queued route or a bridging path
                 // is generated.
@@ -377,9 +378,10 @@ namespace Manticore.Objects.System.Tasks
             {
                 if (!mTargetEntity.EntityExists)
                 {
-                    // StopTask is called but DoMove still runs this frame, and DoMove throws when
-                    // the target is gone.
+                    // StopTask is called and DoMove is skipped, since DoMove throws when the
+                    // target is gone.
                     this.StopTask();
+                    return;
                 }
 
                 DoMove(gameTime);
