@@ -142,13 +142,13 @@ namespace Manticore.Objects.System.Tasks
 
                 // Runs even when the entity lookup above failed, in which case entity is null
                 // here.
-                Boolean? currentStatus = PatrolShelf.Instance.GetReversedState(entity.Name);
+                Boolean? currentStatus = PatrolShelf.Instance.GetReversedState(entityName);
 
                 // Only a stored true reverses the route; a stored false or no entry keeps the
                 // default order.
-                if (currentStatus.HasValue && PatrolShelf.Instance.GetReversedState(entity.Name).Value != false)
+                if (currentStatus.HasValue && PatrolShelf.Instance.GetReversedState(entityName).Value != false)
                 {
-                    mRouteReversed = PatrolShelf.Instance.GetReversedState(entity.Name).Value;
+                    mRouteReversed = PatrolShelf.Instance.GetReversedState(entityName).Value;
                     if (RouteReversed)
                     {
                         ReverseRoute();
