@@ -219,6 +219,11 @@ namespace Manticore.Physics
             // test is skipped.
             if (mCollisionBox != null && mCollisionBox.BoundingBoxAsRect.Width != 0 && mCollisionBox.BoundingBoxAsRect.Height != 0) // Only check collision if the boxes are initialized
             {
+                    if (checkOtherBoxes)
+                    {
+                        otherObject.UpdateCollisionDataWithParity();
+                    }
+
                     // Relative velocity: the test runs as if the other object stood still.
                     Vector2 thePushVelocity = HostVelocity - otherObject.HostVelocity;
 
@@ -314,17 +319,19 @@ namespace Manticore.Physics
                                 physRecord.OffsetToMove.X = LatestCollisionResult.PushApartVector.X;
                                 physRecord.OffsetToMove.Y = LatestCollisionResult.PushApartVector.Y;
 
+                                float theShare = (Pushable && inMapObject.Collision.Pushable) ? 0.5f : 1.0f;
+
                                 if (Pushable)
                                 {
                                     // Each pushable side moves half the pair's correction in
                                     // opposite directions: this host by the push vector, the other
                                     // by its negation.
-                                    mHost.Movement.PushAsMove(physRecord.OffsetToMove.X, physRecord.OffsetToMove.Y);
+                                    mHost.Movement.PushAsMove(physRecord.OffsetToMove.X * theShare, physRecord.OffsetToMove.Y * theShare);
                                 }
 
                                 if (inMapObject.Collision.Pushable)
                                 {
-                                    inMapObject.Movement.PushAsMove(-physRecord.OffsetToMove.X, -physRecord.OffsetToMove.Y);
+                                    inMapObject.Movement.PushAsMove(-physRecord.OffsetToMove.X * theShare, -physRecord.OffsetToMove.Y * theShare);
                                 }
 
                                 ApplyRotationalDecay();
