@@ -446,7 +446,7 @@ namespace Manticore.Physics
                     ClampVelocity(ref this.mCurrentVelocity, mMaxMoveVelocity);
 
                     // Only set this to false if it can be clamped.
-                    if (mIsBeingPushed)
+                    if (mIsBeingPushed && mNextFreeForce == Vector2.Zero)
                         mIsBeingPushed = false;
                 }
 
