@@ -138,7 +138,7 @@ namespace Manticore.Physics
             // A zero vector makes Normalize produce NaN.
             v1.Normalize();
             v2.Normalize();
-            return MathHelper.ToDegrees((float)Math.Acos(Vector2.Dot(v1, v2)));
+            return MathHelper.ToDegrees((float)Math.Acos(MathHelper.Clamp(Vector2.Dot(v1, v2), -1f, 1f)));
         }
 
         /// <summary>
@@ -193,10 +193,14 @@ namespace Manticore.Physics
             // If between 45-0,315-360 right
             Vector2 up = new Vector2(1, 0);
             BaseEntity.Direction newFacing = BaseEntity.Direction.Right;
-            // FindAngleBetween never returns more than 180, so the 225 to 315 range never matches
-            // and Down is never chosen. Vectors below the X axis resolve by size alone, as Up,
-            // Right or Left.
+            // FindAngleBetween never returns more than 180, so for vectors pointing down the
+            // screen (Y grows downward) the angle is mirrored into 180 to 360, letting the 225 to
+            // 315 range choose Down.
             float angle = FindAngleBetween(up, vec);
+            if (vec.Y > 0)
+            {
+                angle = 360 - angle;
+            }
             if (angle > 45 && angle < 135)
             {
                 newFacing = BaseEntity.Direction.Up;
