@@ -125,8 +125,20 @@ namespace Ramen
         {
             if (mActivePlayers.ContainsKey(player))
             {
-                mActivePlayers[player].Dispose();
+                PlayerSession removed = mActivePlayers[player];
+                removed.Dispose();
                 mActivePlayers.Remove(player);
+
+                // Hand the primary role to a remaining session, if any.
+                if (mPrimarySession == removed)
+                {
+                    mPrimarySession = null;
+                    foreach (PlayerSession ps in mActivePlayers.Values)
+                    {
+                        mPrimarySession = ps;
+                        break;
+                    }
+                }
             }
         }
 
