@@ -116,6 +116,7 @@ namespace Ramen.Modes
 		{
 			Globals.CtrlMonitor.Update(gameTime);
 			GameSession.Instance().Update();
+			this.ProcessIsGameActive();
 
 			if (mExecutionMode == ExecutionMode.Normal)
 			{
