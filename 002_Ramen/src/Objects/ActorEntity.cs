@@ -446,7 +446,7 @@ namespace Ramen.Objects
         }
 
         /// <summary>
-        /// Without CAPTURESPIRIT the timer is never refilled, so later sightings do not restore it.
+        /// Without CAPTURESPIRIT the timer is refilled to its default of 2 seconds.
         /// </summary>
         private void ResetCaptureSpirit()
         {
@@ -454,6 +454,10 @@ namespace Ramen.Objects
             {
                 TableData data = mProperties[PN_CAPTURESPIRIT];
                 mCaptureSpirit = TimeSpan.FromSeconds(data.Number);
+            }
+            else
+            {
+                mCaptureSpirit = TimeSpan.FromSeconds(2);
             }
         }
 
