@@ -153,7 +153,10 @@ namespace Ramen.Objects
         {
             SetEmotion(type);
             // The timed overload sets the kill time even when the emotion is unchanged; the
-            // elapsed life is not reset here, so time already spent counts toward the new length.
+            // elapsed life is reset only when no timeout was running, so time already spent on a
+            // timed emote counts toward the new length.
+            if (mKillOffTime == TimeSpan.MaxValue)
+                mEmoticonLife = TimeSpan.Zero;
             mKillOffTime = emoteLength;
         }
 
