@@ -28,6 +28,12 @@ namespace Ramen.Objects.System.Commands
 
             // Find Player Id
             PlayerEntity player = ManticoreEngine.EntityManager[strPlayerId] as PlayerEntity;
+            if (player == null)
+            {
+                hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.Advance;
+                ManticoreEngine.Logger.LogScript(CommandName, "INCOMPLETE", "Could not find player: " + strPlayerId);
+                return ScriptCommandDispatcher.Result.Incomplete;
+            }
 
             // check for duplicate ramens already collected
             bool bAlreadyFound = false;
