@@ -159,11 +159,10 @@ namespace Ramen.Objects.System.Level
             // Handle stupid special case.
             if (parScore.mAlertEvents == 0)
             {
-                // With a par of zero alerts, any alert clears the whole score, noodle and time
-                // points included.
+                // With a par of zero alerts, any alert loses all of the alert points.
                 if (mPlayerScore.mAlertEvents == 0)
                     return (int)PerfectAlertValue + scoreVal;
-                return 0;
+                return scoreVal;
             }
             else
             {
