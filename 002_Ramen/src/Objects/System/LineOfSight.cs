@@ -90,6 +90,8 @@ namespace Ramen.Objects.System
             if (!mHost.EntityExists || !mTarget.EntityExists)
             {
                 mMissingEntity = true;
+                mHalfWallIsOnlyIntersectingSurface = false;
+                mIsTargetCrouching = false;
                 return;
             }
 
@@ -159,8 +161,8 @@ namespace Ramen.Objects.System
                     objects[i].Collision == null)
                     continue;
 
-                // Don't test the HOST as an obstruction.
-                if (objects[i].Handle.Entity == mHost.Entity)
+                // Don't test the HOST or the TARGET as an obstruction.
+                if (objects[i].Handle.Entity == mHost.Entity || objects[i].Handle.Entity == mTarget.Entity)
                     continue;
 
                 // Cheap rectangle test first; the exact line-against-attack-box test runs only
