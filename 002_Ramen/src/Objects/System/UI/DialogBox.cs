@@ -100,6 +100,10 @@ namespace Ramen.Objects.System.UI
                         // to Intro to fade the new text in.
                         mTextQueued = true;
                         mWinState = WindowState.Outro;
+                        Sprite.FadeOut(3.5f);
+                        break;
+                    case WindowState.Outro:
+                        mTextQueued = true;
                         break;
                     case WindowState.None:
                         mWinState = WindowState.Intro;
@@ -257,7 +261,11 @@ namespace Ramen.Objects.System.UI
                                 GameSession.Instance().GetPrimarySession().Player.EnableInput = true;
                             }
                             else
+                            {
+                                mTextQueued = false;
                                 mWinState = WindowState.Intro;
+                                Sprite.FadeIn(3.5f);
+                            }
                         }
                         break;
 
