@@ -86,6 +86,7 @@ namespace Ramen.Objects.System.UI
                     // own.
                     case WindowState.Displaying:
                         mWinState = WindowState.Outro;
+                        Sprite.FadeOut(3.5f);
                         break;
                     case WindowState.None:
                         mWinState = WindowState.Intro;
