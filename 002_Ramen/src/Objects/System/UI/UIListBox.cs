@@ -95,15 +95,15 @@ namespace Ramen.Objects.System.UI
             }
             else
             {
-                // Any first visible index below the item count is reset to 0, so every
-                // revalidation while items exist scrolls the view back to the top.
+                // A negative first visible index is reset to 0; any other index below the item
+                // count is kept, so revalidation leaves the scroll position in place.
                 if (mFirstVisibleItemIndex >= mItems.Count)
                 {
-                    // With fewer items than visible rows this goes negative, for example 3 items
-                    // and 4 rows gives -1.
-                    mFirstVisibleItemIndex = (mItems.Count - mVisibleItemsCount);
+                    // With fewer items than visible rows this is clamped to 0, for example 3 items
+                    // and 4 rows gives 0.
+                    mFirstVisibleItemIndex = Math.Max(0, mItems.Count - mVisibleItemsCount);
                 }
-                else
+                else if (mFirstVisibleItemIndex < 0)
                 {
                     mFirstVisibleItemIndex = 0;
                 }
@@ -247,6 +247,9 @@ namespace Ramen.Objects.System.UI
         
         public void SelectDown()
         {
+            if (mState != State.Normal)
+                return;
+
             int NextIndex = mSelectedIndex + 1;
             // An empty string works as a spacer row that the selection skips, but only one spacer
             // in a row is skipped.
@@ -470,6 +473,14 @@ namespace Ramen.Objects.System.UI
             set
             {
                 mEnableQuantity = value;
+                if (mEnableQuantity)
+                {
+                    foreach (string item in mItems)
+                    {
+                        if (!mItemQuantities.ContainsKey(item))
+                            mItemQuantities.Add(item, 1);
+                    }
+                }
             }
         }
         #endregion
