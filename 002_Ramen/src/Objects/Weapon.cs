@@ -215,6 +215,11 @@ namespace Ramen.Objects
                 }
             }
 
+            if (mProjectileStubCache == null)
+            {
+                return;
+            }
+
             float newX = X, newY = Y;
 
             if (mOwner.Sprite != null)
