@@ -61,6 +61,11 @@ namespace Ramen
 				if (isf.FileExists(mPlayerSaveFileName))
 				{
 					mPlayerSaveData = PlayerSaveData.LoadFromStorage<PlayerSaveData>(mPlayerSaveFileName, isf);
+					if (mPlayerSaveData == null)
+					{
+						mPlayerSaveData = new PlayerSaveData();
+						mPlayerSaveData.Initialize();
+					}
 				}
 				else
 				{
