@@ -75,6 +75,7 @@ namespace Ramen
 			mOriginMode = OriginMode.Left;
 			mOrigin = Vector2.Zero;
 			mKillOnFadeOut = false;
+			mTTL = NoTTLValue;
 			mRotation = 0.0f;
 
 			mAlpha = 1.0F;
@@ -151,10 +152,8 @@ namespace Ramen
 				case OriginMode.Right:
 					mOrigin = new Vector2(dims.X, 0);
 					break;
-				// Manual also sets Zero here, so a value written to Origin is overwritten on the
-				// next Draw.
+				// Manual keeps the value written to Origin.
 				default: //Case OriginMode.MANUAL
-					mOrigin = Vector2.Zero;
 					break;
 			}
 		}
