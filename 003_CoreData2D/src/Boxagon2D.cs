@@ -314,13 +314,13 @@ namespace CoreData2D
         public void InflateBoxagon(Boxagon2D otherBox, int inflateFactor)
         {
             CopyFrom(otherBox);
+            Vector2 center = this.Center;
 
             for (int i = 0; i < mVertices.Length; i++)
             {
                 Vector2 mVertex = mVertices[i];
-                // Center is read again on each pass, so it picks up the vertices already moved in
-                // earlier iterations.
-                Vector2 v = mVertex - this.Center;
+                // Center is read once before the loop, so moved vertices do not shift it.
+                Vector2 v = mVertex - center;
                 v.Normalize();
 
                 Vector2 r = new Vector2();
@@ -882,11 +882,11 @@ namespace CoreData2D
                 return mVertices;
             }
 
-            // The array is kept by reference. If it is longer than the current transformed array,
-            // RegenerateVertices goes out of range.
+            // The array is kept by reference. The transformed array is resized to match it.
             set
             {
                 mVertices = value;
+                if (value != null) { mTransformedVertices = new Vector2[value.Length]; }
                 RegenerateVertices();
             }
         }
