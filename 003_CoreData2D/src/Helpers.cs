@@ -15,7 +15,7 @@ namespace CoreData2D
 				v2.Normalize();
 
 			return MathHelper.ToDegrees(
-                (float)Math.Acos( Vector2.Dot( v1, v2 ) ) );
+                (float)Math.Acos( MathHelper.Clamp( Vector2.Dot( v1, v2 ), -1f, 1f ) ) );
 		}
 	}
 } // End of CoreData2D namespace
