@@ -47,12 +47,12 @@ namespace CoreData2D
 
 		/// <summary>
 		/// Shifts the box along X by the negative sum of its min-edge and max-edge distances from
-		/// xOrigin, relative to xOrigin. Example: min 2, max 6, origin 8 gives dx = 6 - 2 = 4.
+		/// xOrigin, relative to xOrigin. Example: min 2, max 6, origin 8 gives dx = 6 + 2 = 8.
 		/// </summary>
 		private void FakeFlipBoxagon( Boxagon2D box, float xOrigin )
 		{
 			float dxMin = box.BoundingBox.Min.X - xOrigin;
-			float dxMax = Math.Abs(box.BoundingBox.Max.X - xOrigin);
+			float dxMax = box.BoundingBox.Max.X - xOrigin;
 			float dx = -dxMin - dxMax;
 			Vector2 pos = new Vector2( dx, 0f );
 			box.OffsetVertices( pos );
@@ -115,7 +115,7 @@ namespace CoreData2D
 				Vector2 centerOffsetNormal = Vector2.Zero;
 				// Default flipped origin for a frame with no center: the rightmost pixel column,
 				// width - 1.
-				Vector2 centerOffsetFlipped = new Vector2( mCellBoxes[i].Width - 1, 0f );
+				Vector2 centerOffsetFlipped = new Vector2( -(mCellBoxes[i].Width - 1), 0f );
 				if( !mAnimationInfo.CenterPoints[i].IsStub )
 				{
 					Vector2 normalCenterPt = mAnimationInfo.CenterPoints[i].ConvertToVector2();
