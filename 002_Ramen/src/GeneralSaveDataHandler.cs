@@ -32,6 +32,11 @@ namespace Ramen
             if (file.FileExists(mGeneralSaveFileName))
             {
                 mSaveData = Ramen.SaveData.LoadFromStorage<GeneralSaveData>(mGeneralSaveFileName, file);
+                if (mSaveData == null)
+                {
+                    mSaveData = new GeneralSaveData();
+                    mSaveData.Initialize();
+                }
                 ManticoreEngine.Sound.FgSoundVolume = mSaveData.SoundEffectsVolume;
                 ManticoreEngine.Sound.BgMusicVolume = mSaveData.BgMusicVolume;
             }
