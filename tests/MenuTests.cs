@@ -108,6 +108,25 @@ namespace Ramen.Tests
         }
 
         [Fact]
+        public void LevelSelect_AnUnreadableSave_ShowsTheLevelsFromAFreshOne()
+        {
+            mGame.ToTitle();
+            mGame.Press(Buttons.Start);
+            using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication())
+            using (StreamWriter writer = new StreamWriter(store.OpenFile("Guest.sav", FileMode.Create)))
+                writer.Write("<PlayerSaveData><World");
+            try
+            {
+                mGame.OpenWorld(0);
+                Assert.False(LevelButtons()[0].LevelStats.LevelLocked);
+            }
+            finally
+            {
+                mGame.Do(() => GameSession.Instance().GetPrimarySession().SaveToDisk());
+            }
+        }
+
+        [Fact]
         public void LevelSelect_A_OnAnOpenLevel_StartsIt()
         {
             mGame.OpenWorld(1);
@@ -150,6 +169,14 @@ namespace Ramen.Tests
             mGame.Do(() => ManticoreEngine.Sound.FgSoundVolume = 1f);
             mGame.Do(() => GameSession.Instance().GeneralSaveDataHandler.LoadFromDisk());
             Assert.Equal(lowered, mGame.Get(() => ManticoreEngine.Sound.FgSoundVolume));
+
+            // An unreadable settings file leaves the volumes as they are.
+            using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication())
+            using (StreamWriter writer = new StreamWriter(store.OpenFile("General.sav", FileMode.Create)))
+                writer.Write("<GeneralSaveData>");
+            mGame.Do(() => GameSession.Instance().GeneralSaveDataHandler.LoadFromDisk());
+            Assert.Equal(lowered, mGame.Get(() => ManticoreEngine.Sound.FgSoundVolume));
+            mGame.Do(() => GameSession.Instance().GeneralSaveDataHandler.SaveToDisk());
         }
 
         [Fact]

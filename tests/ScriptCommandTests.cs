@@ -146,6 +146,15 @@ namespace Ramen.Tests
             mGame.Press(Buttons.B);
             Assert.True(mGame.WaitFor(() => !dialog.IsDialogActive, 120));
             Assert.True(Player.EnableInput);
+
+            // A dialog shown over one on screen fades the box out and back in with its text.
+            mGame.Do(() => ManticoreEngine.GlobalScriptProcessor.LoadScript("ShowDialog Sensei, \"One.\"", false, null, null));
+            Assert.True(mGame.WaitFor(() => dialog.IsDialogActive && dialog.IsPageFinished, 300));
+            mGame.Do(() => ManticoreEngine.GlobalScriptProcessor.LoadScript("ShowDialog Sensei, \"Two.\"", false, null, null));
+            Assert.True(mGame.WaitFor(() => GameFixture.Field<string>(dialog, "mTargetText") == "Two." && dialog.IsPageFinished, 300));
+            mGame.Press(Buttons.B);
+            Assert.True(mGame.WaitFor(() => !dialog.IsDialogActive, 120));
+            Assert.True(Player.EnableInput);
         }
 
         [Fact]

@@ -209,7 +209,7 @@ namespace Ramen.Tests
         [Fact]
         public void Wait_PausesTheScriptUntilItsTimeHasPassed()
         {
-            ScriptProcessor sp = Load(false, "Set $before, 1", "Wait 100", "Set $after, 1");
+            ScriptProcessor sp = Load(false, "Set $before, 1", "Wait 100", "Set $after, 1", "Wait 150", "Set $later, 1");
 
             sp.Update(Frame(50));   // runs up to the Wait
             Assert.True(Has(sp, "$before"));
@@ -220,7 +220,37 @@ namespace Ramen.Tests
 
             sp.Update(Frame(50));   // 100 ms waited
             Assert.True(Has(sp, "$after"));
+
+            // The next Wait counts its own time, not what is left of the one before.
+            sp.Update(Frame(100));
+            Assert.False(Has(sp, "$later"));
+            sp.Update(Frame(50));
+            Assert.True(Has(sp, "$later"));
             Assert.False(sp.ScriptRunning);
+        }
+
+        [Fact]
+        public void GlobalScript_LoadedWhileEveryProcessorIsBusy_IsQueuedAndRunsOnceOneIsFree()
+        {
+            MultiScriptProcessor pool = ManticoreEngine.GlobalScriptProcessor;
+            pool.FlushProcessors();
+            try
+            {
+                // The pool has eight processors.
+                for (int i = 0; i < 8; i++)
+                    pool.LoadScript("Wait 100", false, null, null);
+                pool.LoadScript("SetGlobal g_queued, 1", false, null, null);
+
+                pool.Update(Frame(16));
+                Assert.False(ManticoreEngine.GlobalRunSpace.VariableExists("g_queued"));
+                pool.Update(Frame(100));    // the waits end and the queued script takes a processor
+                pool.Update(Frame(16));
+                Assert.True(ManticoreEngine.GlobalRunSpace.VariableExists("g_queued"));
+            }
+            finally
+            {
+                pool.FlushProcessors();
+            }
         }
 
         [Fact]
@@ -268,6 +298,7 @@ namespace Ramen.Tests
         [Theory]
         [InlineData("ENDIF")]           // closes a block that was never opened
         [InlineData("Set $b, 12abc")]   // a number that does not parse
+        [InlineData("IF $a, ==, 2")]    // an IF that is never closed
         public void MalformedScript_IsRejectedBeforeAnyLineRuns(string badLine)
         {
             ScriptProcessor sp = RunOneFrame("Set $a, 1", badLine, "Set $c, 1");
