@@ -1,6 +1,6 @@
 using Manticore;
 using Microsoft.Xna.Framework;
-using IsoHost = System.IO.IsolatedStorage.IsolatedStorageFile;
+using System.IO.IsolatedStorage;
 using Ramen.Objects;
 
 namespace Ramen
@@ -56,7 +56,7 @@ namespace Ramen
 		{
 			// Each load opens and disposes its own user store, so no store handle outlives the
 			// call.
-			using (IsoHost isf = IsoHost.GetUserStoreForApplication())
+			using (IsolatedStorageFile isf = IsolatedStorageFile.GetUserStoreForApplication())
 			{
 				if (isf.FileExists(mPlayerSaveFileName))
 				{
@@ -78,7 +78,7 @@ namespace Ramen
 
 		private void SaveDataHandler()
 		{
-			using (IsoHost isf = IsoHost.GetUserStoreForApplication())
+			using (IsolatedStorageFile isf = IsolatedStorageFile.GetUserStoreForApplication())
 			{
 				mPlayerSaveData.SaveToStorage<PlayerSaveData>(mPlayerSaveFileName, isf);
 			}
