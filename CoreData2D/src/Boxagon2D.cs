@@ -318,9 +318,9 @@ namespace CoreData2D
 
             for (int i = 0; i < mVertices.Length; i++)
             {
-                Vector2 mVertex = mVertices[i];
+                Vector2 vertex = mVertices[i];
                 // Center is read once before the loop, so moved vertices do not shift it.
-                Vector2 v = mVertex - center;
+                Vector2 v = vertex - center;
                 v.Normalize();
 
                 Vector2 r = new Vector2();
@@ -331,7 +331,7 @@ namespace CoreData2D
                 if (v.Y < 0) { r.Y = -inflateFactor; }
                 else { r.Y = inflateFactor; }
                 
-                mVertices[i] = Vector2.Add(mVertex, r);
+                mVertices[i] = Vector2.Add(vertex, r);
             }
         }
 

@@ -82,8 +82,8 @@ namespace CoreData2D
 				if( list.Count < mFrames )
 				{
 					// Pads with stubs, so a frame without data still has an entry at its index.
-					int mult = mFrames - list.Count;
-					for( int i = 0; i < mult; i++ )
+					int missing = mFrames - list.Count;
+					for( int i = 0; i < missing; i++ )
 					{
 						list.Add( new Line() );
 					}
@@ -105,8 +105,8 @@ namespace CoreData2D
 			{ // Add vector stubs to make it all even
 				if( list.Count < mFrames )
 				{
-					int mult = mFrames - list.Count;
-					for( int i = 0; i < mult; i++ )
+					int missing = mFrames - list.Count;
+					for( int i = 0; i < missing; i++ )
 					{
 						list.Add( new Boxagon2DXMLWrapper() );
 					}
@@ -128,8 +128,8 @@ namespace CoreData2D
 			{ // Add vector stubs to make it all even
 				if( list.Count < mFrames )
 				{
-					int mult = mFrames - list.Count;
-					for( int i = 0; i < mult; i++ )
+					int missing = mFrames - list.Count;
+					for( int i = 0; i < missing; i++ )
 					{
 						list.Add( new XmlVector2() );
 					}

@@ -173,11 +173,11 @@ namespace CoreData2D
                 {
                     // The sheet's own instance is stored here, so sprites built from the same
                     // sheet share one NPAnimation object.
-                    NPAnimation clonedAnim = spriteSheetCache[currAnim.SpriteSheetName][currAnim.ReferenceName];
-                    if (clonedAnim != null)
+                    NPAnimation sheetAnimation = spriteSheetCache[currAnim.SpriteSheetName][currAnim.ReferenceName];
+                    if (sheetAnimation != null)
                     {
                         // A duplicate AnimationName throws ArgumentException from Dictionary.Add.
-                        mAnimation.Add(currAnim.AnimationName, clonedAnim);
+                        mAnimation.Add(currAnim.AnimationName, sheetAnimation);
 
                         // if we dont have a default animation, use the first as default
                         if (mDefaultAnimation == null)
@@ -278,7 +278,7 @@ namespace CoreData2D
             {
                 // Uses Milliseconds, the 0–999 component of the elapsed time, so a frame step of a
                 // full second or more loses its whole seconds.
-                if (mAlpha > mMinAlpha) { Alpha -= mAlphaRampSpeed * (float)gameTime.ElapsedGameTime.Milliseconds / (float)1000; }
+                if (mAlpha > mMinAlpha) { Alpha -= mAlphaRampSpeed * gameTime.ElapsedGameTime.Milliseconds / 1000f; }
 
                 // Clamps to the minimum once it is reached or passed, so overshoot never leaves
                 // alpha below mMinAlpha, and then stops fading.
@@ -291,7 +291,7 @@ namespace CoreData2D
             // make the sprite fade in
             else if (mRenderState == RenderState.FadingIn)
             {
-                if (mAlpha < mMaxAlpha) { Alpha += mAlphaRampSpeed * (float)gameTime.ElapsedGameTime.Milliseconds / (float)1000; }
+                if (mAlpha < mMaxAlpha) { Alpha += mAlphaRampSpeed * gameTime.ElapsedGameTime.Milliseconds / 1000f; }
 
                 if (mAlpha >= mMaxAlpha)
                 {
