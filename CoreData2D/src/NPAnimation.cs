@@ -164,7 +164,7 @@ namespace CoreData2D
 					Boxagon2D flippedBoxagon =
 						new Boxagon2D( normalBoxagon );
 					// Mirrors the box in terms of pixel-based width
-					FakeFlipBoxagon( flippedBoxagon, (float)mCellBoxes[i].Width / 2f );
+					FakeFlipBoxagon( flippedBoxagon, mCellBoxes[i].Width / 2f );
 					// Align the boxes with the center point
 					normalBoxagon.OffsetVertices( centerOffsetNormal );
 					flippedBoxagon.OffsetVertices( centerOffsetFlipped );
@@ -194,7 +194,7 @@ namespace CoreData2D
 				{
 					Boxagon2D normalBox = mAnimationInfo.HitBoxes[i].ConvertToBoxagon();
 					Boxagon2D flippedBox = new Boxagon2D( normalBox );
-					FakeFlipBoxagon( flippedBox, (float)mCellBoxes[i].Width / 2f );
+					FakeFlipBoxagon( flippedBox, mCellBoxes[i].Width / 2f );
 		
 					normalBox.OffsetVertices( centerOffsetNormal );
 					flippedBox.OffsetVertices( centerOffsetFlipped );
@@ -216,7 +216,7 @@ namespace CoreData2D
 				{
 					Boxagon2D normalBox = mAnimationInfo.AttackBoxes[i].ConvertToBoxagon();
 					Boxagon2D flippedBox = new Boxagon2D( normalBox );
-					FakeFlipBoxagon( flippedBox, (float)mCellBoxes[i].Width / 2f );
+					FakeFlipBoxagon( flippedBox, mCellBoxes[i].Width / 2f );
 
 					normalBox.OffsetVertices( centerOffsetNormal );
 					flippedBox.OffsetVertices( centerOffsetFlipped );
@@ -271,7 +271,7 @@ namespace CoreData2D
 			else
 			{
 				throw new NPException(
-					"Animation not found: " + mAnimationName );
+					Errors.AnimationNotFound + mAnimationName );
 			}
 		}
 		#region Properties

@@ -122,7 +122,7 @@ namespace CoreData2D
 				break;
 			default:
 				// Any mode other than Forward, Reverse or Pause throws, including NullMode.
-				throw new NPException("Animation Controller cannot play in Null Mode");
+				throw new NPException(Errors.AnimationControllerNullMode);
 			case PlayMode.Pause:
 				break;
 			}

@@ -121,13 +121,12 @@ namespace CoreData2D
         /// <returns></returns>
         private Vector2 FindNormal()
         {   
-            // The names are swapped: dy holds the x difference and dx the y difference. The result
-            // is (end.Y - start.Y, start.X - end.X), the direction rotated a quarter turn. For
-            // (0,0) to (10,0) it gives (0,-10), which points up on screen.
-            float dy = mStartPt.X - mEndPt.X;
-            float dx = mStartPt.Y - mEndPt.Y;
+            // The result is (end.Y - start.Y, start.X - end.X), the direction rotated a quarter
+            // turn. For (0,0) to (10,0) it gives (0,-10), which points up on screen.
+            float dx = mStartPt.X - mEndPt.X;
+            float dy = mStartPt.Y - mEndPt.Y;
 
-            return new Vector2(-dx, dy);
+            return new Vector2(-dy, dx);
         }
 
         [XmlIgnore()]
@@ -321,9 +320,6 @@ namespace CoreData2D
             result.Intersecting = false;
             result.WillCollide = false;
             result.PushApartVector = Vector2.Zero;
-
-            // predictedPos is not used. The prediction is made by moving a copy of the box.
-            Vector2 predictedPos = box.Position + relativeVelocity;
 
             Boxagon2D predictedBox = new Boxagon2D(box);
             predictedBox.OffsetVertices(relativeVelocity);
@@ -539,9 +535,7 @@ namespace CoreData2D
             Vector2 topRight = new Vector2(bottomRight.X, topLeft.Y);
             Vector2 bottomLeft = new Vector2(topLeft.X, bottomRight.Y);
 
-            Boxagon2D returnVal = new Boxagon2D(new Vector2[]{ topLeft, topRight, bottomRight, bottomLeft });
-
-            return returnVal;
+            return new Boxagon2D(new Vector2[]{ topLeft, topRight, bottomRight, bottomLeft });
 
         }
 

@@ -61,9 +61,7 @@ namespace CoreData2D
 				settings.XmlResolver = null;
 				using( XmlReader xmlReader = XmlReader.Create( reader, settings ) )
 				{
-					NPSpriteSheetXML returnVal = (NPSpriteSheetXML)serializer.Deserialize( xmlReader );
-
-					return returnVal;
+					return (NPSpriteSheetXML)serializer.Deserialize( xmlReader );
 				}
 			}
 			catch( Exception )

@@ -64,10 +64,9 @@ namespace CoreData2D {
 		
 		public static void ProfileFunc(Object state)
 		{
-			Thread CurrentThread = Thread.CurrentThread;
 			// SetProcessorAffinity is an XNA extension on Xbox 360 that pins this worker to
 			// hardware thread 4.
-			CurrentThread.SetProcessorAffinity(new[] {4});
+			Thread.CurrentThread.SetProcessorAffinity(new[] {4});
 			bool bRun = true;
 			while(bRun)
 			{
@@ -167,7 +166,7 @@ namespace CoreData2D {
             }
         }
 
-        internal static void ReportElapsedTime(string mFuncName, long p)
+        internal static void ReportElapsedTime(string funcName, long elapsedTicks)
         {
           // Timings are dropped, not queued, while the lock is held elsewhere.
           if (!Monitor.TryEnter(StatisticalProfiler.mSyncObj))
@@ -179,15 +178,15 @@ namespace CoreData2D {
             // New entries are added only when neither dictionary has the name. A name already in
             // mFuncHits from sampling but missing from mFuncTimes falls through to the else branch
             // and throws KeyNotFoundException.
-            if (!mFuncTimes.ContainsKey(mFuncName) && !StatisticalProfiler.mFuncHits.ContainsKey(mFuncName))
+            if (!mFuncTimes.ContainsKey(funcName) && !StatisticalProfiler.mFuncHits.ContainsKey(funcName))
             {
-              mFuncTimes.Add(mFuncName, p);
-              StatisticalProfiler.mFuncHits.Add(mFuncName, 1);
+              mFuncTimes.Add(funcName, elapsedTicks);
+              StatisticalProfiler.mFuncHits.Add(funcName, 1);
             }
             else
             {
-              mFuncTimes[mFuncName] = mFuncTimes[mFuncName] + p;
-              StatisticalProfiler.mFuncHits[mFuncName] = StatisticalProfiler.mFuncHits[mFuncName] + 1;
+              mFuncTimes[funcName] = mFuncTimes[funcName] + elapsedTicks;
+              StatisticalProfiler.mFuncHits[funcName] = StatisticalProfiler.mFuncHits[funcName] + 1;
             }
           }
           finally
