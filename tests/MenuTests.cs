@@ -19,7 +19,6 @@ namespace Ramen.Tests
     [Collection("Game")]
     public class MenuTests
     {
-        private static readonly string[] MenuItems = { "PlayGame", "Tutorial", "Options", "Credits", "Exit" };
         private readonly GameFixture mGame;
 
         public MenuTests(GameFixture game)

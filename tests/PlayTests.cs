@@ -20,7 +20,7 @@ namespace Ramen.Tests
     [Collection("Game")]
     public class PlayTests
     {
-        private static readonly Vector2 Up = new Vector2(0, 1), Down = new Vector2(0, -1), Right = new Vector2(1, 0);
+        private static readonly Vector2 Down = new Vector2(0, -1), Right = new Vector2(1, 0);
         private readonly GameFixture mGame;
 
         public PlayTests(GameFixture game)

@@ -86,10 +86,10 @@ namespace Ramen.Tests
             mGame.HoldLeftStick(new Microsoft.Xna.Framework.Vector2(1, 0), 4);
             mGame.Frames(12);
             string[] items = { "PlayGame", "Tutorial", "Options", "Credits", "Exit" };
-            Assert.Equal(items[(Array.IndexOf(items, first) + 2) % 5], SelectedMenuItem());
+            Assert.Equal(items[(Array.IndexOf(items, first) + 2) % items.Length], SelectedMenuItem());
             mGame.Press(Buttons.DPadLeft);
             mGame.Frames(12);
-            Assert.Equal(items[(Array.IndexOf(items, first) + 1) % 5], SelectedMenuItem());
+            Assert.Equal(items[(Array.IndexOf(items, first) + 1) % items.Length], SelectedMenuItem());
         }
 
         [Fact]
