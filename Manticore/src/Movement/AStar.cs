@@ -80,7 +80,7 @@ namespace Manticore.Movement
 			// entry is never followed from the start.
 			mAllNodes[startNodeId].Parent = 0;
 
-			int mCurrentNodeId = startNodeId;
+			int currentNodeId = startNodeId;
 			bool foundDestination = false;
 
 
@@ -88,18 +88,18 @@ namespace Manticore.Movement
 
 			while(mOpenList.Count > 0)
 			{
-				mCurrentNodeId = SelectNodeFromOpen();
-				if(mCurrentNodeId != -1)
+				currentNodeId = SelectNodeFromOpen();
+				if(currentNodeId != -1)
 				{
-					CalculateNeighborScores(mCurrentNodeId, endNodeId);
+					CalculateNeighborScores(currentNodeId, endNodeId);
 
 					//calculate all the scores for the neighbors of starting now that s is added... but really, we'll do this in another function to keep this clean
 
-					mOpenList.Remove(mCurrentNodeId);
-					mClosedList[mCurrentNodeId] = true;
-					mOnOpenList[mCurrentNodeId] = false;
+					mOpenList.Remove(currentNodeId);
+					mClosedList[currentNodeId] = true;
+					mOnOpenList[currentNodeId] = false;
 
-					if(mCurrentNodeId != endNodeId)
+					if(currentNodeId != endNodeId)
 						continue;
 
 					foundDestination = true;
@@ -244,9 +244,9 @@ namespace Manticore.Movement
 			}
 		}//CalculateNeighborScores
 
-		public int[] TraceOutTheShortestPath(int startNodeId, int mCurrentNodeId, bool includeStart)
+		public int[] TraceOutTheShortestPath(int startNodeId, int endNodeId, bool includeStart)
 		{
-			AStarMovementNode last = mAllNodes[mCurrentNodeId];
+			AStarMovementNode last = mAllNodes[endNodeId];
 			//we have to go backwards to do this, but that's okay, we know who all are parents and will traceoutathe path
 			List<int> shortestPath = new List<int>();
 

@@ -53,7 +53,7 @@ namespace Manticore.Movement
 
         public void CreateGraph()
         {
-            int dict = 0;
+            int nodeId = 0;
             for (int i = 0; i < NumNodesVertically; i++)
             {
                 for (int j = 0; j < NumNodesHorizontally; j++)
@@ -61,9 +61,9 @@ namespace Manticore.Movement
                     var region = new MetadataRegion();
                     // Node point is the cell centre, e.g. column 2, row 1 gives (80, 48).
                     region.NodePoint = new Vector2(j * 32 + 16, i * 32 + 16);
-                    AStarMovementNode aStarNode = new AStarMovementNode(region, null, dict);
-                    mNodes.Add(dict, aStarNode);
-                    ++dict;
+                    AStarMovementNode aStarNode = new AStarMovementNode(region, null, nodeId);
+                    mNodes.Add(nodeId, aStarNode);
+                    ++nodeId;
                 }
             }
         }
@@ -291,25 +291,25 @@ namespace Manticore.Movement
 				return new Vector2[]{ end };
             }
 
-            var query = aStarAlgo.GenerateRoute(startNode.NodeId, endNode.NodeId);
+            var route = aStarAlgo.GenerateRoute(startNode.NodeId, endNode.NodeId);
 			
             // A single -1 from the route generator signals no route.
-            if (query.Length == 1 && query[0] == -1)
+            if (route.Length == 1 && route[0] == -1)
             {
 				nodeIds = new List<int>();
 				return null;
             }
 
             var vecPath = new List<Vector2>();
-            for (int i = 0; i < query.Length; ++i)
+            for (int i = 0; i < route.Length; ++i)
             {
-                var pointInWorldSpace = mNodes[query[i]].MetadataRegion.NodePoint;
+                var pointInWorldSpace = mNodes[route[i]].MetadataRegion.NodePoint;
                 vecPath.Add(pointInWorldSpace);       
             }
             // The generator returns the route end-first, so both lists are reversed to run start
             // to end.
             vecPath.Reverse();
-			nodeIds = new List<int>(query);
+			nodeIds = new List<int>(route);
 			nodeIds.Reverse();
             return vecPath.ToArray();
         }
@@ -343,7 +343,7 @@ namespace Manticore.Movement
 				
 				var residing = mNodes[nodeId];
 
-				float positiveX = Vector2.Distance (residing.MetadataRegion.NodePoint, end);
+				float bestDistance = Vector2.Distance (residing.MetadataRegion.NodePoint, end);
 				
 				// Index 4 requires a fifth entry, which NeighborIds never has with four edge
 				// directions.
@@ -355,11 +355,11 @@ namespace Manticore.Movement
 					var node = mNodes[id];
 					if (node.Passable)
 					{
-						var nodePredictive = Vector2.Distance(node.MetadataRegion.NodePoint, end);
+						var distance = Vector2.Distance(node.MetadataRegion.NodePoint, end);
 
-						if (nodePredictive < positiveX)
+						if (distance < bestDistance)
 						{
-							positiveX = nodePredictive;
+							bestDistance = distance;
 							residing = node;
 						}
 					}

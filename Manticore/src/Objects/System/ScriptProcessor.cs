@@ -209,7 +209,7 @@ namespace Manticore.Objects.System
 		{
 			try
 			{
-				bool errorFlag = true;
+				bool isValid = true;
 
 				//start by breaking it into lines
 				string[] lines = rawScript.Split('\n');
@@ -259,7 +259,7 @@ namespace Manticore.Objects.System
 
 						ProcessedLine pl = peekedLine;
 						Manticore.ManticoreEngine.Logger.LogError(String.Format("Script Error: ELSE without IF on line: {0} - {1}", pl.LineNumber, pl.OriginalLine));
-						errorFlag = false;
+						isValid = false;
 						break;
 					}
 					else if(String.Equals(command, "ENDIF", StringComparison.CurrentCultureIgnoreCase))
@@ -278,7 +278,7 @@ namespace Manticore.Objects.System
 
 						ProcessedLine pl = peekedLine;
 						Manticore.ManticoreEngine.Logger.LogError(String.Format("Script Error: ENDIF without IF on line: {0} - {1}", pl.LineNumber, pl.OriginalLine));
-						errorFlag = false;
+						isValid = false;
 						break;
 					}
 					else if(String.Equals(command, "RUNONCE", StringComparison.CurrentCultureIgnoreCase))
@@ -373,7 +373,7 @@ namespace Manticore.Objects.System
 				{
 					// Mismatch errors with the stack empty are handled here; with blocks still
 					// open the branch above returns null.
-					if(!errorFlag)
+					if(!isValid)
 					{
 						Manticore.ManticoreEngine.Logger.LogError(String.Format("There were errors in the script"));
 						return null;

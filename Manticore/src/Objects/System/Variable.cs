@@ -122,16 +122,16 @@ namespace Manticore.Objects.System
 			set
 			{
 				int val = 0;
-				bool whore = false;
+				bool isNumber = false;
 				if(XBoxSimpleTypeHelpers.Int32.TryParse(value, out val))
-					whore = true;
+					isNumber = true;
 
 				BaseEntity ent = Manticore.ManticoreEngine.EntityManager[mTargetHost];
 				if(ent != null)
 				{
 					if(ent.Properties.ContainsProperty(mTargetProperty))
 					{
-						if(whore)
+						if(isNumber)
 						{
 							ent.Properties[mTargetProperty].Number = val;
 						}

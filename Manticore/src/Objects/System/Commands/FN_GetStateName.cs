@@ -14,33 +14,33 @@ namespace Manticore.Objects.System.Commands
 			// script.
 			hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.Advance;
 
-			string playerName	= args[0].StringOrPropertyValue;
+			string entityName	= args[0].StringOrPropertyValue;
 			// The raw string is used so the variable name itself is written to, not its value.
 			string outVar		= args[1].RawStringValue;
 
 			// Default the output variable
 			hostProcessor.Runspace.SetVariable( outVar, "null" );
-			if ( ManticoreEngine.EntityManager[playerName] != null )
+			if ( ManticoreEngine.EntityManager[entityName] != null )
 			{
-				BaseEntity p = ManticoreEngine.EntityManager[playerName];
-				if ( p.DSM != null )
+				BaseEntity entity = ManticoreEngine.EntityManager[entityName];
+				if ( entity.DSM != null )
 				{
-					string sName = p.DSM.CurrentState;
+					string stateName = entity.DSM.CurrentState;
 					// An empty or null state name leaves "null" in the output and still succeeds.
-					if ( string.IsNullOrEmpty( sName ) )
+					if ( string.IsNullOrEmpty( stateName ) )
 						return ScriptCommandDispatcher.Result.Success;
 
 					// Write it out the the variable name
-					hostProcessor.Runspace.SetVariable( outVar, sName );
+					hostProcessor.Runspace.SetVariable( outVar, stateName );
 					return ScriptCommandDispatcher.Result.Success;
 				}
-				ManticoreEngine.Logger.LogScript( CommandName, ScriptCommandDispatcher.Result.Incomplete.ToString(), "Cannot find DSM in entity: " + playerName );
+				ManticoreEngine.Logger.LogScript( CommandName, ScriptCommandDispatcher.Result.Incomplete.ToString(), "Cannot find DSM in entity: " + entityName );
 				// An entity without a DSM returns Incomplete, but a missing entity only logs and
 				// falls through to Success.
 				return ScriptCommandDispatcher.Result.Incomplete;
 			}
 			else
-				ManticoreEngine.Logger.LogScript( CommandName, ScriptCommandDispatcher.Result.Incomplete.ToString(), "Cannot find entity: " + playerName );
+				ManticoreEngine.Logger.LogScript( CommandName, ScriptCommandDispatcher.Result.Incomplete.ToString(), "Cannot find entity: " + entityName );
 
 			return ScriptCommandDispatcher.Result.Success;
 		}

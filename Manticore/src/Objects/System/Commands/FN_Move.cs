@@ -19,21 +19,21 @@ namespace Manticore.Objects.System.Commands
 		public ScriptCommandDispatcher.Result Execute( ScriptProcessor hostProcessor, Variable[] args )
 		{
 			hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.Advance;
-			string entity			= args[0].StringOrPropertyValue;
+			string entityName		= args[0].StringOrPropertyValue;
 			// The values are integers, so fractional accelerations cannot be expressed.
 			int    xAcceleration	= args[1].IntegerOrPropertyValue;
 			int    yAcceleration	= args[2].IntegerOrPropertyValue;
 
-			BaseEntity ent = ManticoreEngine.EntityManager[entity];
-			if ( ent != null )
+			BaseEntity entity = ManticoreEngine.EntityManager[entityName];
+			if ( entity != null )
 			{
 				// The vector is passed on as an acceleration, according to the descriptions; how
 				// it is applied is up to the entity.
-				ent.Script_Move( new Vector2( xAcceleration, yAcceleration ) );
+				entity.Script_Move( new Vector2( xAcceleration, yAcceleration ) );
 				return ScriptCommandDispatcher.Result.Success;
 			}
 
-			ManticoreEngine.Logger.LogScript( CommandName, "INCOMPLETE", string.Format( "{0} was not found in the level", entity ) );
+			ManticoreEngine.Logger.LogScript( CommandName, "INCOMPLETE", string.Format( "{0} was not found in the level", entityName ) );
 			// A missing entity is logged and reported as Incomplete rather than as a syntax
 			// failure.
 			return ScriptCommandDispatcher.Result.Incomplete;

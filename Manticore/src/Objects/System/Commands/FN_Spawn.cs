@@ -62,7 +62,7 @@ namespace Manticore.Objects.System.Commands
             toSpawn.Name = "Spawn!" + SpawnNameRunningID++;
 
             //Spawn it
-            BaseEntity shotEntity = ManticoreEngine.GOM.AddEntity(toSpawn);
+            BaseEntity spawnedEntity = ManticoreEngine.GOM.AddEntity(toSpawn);
 
             //If we have the other args, set those too
             if ( args.Length == 6 )
@@ -76,8 +76,8 @@ namespace Manticore.Objects.System.Commands
 
                 // The velocity is set after AddEntity, so it acts on the live entity and not on
                 // the stub.
-                shotEntity.Movement.Velocity = new Vector2(velx, vely);
-                shotEntity.RotationSpeed = rot;
+                spawnedEntity.Movement.Velocity = new Vector2(velx, vely);
+                spawnedEntity.RotationSpeed = rot;
             }
 
             return ScriptCommandDispatcher.Result.Success;

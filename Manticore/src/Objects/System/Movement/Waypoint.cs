@@ -39,13 +39,13 @@ namespace Manticore.Objects.System.Movement
         private int[] GetNeighborWaypointIds(WaypointGraph graphMan)
         {
             List<int> neighbors = new List<int>();
-            int surfaceId;
+            int waypointId;
             // Each neighbor key of the precomputed paths is mapped through the graph to a waypoint
             // id, in dictionary key order.
             foreach (int id in MetadataRegion.PreComputedPathToNeighbors.Keys)
             {
-                surfaceId = graphMan.GetWaypointId(id);
-                neighbors.Add(surfaceId);
+                waypointId = graphMan.GetWaypointId(id);
+                neighbors.Add(waypointId);
             }
 
             return neighbors.ToArray();

@@ -200,17 +200,17 @@ namespace Manticore.Objects.System.Tasks
         /// Removes one adjacent duplicate per pass and rescans until none remain, e.g. [A,B,B,C,C]
         /// becomes [A,B,C] after two passes.
         /// </summary>
-        private void RemoveBack2BackDups(List<Vector2> mWalkPath)
+        private void RemoveBack2BackDups(List<Vector2> walkPath)
         {
             List<int> dupLocs = new List<int>();
             do
             {
                 dupLocs.Clear();
-                for (int i = 0; i < mWalkPath.Count; i++)
+                for (int i = 0; i < walkPath.Count; i++)
                 {
-                    if (i < mWalkPath.Count && (i + 1) < mWalkPath.Count)
+                    if (i < walkPath.Count && (i + 1) < walkPath.Count)
                     {
-                        if (Object.Equals(mWalkPath[i], mWalkPath[i + 1]))
+                        if (Object.Equals(walkPath[i], walkPath[i + 1]))
                         {
                             dupLocs.Add(i);
                             break;
@@ -219,7 +219,7 @@ namespace Manticore.Objects.System.Tasks
                 }
                 for (int i = 0; i < dupLocs.Count; i++)
                 {
-                    mWalkPath.RemoveAt(dupLocs[i]);
+                    walkPath.RemoveAt(dupLocs[i]);
                 }
 
             } while (dupLocs.Count > 0);
@@ -232,14 +232,14 @@ namespace Manticore.Objects.System.Tasks
         /// </summary>
         private void CalculateNextTarget(Vector2 patrolPoint)
         {
-            float distributor = float.MaxValue;
+            float closestDistance = float.MaxValue;
             int currentClosest = 0;
             for (int k = 0; k < mWalkPath.Count; k++)
             {
                 float dist = Vector2.Distance(mWalkPath[k], patrolPoint);
-                if (dist < distributor)
+                if (dist < closestDistance)
                 {
-                    distributor = dist;
+                    closestDistance = dist;
                     currentClosest = k;
                 }
             }
