@@ -57,13 +57,13 @@ namespace Manticore.Graphics
         {
             // Each list starts with room for 1024 objects so a typical frame's adds do not force
             // the list to regrow.
-            mBG0 = new List<CoreObject>(1024);
-            mBG1 = new List<CoreObject>(1024);
-            mS0 = new List<CoreObject>(1024);
-            mM0 = new List<CoreObject>(1024);
-            mM1 = new List<CoreObject>(1024);                
-            mFG0 = new List<CoreObject>(1024);
-            mHUD = new List<CoreObject>(1024);
+            mBG0 = new List<CoreObject>(Globals.DisplayListSize);
+            mBG1 = new List<CoreObject>(Globals.DisplayListSize);
+            mS0 = new List<CoreObject>(Globals.DisplayListSize);
+            mM0 = new List<CoreObject>(Globals.DisplayListSize);
+            mM1 = new List<CoreObject>(Globals.DisplayListSize);                
+            mFG0 = new List<CoreObject>(Globals.DisplayListSize);
+            mHUD = new List<CoreObject>(Globals.DisplayListSize);
 
             //Create ganular locks
             mLayerLocks = new object[7];

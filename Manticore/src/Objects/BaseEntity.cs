@@ -84,7 +84,7 @@ namespace Manticore.Objects
             mStateMachine = null;
             // Starts at short.MinValue so the first parity value handed out by the update loop
             // cannot match a new entity.
-            mUpdateParity = -32768;
+            mUpdateParity = short.MinValue;
             mFrameDelayHack = 0;
 
             // Capacity matches the cap enforced in AddParentPartition, so the list never grows

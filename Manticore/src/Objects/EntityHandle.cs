@@ -75,7 +75,7 @@ namespace Manticore.Objects
         /// <summary>
         /// Holds id 0; whether it resolves to an entity depends on what the manager stores under 0.
         /// </summary>
-        public static readonly EntityHandle Empty = new EntityHandle(0);
+        public static readonly EntityHandle Empty = new EntityHandle(EIDManager.NullID);
         #endregion
     }
 }

@@ -177,7 +177,7 @@ namespace Manticore.Objects
             this.mSurfaceDef = SurfaceDefinition.Box;
             // A 64-unit inflated copy is built for box surfaces only; line surfaces leave
             // InflatedBoundingBox null.
-            mInflatedBoundingBox = new Boxagon2D(collisionBox, 64);
+            mInflatedBoundingBox = new Boxagon2D(collisionBox, Globals.BoxagonInflation);
         }
 
         /// <summary>

@@ -33,7 +33,7 @@ namespace Manticore.Objects.System.Commands
                 if (player != null)
                 {
                     Vector2 vector = VectorLib.GetPointingVector(e, player);
-                    Vector2 baseVector = new Vector2(1.0f, 0.0f);
+                    Vector2 baseVector = Vector2.UnitX;
 
                     // The angle is measured from the +X axis, and the Y comparison below decides
                     // between the up and down halves.
