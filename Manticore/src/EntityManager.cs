@@ -18,8 +18,8 @@ namespace Manticore
         {
             // Starts with a large capacity so that loading a level does not keep resizing the
             // tables.
-            mEntities = new Dictionary<uint, T>(4092);
-            mEntitiesByName = new Dictionary<string, T>(4092);
+            mEntities = new Dictionary<uint, T>(Globals.MaxEntityDictionarySize);
+            mEntitiesByName = new Dictionary<string, T>(Globals.MaxEntityDictionarySize);
             mDeletionQueue = new List<EntityHandle>(64);
         }
 
@@ -99,7 +99,7 @@ namespace Manticore
             // while other code is iterating over them.
             for (int i = 0; i < mDeletionQueue.Count; i++)
             {
-                BaseEntity entity = (BaseEntity)this[mDeletionQueue[i].EntityId];
+                BaseEntity entity = this[mDeletionQueue[i].EntityId];
                 if (entity != null)
                     RemoveEntity(mDeletionQueue[i].EntityId);
             }

@@ -55,8 +55,7 @@ namespace Manticore.Graphics
             AnimationListXML.Animations = AnimRefListXML;
             
             // Build the sprite from the cached sprite sheets, so the sprite sheet content is not reloaded.
-            NPSprite sprite = new NPSprite(AnimationListXML, ManticoreEngine.SpriteSheetCache);
-            return sprite;
+            return new NPSprite(AnimationListXML, ManticoreEngine.SpriteSheetCache);
         }
 
 

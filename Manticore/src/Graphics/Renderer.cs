@@ -116,7 +116,7 @@ namespace Manticore.Graphics
 				mGDM.GraphicsDevice.SetRenderTarget( null );							
 
 				// Copy the buffers
-				mRenderTargetBuffer = (Texture2D)mRenderTarget;
+				mRenderTargetBuffer = mRenderTarget;
 			}
 
 			// Starting rending to the frame buffer (on a new chainable SpriteBatch)
@@ -125,7 +125,7 @@ namespace Manticore.Graphics
 
 			// Draw the render target (if needed)
 			if ( mDoRenderTheTarget )
-				mSpriteBatch.Draw( (Texture2D)mRenderTargetBuffer, Vector2.Zero, Color.White );
+				mSpriteBatch.Draw( mRenderTargetBuffer, Vector2.Zero, Color.White );
 
 			// Draw the HUD over the render target and current frame buffer
 			for ( int i = 0; i < mDisplayList[DisplayList.Layer.HUD].Count; i++ )

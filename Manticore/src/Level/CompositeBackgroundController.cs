@@ -30,7 +30,7 @@ namespace Manticore.Level
                 cbl.LayerOffset = Vector2.Zero;
                 if (cbl.ScrollingMode == CompositeBackgroundLayer.ScrollMode.Parallax)
                 {
-                    cbl.ParallaxScale = 1.0f / (float)parallaxScale;
+                    cbl.ParallaxScale = 1.0f / parallaxScale;
                     parallaxScale++;
                 }
             }

@@ -47,8 +47,7 @@ namespace Manticore.Level
                 var settings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Ignore, XmlResolver = null };
                 using (XmlReader xmlReader = XmlReader.Create(reader, settings))
                 {
-                    var cbgXML = serializer.Deserialize(xmlReader) as CompositeBackgroundXML;
-                    return cbgXML;
+                    return serializer.Deserialize(xmlReader) as CompositeBackgroundXML;
                 }
             }
             catch (Exception Ex)

@@ -208,9 +208,7 @@ namespace Manticore.Level
                 {
                     // Deserializing into the wrong root type gives null through "as", and a parse
                     // failure is caught below. Both give null.
-                    EntityTemplateLibraryXML userGameMap = serializer.Deserialize(xmlReader) as EntityTemplateLibraryXML;
-
-                    return userGameMap;
+                    return serializer.Deserialize(xmlReader) as EntityTemplateLibraryXML;
                 }
             }
             catch (Exception)

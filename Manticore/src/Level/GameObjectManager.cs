@@ -532,10 +532,8 @@ namespace Manticore.Level
 
             if (mPartitionMatrix != null)
             {
-                LevelPartition partition;
-                foreach (LevelPartition i in mPartitionMatrix)
+                foreach (LevelPartition partition in mPartitionMatrix)
                 {
-                    partition = i;
                     partition.Clear();
                 }
             }

@@ -139,9 +139,7 @@ namespace Manticore.Level
 
                 XmlSerializer xml = new XmlSerializer(typeof(ItemTemplateLibraryXML));
                 tr = new StreamReader(file);
-                ItemTemplateLibraryXML savedInfo = xml.Deserialize(tr) as ItemTemplateLibraryXML;
-
-                return savedInfo;
+                return xml.Deserialize(tr) as ItemTemplateLibraryXML;
             }
             catch (Exception)
             {

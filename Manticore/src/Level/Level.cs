@@ -114,8 +114,7 @@ namespace Manticore.Level
 					}
 
 					// Clean up the level file and return it without the load path
-					string tmpLevelPath =  System.IO.Path.GetFileName(levelFile);
-					level.LevelFile = tmpLevelPath;
+					level.LevelFile = System.IO.Path.GetFileName(levelFile);
 
 					return level;
 				}

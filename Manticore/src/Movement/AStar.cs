@@ -274,11 +274,7 @@ namespace Manticore.Movement
 
 		public int CalculateHeuristicDistance(Vector2 nodePosition, Vector2 end)
 		{
-			int distance = 0;
-
-			distance += CalculateManhattanDistance(nodePosition, end);
-
-			return distance;
+			return CalculateManhattanDistance(nodePosition, end);
 		}
 
 		public int CalculateManhattanDistance(Vector2 start, Vector2 end)

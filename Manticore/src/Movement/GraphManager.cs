@@ -19,7 +19,7 @@ namespace Manticore.Movement
 
         public IRouteGenerator AStarAlgo
         {
-            get { return (IRouteGenerator)aStarAlgo; }
+            get { return aStarAlgo; }
             set { aStarAlgo = (AStar)value; }
         }
 

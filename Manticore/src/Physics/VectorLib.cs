@@ -177,8 +177,7 @@ namespace Manticore.Physics
             // sqrt[ (x2 - x1)^2 + (y2-y1)^2 ]
             float part1 = (v2.X - v1.X) * (v2.X - v1.X);
             float part2 = (v2.Y - v1.Y) * (v2.Y - v1.Y);
-            float dist = (float)Math.Sqrt(part1 + part2);
-            return dist;
+            return (float)Math.Sqrt(part1 + part2);
         }
 
 
@@ -191,12 +190,11 @@ namespace Manticore.Physics
         {
             // If vector pointing at object is between 45 and 135, up
             // If between 45-0,315-360 right
-            Vector2 up = new Vector2(1, 0);
             BaseEntity.Direction newFacing = BaseEntity.Direction.Right;
             // FindAngleBetween never returns more than 180, so for vectors pointing down the
             // screen (Y grows downward) the angle is mirrored into 180 to 360, letting the 225 to
             // 315 range choose Down.
-            float angle = FindAngleBetween(up, vec);
+            float angle = FindAngleBetween(Vector2.UnitX, vec);
             if (vec.Y > 0)
             {
                 angle = 360 - angle;

@@ -53,8 +53,7 @@ namespace Manticore.Objects.System
         {
             // Only the state info is shared; the clone gets its own processor and starts with the
             // completed flag cleared.
-            DynamicState newState = new DynamicState(mStateInfo, newHost, newMachine);
-            return newState;
+            return new DynamicState(mStateInfo, newHost, newMachine);
         }
 
         // Resets the state by replaying the state script

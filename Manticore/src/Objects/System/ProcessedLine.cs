@@ -75,9 +75,7 @@ namespace Manticore.Objects.System
 				host = mSP.Host.Script_EntityID.GetEntity().Name;
 			}
 
-			Variable v = new Variable(host, property);
-
-			return v;
+			return new Variable(host, property);
 		}
 		private void GetPropertyParts(string token, out string host, out string property)
 		{
@@ -198,7 +196,7 @@ namespace Manticore.Objects.System
 			bool foundCmd = false;
 			bool inQuote = false;
 
-			string cmdRaw = inputArgs[0].ToString();
+			string cmdRaw = inputArgs[0];
 			cmdRaw = cmdRaw.Trim();
 
 			mCommand = cmdRaw;

@@ -366,7 +366,7 @@ namespace Manticore.Objects.System
 					ProcessedLine peek = ifStack.Peek();
 					if(String.Equals(peek.Command, "IF", StringComparison.CurrentCultureIgnoreCase))
 						Manticore.ManticoreEngine.Logger.LogError(String.Format("Script Error: IF without ENDIF on line: {0} - {1}", peek.LineNumber, peek.OriginalLine));
-					Manticore.ManticoreEngine.Logger.LogError(String.Format("There were errors in the script"));
+					Manticore.ManticoreEngine.Logger.LogError("There were errors in the script");
 					return null;
 				}
 				else
@@ -375,7 +375,7 @@ namespace Manticore.Objects.System
 					// open the branch above returns null.
 					if(!isValid)
 					{
-						Manticore.ManticoreEngine.Logger.LogError(String.Format("There were errors in the script"));
+						Manticore.ManticoreEngine.Logger.LogError("There were errors in the script");
 						return null;
 					}
 				}

@@ -29,7 +29,7 @@ namespace Manticore.Objects.System.Commands
             if (entity != null)
             {
                 // The integer arguments are converted to floats for the movement vector.
-                Vector2 move = new Vector2((float)x, (float)y);
+                Vector2 move = new Vector2(x, y);
 
                 // Only Left and Right are handled; any other facing value still returns Success
                 // without moving.

@@ -43,7 +43,7 @@ namespace Manticore.Objects.System.Commands
             if (entity != null)
             {
                 // Y is passed through unchanged; only the horizontal component depends on facing.
-                Vector2 pushVec = new Vector2((float)xForce, (float)yForce);
+                Vector2 pushVec = new Vector2(xForce, yForce);
                 //if we are facing right, we want to push left!
                 if(entity.Facing == BaseEntity.Direction.Right)
                 {

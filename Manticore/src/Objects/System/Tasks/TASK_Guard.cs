@@ -26,7 +26,7 @@ namespace Manticore.Objects.System.Tasks
             // The entity's DetectRange property overrides the default of 300 units.
             if (mHost.Entity.Properties.ContainsProperty("DetectRange"))
             {
-                mDetectDistance = (float)mHost.Entity.Properties["DetectRange"].Number;
+                mDetectDistance = mHost.Entity.Properties["DetectRange"].Number;
             }
             else
             {

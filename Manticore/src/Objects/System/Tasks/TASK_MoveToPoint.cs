@@ -285,8 +285,7 @@ namespace Manticore.Objects.System.Tasks
         protected void SetCurrentRoute(ref Vector2 startPoint, ref Vector2 endPoint, List<Vector2> walkPath, List<int> nodeIds)
         {
             //We are either changing routes, or we are starting fresh
-            Route route = CreateRoute(ref startPoint, ref endPoint, walkPath, nodeIds);
-            mCurrentRoute = route;            
+            mCurrentRoute = CreateRoute(ref startPoint, ref endPoint, walkPath, nodeIds);
         }
 
         protected Route CreateRoute(ref Vector2 startPoint, ref Vector2 endPoint, List<Vector2> walkPath, List<int> nodeIds)

@@ -103,8 +103,7 @@ namespace Manticore.Objects.System.Tasks
                 Int32 startIndex = (int)args[2];
 
                 ////Set up patrol points
-                List<Vector2> array = new List<Vector2>((Vector2[])args[3]);
-                mPatrolPoints = array;
+                mPatrolPoints = new List<Vector2>((Vector2[])args[3]);
 
                 // The start index must lie within the patrol points or this throws.
                 Vector2 startPos = mPatrolPoints[startIndex];
@@ -437,11 +436,11 @@ namespace Manticore.Objects.System.Tasks
             // x > y
             if (dirPos.X > 0)
             {
-               dirPos = new Vector2(1, 0);
+               dirPos = Vector2.UnitX;
             }
             else
             {
-               dirPos = new Vector2(-1, 0);
+               dirPos = -Vector2.UnitX;
             }
          }
          else
@@ -449,11 +448,11 @@ namespace Manticore.Objects.System.Tasks
             // x <= y
             if (dirPos.Y > 0)
             {
-               dirPos = new Vector2(0, 1);
+               dirPos = Vector2.UnitY;
             }
             else
             {
-               dirPos = new Vector2(0, -1);
+               dirPos = -Vector2.UnitY;
             }
          }
 
