@@ -36,20 +36,20 @@ namespace Ramen
             mWorldList = WorldList.Instance();
             string path = Path.Combine(mTitleContainerLocation, @"Content/World/");
             string[] searchResults = Directory.GetFiles(path, "*.worldlist");
-            string basePath = Path.Combine(path, "default.worldlist");
-            string campaignPath = Path.Combine(path, "tutorial.worldlist");
+            string defaultListPath = Path.Combine(path, "default.worldlist");
+            string tutorialListPath = Path.Combine(path, "tutorial.worldlist");
             // Any *.worldlist file counts. If one exists, both default and tutorial are
             // deserialized, even if one of them is missing.
             if (searchResults.Length > 0)
             {
-                mTutorialWorldList = WorldList.DeserializeWorldInfo(campaignPath);
-                mWorldList = WorldList.DeserializeWorldInfo(basePath);
+                mTutorialWorldList = WorldList.DeserializeWorldList(tutorialListPath);
+                mWorldList = WorldList.DeserializeWorldList(defaultListPath);
             }
             else
             {
                 // With no world list on disk, the default list is written out and the tutorial
                 // list stays unset.
-                mWorldList.SerializeWorldList(basePath);
+                mWorldList.SerializeWorldList(defaultListPath);
             }
 
             // Initialize general save data

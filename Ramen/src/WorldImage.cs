@@ -13,20 +13,20 @@ namespace Ramen
     /// </summary>
     public class WorldImage : UIControl
     {
-        private WorldImage(string name, UIControl parent, string worldName)
+        private WorldImage(string name, UIControl parent, string animationName)
             : base(name, parent)
         {
             // create and init the sprite
-            EntityStubXML sprite = ManticoreEngine.ETL.Find("WorldTile_set_b").Clone();
-            this.Initialize(sprite);
-            this.CreateSprite(sprite.AnimationList);
+            EntityStubXML stub = ManticoreEngine.ETL.Find("WorldTile_set_b").Clone();
+            this.Initialize(stub);
+            this.CreateSprite(stub.AnimationList);
             ControlVisible = true;
             mAcceptsFocus = false;
             mHasFocus = false;
             IgnorePartitionSystem = true;
 
             // display the selected animation
-            Sprite.PlayAnimation(worldName);
+            Sprite.PlayAnimation(animationName);
         }
 
         /*

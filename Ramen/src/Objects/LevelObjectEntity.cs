@@ -256,29 +256,29 @@ namespace Ramen.Objects
 
       if (!string.IsNullOrEmpty(mItem1DropName))
       {
-        int diceRole = mItemDice.Next(101);
-        if (diceRole <= mItem1Chance)
+        int diceRoll = mItemDice.Next(101);
+        if (diceRoll <= mItem1Chance)
           drop1 = true;
       }
 
       if (!string.IsNullOrEmpty(mItem2DropName))
       {
-        int diceRole = mItemDice.Next(101);
-        if (diceRole <= mItem2Chance)
+        int diceRoll = mItemDice.Next(101);
+        if (diceRoll <= mItem2Chance)
           drop2 = true;
       }
 
       if (!string.IsNullOrEmpty(mItem3DropName))
       {
-        int diceRole = mItemDice.Next(101);
-        if (diceRole <= mItem3Chance)
+        int diceRoll = mItemDice.Next(101);
+        if (diceRoll <= mItem3Chance)
           drop3 = true;
       }
 
       if (!string.IsNullOrEmpty(mItem4DropName))
       {
-        int diceRole = mItemDice.Next(101);
-        if (diceRole <= mItem4Chance)
+        int diceRoll = mItemDice.Next(101);
+        if (diceRoll <= mItem4Chance)
           drop4 = true;
       }
 

@@ -61,7 +61,7 @@ namespace Ramen.Objects
         /// <summary>
         /// This method is used to read an existing world list from disk.
         /// </summary>
-        public static WorldList DeserializeWorldInfo(string worldListPath)
+        public static WorldList DeserializeWorldList(string worldListPath)
         {
             XmlSerializer serializer = new XmlSerializer(typeof(WorldList));
             using (StreamReader reader = new StreamReader(Microsoft.Xna.Framework.TitleContainer.OpenStream(worldListPath)))

@@ -194,7 +194,7 @@ namespace Ramen.Objects
         /// Loads a saved world. DTD processing is refused and no resolver is set, so the file
         /// cannot pull in outside content.
         /// </summary>
-        public static WorldStatus DeserializeWorldInfo(string worldInfoPath)
+        public static WorldStatus DeserializeWorldStatus(string worldInfoPath)
         {
             XmlSerializer xmlIn = new XmlSerializer(typeof(WorldStatus));
             XmlReaderSettings readerSettings = new XmlReaderSettings();

@@ -110,17 +110,17 @@ namespace Ramen.Objects.Cinematics
 
             // Times are ms from scene start and must rise in step with the State order: fade-in
             // 100, star 500, heli 3000, drop 4000, fade-out 6700.
-            KeyframeTrigger kf1 = new KeyframeTrigger(100, (int)KeyFrameIds.KF0);
-            KeyframeTrigger kf2 = new KeyframeTrigger(500, (int)KeyFrameIds.KF1);
-            KeyframeTrigger kf3 = new KeyframeTrigger(3000, (int)KeyFrameIds.KF2);
-            KeyframeTrigger kf4 = new KeyframeTrigger(4000, (int)KeyFrameIds.KF3);
-            KeyframeTrigger kf5 = new KeyframeTrigger(6700, (int)KeyFrameIds.KF4);
+            KeyframeTrigger kf0 = new KeyframeTrigger(100, (int)KeyFrameIds.KF0);
+            KeyframeTrigger kf1 = new KeyframeTrigger(500, (int)KeyFrameIds.KF1);
+            KeyframeTrigger kf2 = new KeyframeTrigger(3000, (int)KeyFrameIds.KF2);
+            KeyframeTrigger kf3 = new KeyframeTrigger(4000, (int)KeyFrameIds.KF3);
+            KeyframeTrigger kf4 = new KeyframeTrigger(6700, (int)KeyFrameIds.KF4);
 
+            AddTrigger(kf0);
             AddTrigger(kf1);
             AddTrigger(kf2);
             AddTrigger(kf3);
             AddTrigger(kf4);
-            AddTrigger(kf5);
         }
 
         protected override void KeyframeTriggered(int id)

@@ -71,16 +71,16 @@ namespace Ramen.Objects.Cinematics
 
             // The second argument is the keyframe id, which must match the order of KeyFrameIds.
             // For example, 8000 ms maps to KF2, which starts the fade out.
-            KeyframeTrigger FI0 = new KeyframeTrigger(100, 0);
-            KeyframeTrigger FI1 = new KeyframeTrigger(500, 1);
-            KeyframeTrigger FO0 = new KeyframeTrigger(8000, 2);
-            KeyframeTrigger FO1 = new KeyframeTrigger(11000, 3);
-            KeyframeTrigger FO2 = new KeyframeTrigger(14000, 4);
-            AddTrigger(FI0);
-            AddTrigger(FI1);
-            AddTrigger(FO0);
-            AddTrigger(FO1);
-            AddTrigger(FO2);
+            KeyframeTrigger kf0 = new KeyframeTrigger(100, (int)KeyFrameIds.KF0);
+            KeyframeTrigger kf1 = new KeyframeTrigger(500, (int)KeyFrameIds.KF1);
+            KeyframeTrigger kf2 = new KeyframeTrigger(8000, (int)KeyFrameIds.KF2);
+            KeyframeTrigger kf3 = new KeyframeTrigger(11000, (int)KeyFrameIds.KF3);
+            KeyframeTrigger kf4 = new KeyframeTrigger(14000, (int)KeyFrameIds.KF4);
+            AddTrigger(kf0);
+            AddTrigger(kf1);
+            AddTrigger(kf2);
+            AddTrigger(kf3);
+            AddTrigger(kf4);
         }
 
         /// <summary>

@@ -197,12 +197,12 @@ namespace Ramen.Objects.System
             UpdateLOSIfNeeded();
 
             // Any intersection at all, object or surface, counts as blocked here.
-            bool invalid = ((mMissingEntity == true || mIntersectionCache.Count != 0) ? true : false);
-            bool objectBlocking = !DetermineHalfHeightObjBlocksSight();
+            bool invalid = (mMissingEntity == true || mIntersectionCache.Count != 0);
+            bool halfWallLetsSightThrough = !DetermineHalfHeightObjBlocksSight();
 
             // Visible when nothing intersects, or when only half walls intersect and the target is
             // not a crouching one inside a half wall's inflated box.
-            return !invalid || (invalid && objectBlocking != false && mHalfWallIsOnlyIntersectingSurface == true);
+            return !invalid || (invalid && halfWallLetsSightThrough != false && mHalfWallIsOnlyIntersectingSurface == true);
         }
 
          bool DetermineHalfHeightObjBlocksSight()

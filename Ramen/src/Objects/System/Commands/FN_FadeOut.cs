@@ -9,7 +9,7 @@ namespace Ramen.Objects.System.Commands
     /// </summary>
     public class FN_FadeOut : ICommand
     {
-        #region IHotSyntax Members
+        #region ICommand Members
 
         public ScriptCommandDispatcher.Result Execute(ScriptProcessor hostProcessor, Variable[] args)
         {

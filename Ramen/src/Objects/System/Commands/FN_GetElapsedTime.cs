@@ -10,7 +10,7 @@ namespace Ramen.Objects.System.Commands
     /// </summary>
     public class FN_GetElapsedTime : ICommand
     {
-        #region IHotSyntax Members
+        #region ICommand Members
         public ScriptCommandDispatcher.Result Execute(ScriptProcessor hostProcessor, Variable[] args)
         {
             hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.Advance;

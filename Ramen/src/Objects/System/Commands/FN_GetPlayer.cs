@@ -29,7 +29,7 @@ namespace Ramen.Objects.System.Commands
 
 			int playerId = args[0].IntegerOrPropertyValue;
 			// The raw string is the name of the variable to write to, not a value to resolve.
-			string playerName = args[1].RawStringValue;
+			string outVar = args[1].RawStringValue;
 
 			PlayerEntity ent = null;
 
@@ -45,7 +45,7 @@ namespace Ramen.Objects.System.Commands
 
 			if (ent != null)
 			{
-				hostProcessor.Runspace.SetVariable(playerName, ent.Name);
+				hostProcessor.Runspace.SetVariable(outVar, ent.Name);
 
 				return ScriptCommandDispatcher.Result.Success;
 			}

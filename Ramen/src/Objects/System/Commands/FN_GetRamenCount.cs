@@ -28,14 +28,14 @@ namespace Ramen.Objects.System.Commands
             string entityName = args[0].StringOrPropertyValue;
             // The output name is read raw, so it names the variable to write rather than a value
             // to look up.
-            string objectsDestroyedVar = args[1].RawStringValue;
+            string outVar = args[1].RawStringValue;
 
             PlayerEntity player = ManticoreEngine.EntityManager[entityName] as PlayerEntity;
             if (player != null)
             {
                 // The score is the number of entries in RamensCollected, stored as the variable's
                 // value.
-                hostProcessor.Runspace.SetVariable(objectsDestroyedVar, player.RamensCollected.Count);
+                hostProcessor.Runspace.SetVariable(outVar, player.RamensCollected.Count);
                 return ScriptCommandDispatcher.Result.Success;
             }
 

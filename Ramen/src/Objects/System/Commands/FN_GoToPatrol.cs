@@ -18,11 +18,11 @@ namespace Ramen.Objects.System.Commands
             hostProcessor.NextCursorAction = ScriptProcessor.CursorAction.Advance;
             string EntityName = args[0].StringOrPropertyValue;
 
-            ActorEntity PushingEntity = ManticoreEngine.EntityManager[EntityName] as ActorEntity;
+            ActorEntity entity = ManticoreEngine.EntityManager[EntityName] as ActorEntity;
 
-            if (PushingEntity != null)
+            if (entity != null)
             {
-                List<Vector2> PatrolPoints = PushingEntity.PatrolPath;
+                List<Vector2> PatrolPoints = entity.PatrolPath;
                 // Using >= means that on a tie the later patrol point in the list wins.
                 float PatrolPointDist = Single.MaxValue;
                 // With an empty patrol path this stays Vector2.Zero, and the guard is sent to the
@@ -30,17 +30,17 @@ namespace Ramen.Objects.System.Commands
                 Vector2 ClosestPoint = Vector2.Zero;
                 for (int i = 0; i < PatrolPoints.Count; i++)
                 {
-                    float Distance = Vector2.Distance(PatrolPoints[i], PushingEntity.Position);
+                    float Distance = Vector2.Distance(PatrolPoints[i], entity.Position);
                     if (PatrolPointDist >= Distance)
                     {
                         PatrolPointDist = Distance;
                         ClosestPoint = PatrolPoints[i];
                     }
                 }
-                UpdateOrCreateMoveToPointTask(PushingEntity.Name, PushingEntity, ClosestPoint);
+                UpdateOrCreateMoveToPointTask(entity.Name, entity, ClosestPoint);
                 // Removing the guard from the always-active list lets it go inactive again the way
                 // normal patrolling entities do.
-                ManticoreEngine.GOM.RemoveFromAlwaysActiveList(PushingEntity);
+                ManticoreEngine.GOM.RemoveFromAlwaysActiveList(entity);
             }
             else
             {

@@ -38,7 +38,7 @@ namespace Ramen.Objects.System.Commands
 			// if the entity and player exist
 			if( entity != null && player != null)
 			{
-				UpdateOrCreateMoveToPointTask(entity.Name, entity, player, specialMoveAnimName);
+				StartCatchTask(entity.Name, entity, player, specialMoveAnimName);
 			}
 			else
 			{
@@ -49,7 +49,7 @@ namespace Ramen.Objects.System.Commands
             return ScriptCommandDispatcher.Result.Success;
         }
 
-		private void UpdateOrCreateMoveToPointTask(string entityName, ActorEntity entity, PlayerEntity player, string specialMoveName)
+		private void StartCatchTask(string entityName, ActorEntity entity, PlayerEntity player, string specialMoveName)
 		{
 			// Make sure the entity is in the catch task.
 			if ( entity.Script_IsExecutingTask == false || entity.GetCurrentTask.TaskName != "CATCHPLAYERSPECIALMOVE")

@@ -108,7 +108,7 @@ namespace Ramen.Objects.System.Level
         /// <summary>
         /// Calculates the player's score based on a score, and a par score to compare it to.
         /// </summary>
-        internal static int CalculateScoreAgainstPar(Score mPlayerScore, Score score)
+        internal static int CalculateScoreAgainstPar(Score playerScore, Score parScore)
         {
             // Example: 3 noodles, 60 s against a 120 s par, 1 alert against a par of 2 gives 60 +
             // 7 + 22 = 89.
@@ -116,7 +116,7 @@ namespace Ramen.Objects.System.Level
 
             // Failure to collect noodles,
             // sets the score to 0, because it's the only thing you need to do.
-            if (mPlayerScore.NoodlesCollected == 0)
+            if (playerScore.NoodlesCollected == 0)
             {
                 scoreVal = 0;
             }
@@ -126,10 +126,10 @@ namespace Ramen.Objects.System.Level
             else
             {        
                 // Noodle points come first so the time and alert steps add onto them.
-                scoreVal = mPlayerScore.NoodlesCollected * NoodleValue;
+                scoreVal = playerScore.NoodlesCollected * NoodleValue;
 
-                scoreVal = CalculateTimeScore(mPlayerScore, score, scoreVal);
-                scoreVal = CalculateAlertScore(mPlayerScore, score, scoreVal);
+                scoreVal = CalculateTimeScore(playerScore, parScore, scoreVal);
+                scoreVal = CalculateAlertScore(playerScore, parScore, scoreVal);
             }
             return scoreVal;
         }
@@ -154,13 +154,13 @@ namespace Ramen.Objects.System.Level
         /// If you get alert events equal to twice the number of alert events of the par score,
         /// You will get 0 points for alert events.
         /// </summary>
-        private static int CalculateAlertScore(Score mPlayerScore, Score parScore, int scoreVal)
+        private static int CalculateAlertScore(Score playerScore, Score parScore, int scoreVal)
         {
             // Handle stupid special case.
             if (parScore.mAlertEvents == 0)
             {
                 // With a par of zero alerts, any alert loses all of the alert points.
-                if (mPlayerScore.mAlertEvents == 0)
+                if (playerScore.mAlertEvents == 0)
                     return (int)PerfectAlertValue + scoreVal;
                 return scoreVal;
             }
@@ -168,7 +168,7 @@ namespace Ramen.Objects.System.Level
             {
                 // Par 2 gives 7.5 points lost per alert, so 4 or more alerts score 0 here.
                 float decrement = PerfectAlertValue / (parScore.AlertEvents * 2.0f);
-                float alertValue = PerfectAlertValue - (decrement * mPlayerScore.AlertEvents);
+                float alertValue = PerfectAlertValue - (decrement * playerScore.AlertEvents);
                 if (alertValue < 0.0f)
                     alertValue = 0.0f;
                 scoreVal += (int)alertValue;

@@ -10,7 +10,7 @@ namespace Ramen.Objects.System.Tasks
 {
     public class TASK_TryCatchPlayerUseSpecialMove : TASK_MoveToPoint
     {
-        enum RoutChangeCoolDownRates
+        enum RouteChangeCoolDownRates
         {
             Light,
             Medium,
@@ -22,13 +22,13 @@ namespace Ramen.Objects.System.Tasks
         private TimeSpan mFluteInterval = TimeSpan.FromSeconds(3);
         private SpecialMove mSpecialMove;
         private PlayerEntity mTarget;
-        TimeSpan mRouteChangeCoolDown = TimeSpan.FromMilliseconds(400);
+        TimeSpan mRouteChangeCoolDown = TimeSpan.FromMilliseconds(routeChangeCoolDownHeavy);
         private const float routeChangeCoolDownHeavy = 400;
         private const float routeChangeCoolDownMed = 100;
         private const float routeChangeCoolDownLight = 50;
         private const float FluteDistance = 300;
 
-        RoutChangeCoolDownRates mNextCoolDownRate = RoutChangeCoolDownRates.Heavy;
+        RouteChangeCoolDownRates mNextCoolDownRate = RouteChangeCoolDownRates.Heavy;
 
         bool m_SpecialMoveStarted = false;
         Vector2 mPositionAtSpecialMoveStart = Vector2.Zero;
@@ -86,7 +86,7 @@ namespace Ramen.Objects.System.Tasks
                 // Special move, perform any special move logic
                 if (!specialMoveComplete)
                 {
-                    bool playOffscreenSound = false;
+                    bool forceRouteChange = false;
 
                     // On the first frame after a special move ends, a move of at least 5 units (a
                     // squared distance of 25 or more) since the move began forces an immediate
@@ -100,11 +100,11 @@ namespace Ramen.Objects.System.Tasks
 
                         if (playerMovement >= 25f)
                         {
-                            playOffscreenSound = true;
+                            forceRouteChange = true;
                         }
                     }
 
-                    ChasePlayerDown(me, gameTime.ElapsedGameTime, playOffscreenSound);
+                    ChasePlayerDown(me, gameTime.ElapsedGameTime, forceRouteChange);
                     base.Update(gameTime);
                 }
                 else
@@ -145,16 +145,16 @@ namespace Ramen.Objects.System.Tasks
             if (countLastFrame >= 0 && countLastFrame <= 2)
             {
                 // This is light
-                this.mNextCoolDownRate = RoutChangeCoolDownRates.Light;
+                this.mNextCoolDownRate = RouteChangeCoolDownRates.Light;
             }
             else if (countLastFrame > 2 && countLastFrame < 5)
             {
                 // This is medium
-                this.mNextCoolDownRate = RoutChangeCoolDownRates.Medium;
+                this.mNextCoolDownRate = RouteChangeCoolDownRates.Medium;
             }
             else
             {
-                this.mNextCoolDownRate = RoutChangeCoolDownRates.Heavy;
+                this.mNextCoolDownRate = RouteChangeCoolDownRates.Heavy;
             }
         }
 
@@ -167,14 +167,14 @@ namespace Ramen.Objects.System.Tasks
 
             // The chase speed is 3 above the host's maximum X speed.
             object[] args = new object[] { Host.Entity, ent.Position, mTarget.Position, Host.Entity.Movement.MaxMoveVelocityX + 3 };
-            TASK_TryCatchPlayerUseSpecialMove investigateTask = ent.GetCurrentTask as TASK_TryCatchPlayerUseSpecialMove;
-            if (investigateTask != null)
+            TASK_TryCatchPlayerUseSpecialMove catchTask = ent.GetCurrentTask as TASK_TryCatchPlayerUseSpecialMove;
+            if (catchTask != null)
             {
                 // The route is only changed after the cooldown has run below zero, unless the
                 // caller asks to skip it. Otherwise the cooldown keeps counting down.
                 if (this.mRouteChangeCoolDown < TimeSpan.Zero || ignoreCoolDown)
                 {
-                    investigateTask.QueueChangeRoute(args, ignoreCoolDown);
+                    catchTask.QueueChangeRoute(args, ignoreCoolDown);
                     this.SetRouteChangeCoolDownTimer();
                 }
                 else
@@ -191,11 +191,11 @@ namespace Ramen.Objects.System.Tasks
 
         private void SetRouteChangeCoolDownTimer()
         {
-            if (this.mNextCoolDownRate == RoutChangeCoolDownRates.Heavy)
+            if (this.mNextCoolDownRate == RouteChangeCoolDownRates.Heavy)
             {
                 this.mRouteChangeCoolDown = TimeSpan.FromMilliseconds(routeChangeCoolDownHeavy);
             }
-            else if (this.mNextCoolDownRate == RoutChangeCoolDownRates.Medium)
+            else if (this.mNextCoolDownRate == RouteChangeCoolDownRates.Medium)
             {
                 this.mRouteChangeCoolDown = TimeSpan.FromMilliseconds(routeChangeCoolDownMed);
             }

@@ -46,16 +46,16 @@ namespace Ramen.Objects.System.UI
 
             // These bounds replace the factory defaults. Back is moved from the factory's 590 to
             // 690, and play takes 590.
-            Rectangle levelTileBounds1 = new Rectangle(490, 365, 0, 0);
-            UIButton retryButton = ButtonFactory.Instance.CreateButton(ButtonFactory.ButtonTypes.Retry, this, levelTileBounds1);
+            Rectangle retryBounds = new Rectangle(490, 365, 0, 0);
+            UIButton retryButton = ButtonFactory.Instance.CreateButton(ButtonFactory.ButtonTypes.Retry, this, retryBounds);
             Controls.Add(retryButton);
 
-            Rectangle levelTileBounds2 = new Rectangle(590, 365, 0, 0);
-            UIButton playButton = ButtonFactory.Instance.CreateButton(ButtonFactory.ButtonTypes.Play, this, levelTileBounds2);
+            Rectangle playBounds = new Rectangle(590, 365, 0, 0);
+            UIButton playButton = ButtonFactory.Instance.CreateButton(ButtonFactory.ButtonTypes.Play, this, playBounds);
             Controls.Add(playButton);
 
-            Rectangle levelTileBounds3 = new Rectangle(690, 365, 0, 0);
-            UIButton backButton = ButtonFactory.Instance.CreateButton(ButtonFactory.ButtonTypes.Back, this, levelTileBounds3);
+            Rectangle backBounds = new Rectangle(690, 365, 0, 0);
+            UIButton backButton = ButtonFactory.Instance.CreateButton(ButtonFactory.ButtonTypes.Back, this, backBounds);
             Controls.Add(backButton);
 
             mHeader = HeaderFactory.Instance.CreateHeader(HeaderFactory.HeaderTypes.Pause, this);

@@ -110,12 +110,12 @@ namespace Ramen.Objects.System.UI
           // Create back button
           CreateBackButton();
 
-          int level = 0;
+          int column = 0;
           // The spacing on both axes is YStartPos, so buttons sit 150 apart. With 6 per row, the
           // 7th button goes to (275, 300).
-          int xc = YStartPos;
-          int yc = YStartPos;
-          int levelButtonWidth = 6;
+          int columnSpacing = YStartPos;
+          int rowSpacing = YStartPos;
+          int buttonsPerRow = 6;
           int row = 0;
 
           PlayerSession session = GameSession.Instance().GetPrimarySession();
@@ -123,7 +123,7 @@ namespace Ramen.Objects.System.UI
           session.LoadFromDisk();
 
           // Up and down move focus by one whole row of level buttons.
-          mControlSwitchRateUD = levelButtonWidth;
+          mControlSwitchRateUD = buttonsPerRow;
 
 
             // First lets find the world data in the save data
@@ -148,15 +148,15 @@ namespace Ramen.Objects.System.UI
               }
             
             
-              LevelButton levelBtn = LevelButton.Instance( item.mLevelName + "Button" + level,this, levelNumber);
+              LevelButton levelBtn = LevelButton.Instance( item.mLevelName + "Button" + column,this, levelNumber);
 
-              Vector2 pos = new Vector2( 275 + ((level*xc)), 150 + (row*yc));
+              Vector2 pos = new Vector2( XStartPos + ((column*columnSpacing)), YStartPos + (row*rowSpacing));
               levelBtn.Bounds = new Rectangle((int)pos.X, (int)pos.Y, 0, 0);
-              level++;
+              column++;
 
-              if (level >= levelButtonWidth)
+              if (column >= buttonsPerRow)
               {
-                  level = 0;
+                  column = 0;
                   row++;
               }
 

@@ -45,27 +45,27 @@ namespace Ramen.Objects.System.UI.ElementFactory
 
         public UIButton CreateButton(ButtonTypes type, UIControl parent, Rectangle? newBounds)
         {
-            UIButton mNewButton;
+            UIButton newButton;
 
             switch (type)
             {
                 case ButtonTypes.Back:
                     // Default bounds are set per type. A non-null newBounds given by the caller
                     // replaces them.
-                    mNewButton = new GoBackButton(ButtonTypes.Back.ToString(), parent);
-                    mNewButton.Bounds = new Rectangle(590, 365, 0, 0);
+                    newButton = new GoBackButton(ButtonTypes.Back.ToString(), parent);
+                    newButton.Bounds = new Rectangle(590, 365, 0, 0);
                     break;
                 case ButtonTypes.Next:
-                    mNewButton = new NextLevelButton(ButtonTypes.Next.ToString(), parent);
-                    mNewButton.Bounds = new Rectangle(690, 365, 0, 0);
+                    newButton = new NextLevelButton(ButtonTypes.Next.ToString(), parent);
+                    newButton.Bounds = new Rectangle(690, 365, 0, 0);
                     break;
                 case ButtonTypes.Retry:
-                    mNewButton = new RetryButton(ButtonTypes.Retry.ToString(), parent);
-                    mNewButton.Bounds = new Rectangle(490, 365, 0, 0);
+                    newButton = new RetryButton(ButtonTypes.Retry.ToString(), parent);
+                    newButton.Bounds = new Rectangle(490, 365, 0, 0);
                     break;
                 case ButtonTypes.Play:
-                    mNewButton = new PlayButton(ButtonTypes.Play.ToString(), parent);
-                    mNewButton.Bounds = new Rectangle(690, 365, 0, 0);
+                    newButton = new PlayButton(ButtonTypes.Play.ToString(), parent);
+                    newButton.Bounds = new Rectangle(690, 365, 0, 0);
                     break;
                     
                 // WorldTile, LevelTile, WorldBack, LevelBack, Menu and Next are members of the
@@ -76,10 +76,10 @@ namespace Ramen.Objects.System.UI.ElementFactory
 
             if (newBounds.HasValue && newBounds != null)
             {
-                mNewButton.Bounds = (Rectangle)newBounds;
+                newButton.Bounds = (Rectangle)newBounds;
             }
 
-            return mNewButton;
+            return newButton;
         }
     }
 }

@@ -41,40 +41,40 @@ namespace Ramen.Objects.System.UI.ElementFactory
         /// </summary>
         public UITextArea CreateHeader(HeaderTypes type, UIControl parent)
         {
-            UITextArea mNewHeader = null;
+            UITextArea newHeader = null;
 
             switch (type)
             {
                 case HeaderTypes.LevelLost:
-                    mNewHeader = new UITextArea(
+                    newHeader = new UITextArea(
                         LevelLostHeaderName,
                         LevelLostHeader,
                         UITextArea.Role.Header,
                         new Rectangle(640, 240, 300, 64),
                         parent);
-                    mNewHeader.Alignment = UITextArea.TextAlignment.Left;
-                    mNewHeader.TextOriginMode =  TextObject.OriginMode.Center;
-                    return mNewHeader;
+                    newHeader.Alignment = UITextArea.TextAlignment.Left;
+                    newHeader.TextOriginMode =  TextObject.OriginMode.Center;
+                    return newHeader;
                 case HeaderTypes.LevelWon:
-                    mNewHeader = new UITextArea(
+                    newHeader = new UITextArea(
                         LevelWonHeaderName,
                         LevelWonHeader,
                         UITextArea.Role.Header,
                         new Rectangle(640, 240, 300, 64),
                         parent);
-                    mNewHeader.Alignment = UITextArea.TextAlignment.Left;
-                    mNewHeader.TextOriginMode = TextObject.OriginMode.Center;
-                    return mNewHeader;
+                    newHeader.Alignment = UITextArea.TextAlignment.Left;
+                    newHeader.TextOriginMode = TextObject.OriginMode.Center;
+                    return newHeader;
                 case HeaderTypes.Pause:
-                    mNewHeader = new UITextArea(
+                    newHeader = new UITextArea(
                         GamePausedHeader,
                         GamePausedHeader,
                         UITextArea.Role.Header,
                         new Rectangle(640, 240, 300, 64),
                         parent);
-                    mNewHeader.Alignment = UITextArea.TextAlignment.Left;
-                    mNewHeader.TextOriginMode = TextObject.OriginMode.Center;
-                    return mNewHeader;
+                    newHeader.Alignment = UITextArea.TextAlignment.Left;
+                    newHeader.TextOriginMode = TextObject.OriginMode.Center;
+                    return newHeader;
                 default:
                     throw new Exception("Unknown Header Type Specified.");
             }
