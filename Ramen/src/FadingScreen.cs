@@ -56,8 +56,8 @@ namespace Ramen
 			}
 
 			mFadingRect.UseCustomSpriteSize = true;
-			mFadingRect.OverrideSpriteHeight = 720;
-			mFadingRect.OverrideSpriteWidth = 1280;
+			mFadingRect.OverrideSpriteHeight = Globals.ScreenHeight_HD;
+			mFadingRect.OverrideSpriteWidth = Globals.ScreenWidth_HD;
 			// FadeOut of the screen means the overlay fades in to cover it, and FadeIn means the
 			// overlay fades away; the names are the inverse of the sprite calls.
 			if (mMode == Mode.FadeOut)

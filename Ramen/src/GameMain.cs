@@ -110,8 +110,8 @@ namespace Ramen
             // Sprite sheets are cached by name; the cache starts empty on every boot.
             ManticoreEngine.SpriteSheetCache = new Dictionary<string, SpriteSheet>();
             // Renders at a fixed 1280x720 size, which the camera and the menu windows below match.
-            ManticoreEngine.Renderer = new Renderer(1280, 720, false, mGDM);
-            ManticoreEngine.Camera = new Camera(new Rectangle(0, 0, 1280, 720));
+            ManticoreEngine.Renderer = new Renderer(Globals.ScreenWidth_HD, Globals.ScreenHeight_HD, false, mGDM);
+            ManticoreEngine.Camera = new Camera(new Rectangle(0, 0, Globals.ScreenWidth_HD, Globals.ScreenHeight_HD));
             // Shifts the camera focal point by 128 from the centre along its second axis.
             ManticoreEngine.Camera.AdjustFocalCenterOffset(0, 128);
             

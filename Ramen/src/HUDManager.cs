@@ -63,7 +63,7 @@ namespace Ramen
         {
             mShortTermTexts = new List<TextObject>();
             // Dialog box is 1280 by 160, the full width of a 1280 wide screen.
-            mDialogBox = new DialogBox(new Rectangle(0, 0, 1280, 160));
+            mDialogBox = new DialogBox(new Rectangle(0, 0, Globals.ScreenWidth_HD, 160));
             mHUD = null;
             mHUDVisible = false;
             mMode = HUDMode.None;

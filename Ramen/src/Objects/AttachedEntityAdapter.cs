@@ -10,7 +10,7 @@ namespace Ramen.Objects
 	/// </summary>
 	public class AttachedEntityAdapter
 	{
-		private const float NinetyDegreesInRadians = 1.5707964f;
+		private const float NinetyDegreesInRadians = MathHelper.PiOver2;
 		private GameObject mHost;
 		private GameObject mAttachment;
 		private bool mUseRotation;

@@ -149,7 +149,7 @@ namespace Ramen.Objects
 			mCollidePhysics.Pushable = true;
 			mCollidePhysics.Elastic = false;
 
-			mHitCooldownSetting = 600;
+			mHitCooldownSetting = PlayerHitCooldown;
 			mStompCooldown = 0;
 			mStats = new Stats();
 

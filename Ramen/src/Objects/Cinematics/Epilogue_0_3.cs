@@ -245,9 +245,9 @@ namespace Ramen.Objects.Cinematics
         {
             // Both still move right at 1 px/ms. The heli climbs and the crate falls, so they
             // separate from here on.
-            mHeli.X += 1 * gameTime.ElapsedGameTime.Milliseconds;
+            mHeli.X += HeliMovementSpeed2PerMs * gameTime.ElapsedGameTime.Milliseconds;
             mHeli.Y -= HeliClimbRatePerMs * gameTime.ElapsedGameTime.Milliseconds;
-            mCargo.X += 1 * gameTime.ElapsedGameTime.Milliseconds;
+            mCargo.X += HeliMovementSpeed2PerMs * gameTime.ElapsedGameTime.Milliseconds;
             mCargo.Y += CargoDropSpeedPerMs * gameTime.ElapsedGameTime.Milliseconds;
      
             mBG_Scene.Update(gameTime);

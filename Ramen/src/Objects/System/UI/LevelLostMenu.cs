@@ -21,7 +21,7 @@ namespace Ramen.Objects.System.UI
             base.Initialize();
 
             // Create the new frame content
-            mCurrentlyFocusedWindow = new LevelLostWindow("LevelLostGameMenu", new Rectangle(0, 0, 1280, 720));
+            mCurrentlyFocusedWindow = new LevelLostWindow("LevelLostGameMenu", new Rectangle(0, 0, Globals.ScreenWidth_HD, Globals.ScreenHeight_HD));
             mCurrentlyFocusedWindow.Position = new Vector2(0, 0);
 
 

@@ -17,7 +17,7 @@ namespace Ramen.Objects.System.UI
             Closing
         }
 
-        private const int CommandBack = 64;
+        private const int CommandBack = ControlAction.Start;
 
         private SimpleTextureEntity mBG;
         private Vector2 mHD_MainNavMenuPosition;
@@ -44,7 +44,7 @@ namespace Ramen.Objects.System.UI
         public override void Initialize()
         {
            // The window spans the full 1280x720 screen.
-           mCurrentlyFocusedWindow = new PauseMenuWindow("PauseMenu",new Rectangle(0, 0, 1280, 720));
+           mCurrentlyFocusedWindow = new PauseMenuWindow("PauseMenu",new Rectangle(0, 0, Globals.ScreenWidth_HD, Globals.ScreenHeight_HD));
            mCurrentlyFocusedWindow.Position = new Vector2(0, 0);
            mCurrentlyFocusedWindow.SetFocus();
            
