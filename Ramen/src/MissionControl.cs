@@ -163,8 +163,7 @@ namespace Ramen
         /// </summary>
         public Objective Clone()
         {
-            Objective newObjective = new Objective(mObjectiveName, mObjectiveDescription, mKind, mRequiredName, mRequiredQuantity);
-            return newObjective;
+            return new Objective(mObjectiveName, mObjectiveDescription, mKind, mRequiredName, mRequiredQuantity);
         }
 
         #region Events

@@ -134,8 +134,8 @@ namespace Ramen.Objects
 
 			// Physics objects must exist before GoToIdle below, since every GoTo method writes to
 			// mMovePhysics.
-			mMovePhysics = new MovementPhysics((BaseEntity)this);
-			mCollidePhysics = new CollisionPhysics((BaseEntity)this);
+			mMovePhysics = new MovementPhysics(this);
+			mCollidePhysics = new CollisionPhysics(this);
 			mMovePhysics.EnableAirControlWhenPushed = false;
 			mMovePhysics.EnableFriction = true;
 			mMovePhysics.Friction = DefaultFriction;
@@ -391,9 +391,7 @@ namespace Ramen.Objects
 
 			int fDmg = DamageSolver.ResolveDamage(this.mStats, dmgInfo);
 
-			String text = String.Empty;
-
-			text = fDmg.ToString();
+			String text = fDmg.ToString();
 
 			TextObject floater = TextFactory.Instance().CreateFloaterText(text, Position, Color.OrangeRed);
 

@@ -24,15 +24,12 @@ namespace Ramen.Objects
         public SpecialMove CreateMove(string type, PlayerEntity player)
         {
             if(type == SpecialMoveTypes.Flute.ToString()) {
-                SpecialMoves.Flute flute = SpecialMoves.Flute.Instance();
-                return flute;
+                return SpecialMoves.Flute.Instance();
             } else if(type == SpecialMoveTypes.Sleep.ToString()) {
-                Sleep sleep = Sleep.Instance();
-                return sleep;
+                return Sleep.Instance();
 
             } else if(type == SpecialMoveTypes.Swarm.ToString()) {
-                Swarm swarm = Swarm.Instance();
-                return swarm;
+                return Swarm.Instance();
 
             }
             return null;

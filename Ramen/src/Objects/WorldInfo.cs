@@ -72,9 +72,7 @@ namespace Ramen.Objects
         /// </summary>
         public static WorldInfo Instance()
         {
-            WorldInfo info = new WorldInfo();
-            
-            return info;
+            return new WorldInfo();
         }
         #endregion
         #region Serialization Pipeline

@@ -203,8 +203,7 @@ namespace Ramen.Objects
             using (StreamReader sr = new StreamReader(worldInfoPath))
             using (XmlReader reader = XmlReader.Create(sr, readerSettings))
             {
-                WorldStatus tmp = (WorldStatus)xmlIn.Deserialize(reader);
-                return tmp;
+                return (WorldStatus)xmlIn.Deserialize(reader);
             }
         }
     }

@@ -136,7 +136,7 @@ namespace Ramen.Objects.Cinematics
             //translate the amt of ms time elapsed to the amt of zoom we want
             //NOTE: calculated before it is added because elapsedtime is the time it took to do last graphical frame
             //to properly zoom in proper amount 
-            float amountToZoom = ((float)gameTime.ElapsedGameTime.Milliseconds) * ZoomRatePerMs;
+            float amountToZoom = gameTime.ElapsedGameTime.Milliseconds * ZoomRatePerMs;
             mBG_Scene.OverrideSpriteScale += amountToZoom;
 
             mBG_Scene.Update(gameTime);

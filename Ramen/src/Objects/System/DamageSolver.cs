@@ -65,9 +65,8 @@ namespace Ramen.Objects.System
                 shadowDmg = ComputeBonusDamage(attacker.ShadowDmg, receiver.ShadowDef);
             }
 
-            int totalDmg = ClampToZero(attacker.PhysicalDmg + fireDmg +
+            return ClampToZero(attacker.PhysicalDmg + fireDmg +
                 frostDmg + shadowDmg);
-            return totalDmg;
         }
 
         static private int ComputeBonusDamage(int attackingDamage, int receivingDefense)

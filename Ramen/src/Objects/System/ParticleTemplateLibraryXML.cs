@@ -147,8 +147,7 @@ namespace Ramen.Objects.System
                 XmlSerializer ser = new XmlSerializer(typeof(ParticleTemplateLibraryXML));
                 reader = new StreamReader(file);
                 // An XML file with a different root fails deserialization and so also yields null.
-                ParticleTemplateLibraryXML library = ser.Deserialize(reader) as ParticleTemplateLibraryXML;
-                return library;
+                return ser.Deserialize(reader) as ParticleTemplateLibraryXML;
             }
             catch (Exception)
             {

@@ -191,8 +191,7 @@ namespace Ramen.Objects.System.Level
                 s.AmountOfTimeToComplete += (ManticoreEngine.GOM.Players[i] as PlayerEntity).PlayerScore.AmountOfTimeToComplete;
                 s.NoodlesCollected += (ManticoreEngine.GOM.Players[i] as PlayerEntity).PlayerScore.NoodlesCollected;
             }
-            int score = Score.CalculateScoreAgainstPar(s, Globals.CurrentLevelPar);
-            return score;
+            return Score.CalculateScoreAgainstPar(s, Globals.CurrentLevelPar);
         }
 
         #endregion

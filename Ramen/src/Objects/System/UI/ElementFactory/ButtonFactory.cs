@@ -74,9 +74,9 @@ namespace Ramen.Objects.System.UI.ElementFactory
                     throw new Exception("Unknown Button Type Specified.");
             }
 
-            if (newBounds.HasValue && newBounds != null)
+            if (newBounds.HasValue)
             {
-                newButton.Bounds = (Rectangle)newBounds;
+                newButton.Bounds = newBounds.Value;
             }
 
             return newButton;
