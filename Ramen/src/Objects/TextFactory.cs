@@ -23,12 +23,11 @@ namespace Ramen.Objects
         public TextObject CreateFloaterText(string message, Vector2 position, Color color)
         {
             string font = "Moire12";
-            Color fontColor = color;
 
             TextObject energyFloaterText = new TextObject("FloatTxt", font)
             {
                 Text = message,
-                TextColor = fontColor
+                TextColor = color
             };
             energyFloaterText.Movement.Push(0.0f, -7.0f);
             energyFloaterText.KillOnFadeOut = true;
@@ -48,12 +47,11 @@ namespace Ramen.Objects
         public TextObject CreateFloatingItemPickupText(string message, Vector2 position, Color color)
         {
             string font = "Moire12";
-            Color fontColor = color;
             TextObject floaterText = new TextObject("ItemTxt", font)
             {
                 RenderLayer = DisplayList.Layer.HUD,
                 Text = message,
-                TextColor = fontColor
+                TextColor = color
             };
             floaterText.Movement.Push(0.0f, -8.0f);
             floaterText.KillOnFadeOut = true;
@@ -67,12 +65,11 @@ namespace Ramen.Objects
         public TextObject CreateMenuItemText(string message, Vector2 position, TextObject.OriginMode origin, Color color)
         {
             string font = "Moire14";
-            Color fontColor = color;
 
             TextObject menuText = new TextObject("MenuItemTxt", font)
             {
                 Text = message,
-                TextColor = fontColor,
+                TextColor = color,
                 Position = position,
                 OriginPreset = origin
             };
@@ -86,12 +83,11 @@ namespace Ramen.Objects
         public TextObject CreateCinematicText(string message, Vector2 position, TextObject.OriginMode origin, Color color)
         {
             string font = "Moire16";
-            Color fontColor = color;
 
             TextObject mediumText = new TextObject("CineTxt", font)
             {
                 Text = message,
-                TextColor = fontColor,
+                TextColor = color,
                 Position = position,
                 OriginPreset = origin,
                 Movement =
@@ -110,12 +106,11 @@ namespace Ramen.Objects
         public TextObject CreateUIHeaderText(string message, Vector2 position, Color color)
         {
             string font = "Segoe Print 24";
-            Color fontColor = color;
 
             TextObject bigText = new TextObject("UIHeaderTxt", font)
             {
                 Text = message,
-                TextColor = fontColor,
+                TextColor = color,
                 Position = position,
                 BorderColor = Color.Black,
                 EnableBorder = true,
@@ -128,12 +123,11 @@ namespace Ramen.Objects
         public TextObject CreateUISubHeaderText(string message, Vector2 position, Color color)
         {
             string font = "Moire16";
-            Color fontColor = color;
 
             TextObject bigText = new TextObject("UISubTxt", font)
             {
                 Text = message,
-                TextColor = fontColor,
+                TextColor = color,
                 Position = position,
                 OriginPreset = TextObject.OriginMode.Left
             };
@@ -144,12 +138,11 @@ namespace Ramen.Objects
         public TextObject CreateUIStdText(string message, Vector2 position, Color color)
         {
             string font = "Moire16";
-            Color fontColor = color;
 
             TextObject bigText = new TextObject("UIStdTxt", font)
             {
                 Text = message,
-                TextColor = fontColor,
+                TextColor = color,
                 Position = position,
                 OriginPreset = TextObject.OriginMode.Left
             };
@@ -163,12 +156,11 @@ namespace Ramen.Objects
         public TextObject CreateCreditsText(string message, Vector2 position, Color color)
         {
             string font = "Motorwerk20";
-            Color fontColor = color;
 
             TextObject bigText = new TextObject("CreditTxt", font)
             {
                 Text = message,
-                TextColor = fontColor,
+                TextColor = color,
                 Position = position,
                 OriginPreset = TextObject.OriginMode.Left,
                 EnableBorder = true,
