@@ -195,7 +195,7 @@ namespace Ramen
                 mDialogBox.Update(gameTime);
             }
 
-            // Drawn on the debug layer, presumably above other layers, so it shows over any
+            // Drawn on the HUD layer, the topmost layer, so it shows over any
             // screen.
             if (mConnectControllerText.EnableDrawing)
                 ManticoreEngine.Renderer.DisplayList.AddObject(mConnectControllerText, Manticore.Graphics.DisplayList.Layer.HUD);

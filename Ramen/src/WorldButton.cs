@@ -9,7 +9,7 @@ using Ramen.Objects;
 namespace Ramen
 {
     /// <summary>
-    /// Tile button for one world. It draws a picture and a title child on the HUD popup layer and,
+    /// Tile button for one world. It draws a picture and a title child on the HUD layer and,
     /// when pressed, reports the matching WorldInfo to its parent list.
     /// </summary>
     public class WorldButton : Ramen.Objects.System.UI.UIButton

@@ -133,8 +133,8 @@ namespace Ramen.Modes
             mCompanyName.Update(gameTime);
             mNinja.Update(gameTime);
 
-            // Updated last and drawn on the highest layer (L5) so it covers the other three
-            // sprites.
+            // Updated last and drawn on the FG0 layer, above the others, so it covers the other
+            // three sprites.
             mFadeBlock.Update(gameTime);
 
             // draw everything

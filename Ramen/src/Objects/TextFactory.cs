@@ -41,7 +41,7 @@ namespace Ramen.Objects
         }
 
         /// <summary>
-        /// Same as the floater text, but drawn on the UI_Front1 layer, rising a little faster and
+        /// Same as the floater text, but drawn on the HUD layer, rising a little faster and
         /// fading at 0.5.
         /// </summary>
         public TextObject CreateFloatingItemPickupText(string message, Vector2 position, Color color)

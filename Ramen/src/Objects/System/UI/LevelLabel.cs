@@ -104,7 +104,7 @@ namespace Ramen.Objects.System.UI
                     number.Position = this.mParentControl.Position + mSingleDigitOffset;
                 }
 
-                // Draw in the Netherworld
+                // Draw on the HUD layer
                 ManticoreEngine.Renderer.DisplayList.AddObject(number, Layer.HUD);
 
                 index++;

@@ -87,7 +87,7 @@ namespace Ramen.Objects.System.UI
 
             this.Position = mParentControl.Position + mPreMadeOffsets[PositionOffset] + mExternalOffset;
 
-            // Draw in the Netherworld
+            // Draw on the HUD layer
             ManticoreEngine.Renderer.DisplayList.AddObject(this, Layer.HUD);
         }
 

@@ -16,7 +16,7 @@ namespace Ramen.Objects.System.UI.ElementFactory
     {
         /// <summary>
         /// Row of five stars for a score, filled for earned stars and empty for the rest, drawn on
-        /// the HUD popup layer and following the camera.
+        /// the HUD layer and following the camera.
         /// </summary>
         private const string UIElementEntityName = "UI_set_b";
 
