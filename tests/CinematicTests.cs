@@ -66,6 +66,8 @@ namespace Ramen.Tests
             OpenWorld1(world => world.DoNotShowIntro = false);
             mGame.Tap(Buttons.A);
             Assert.Equal(new[] { "Prologue_0", "Prologue_1", "Prologue_2_1", "Prologue_2_2" }, WatchScenes());
+            // The helicopter is heard once as the scene fades in, not started again every frame.
+            Assert.Equal(1, mGame.Get(() => GameFixture.Field<Dictionary<string, int>>(ManticoreEngine.Sound, "mSoundInstanceCount")["Cine_HeliShort"]));
             Assert.True(mGame.WaitFor(() => GameFixture.InLevel("Level 1"), 600));
             Assert.True(mGame.Get(() => World1Status().DoNotShowIntro));
 
@@ -130,6 +132,8 @@ namespace Ramen.Tests
             mGame.Frames(60);
 
             CreditsMode credits = (CreditsMode)mGame.Mode;
+            // The credits play the title's music once through, not on an instance the title left looping.
+            Assert.False(mGame.Get(() => GameFixture.Field<List<SoundManager.ActiveGameSound>>(ManticoreEngine.Sound, "mFgSounds").Last(s => s.Name == "StartScreenMusic").Sound.IsLooped));
             float walking = mGame.Get(() => GameFixture.Field<float>(credits, "mRunRate"));
             mGame.Run(() => XnaStubs.VirtualPad.Press(Buttons.A), 60);
             Assert.True(mGame.Get(() => GameFixture.Field<float>(credits, "mRunRate")) > walking);

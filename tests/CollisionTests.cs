@@ -1,4 +1,6 @@
 using CoreData2D;
+using Manticore.Level;
+using Manticore.Objects;
 using Microsoft.Xna.Framework;
 using Xunit;
 
@@ -46,6 +48,17 @@ namespace Ramen.Tests
             Assert.True(result.WillCollide);
             Assert.Equal(-1f, result.PushApartVector.X, 3);
             Assert.Equal(0f, result.PushApartVector.Y, 3);
+        }
+
+        [Fact]
+        public void Surface_FromALevelsBoxAwayFromTheOrigin_StaysWhereTheBoxIs()
+        {
+            // A wall saved with its position, as Boxagon2DXMLWrapper keeps it, loaded as a level loads it.
+            Surface wall = new SurfaceStubXML(new Boxagon2DXMLWrapper(Box(100, 50, 32, 32)), Surface.SurfaceType.Normal).ConvertToSurface();
+
+            Assert.True(wall.Contains(new Vector2(116, 66)));
+            Assert.False(wall.Contains(new Vector2(16, 16)));
+            Assert.Equal(new Rectangle(100, 50, 32, 32), wall.BoundingBoxForParition);
         }
     }
 }

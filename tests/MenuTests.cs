@@ -157,6 +157,15 @@ namespace Ramen.Tests
             mGame.Tap(Buttons.DPadLeft);
             float lowered = mGame.Get(() => ManticoreEngine.Sound.FgSoundVolume);
             Assert.True(lowered < effects);
+            // The screen draws the volume in percent beside its bar.
+            mGame.Do(() =>
+            {
+                UIOptionsScreen options = Title<UIOptionsScreen>("mOptionsScreenElement");
+                options.Update(new GameTime());
+                TextObject label = GameFixture.Field<TextObject>(options, "mFgVolumeLabel");
+                Assert.Contains(label, ManticoreEngine.Renderer.DisplayList[Manticore.Graphics.DisplayList.Layer.HUD]);
+                Assert.Equal(Math.Round(lowered * 100.0f).ToString(), label.Text);
+            });
 
             mGame.Tap(Buttons.B);
             Assert.True(mGame.WaitFor(() => State() == "WaitForMenuInput", 300));

@@ -96,5 +96,21 @@ namespace Ramen.Tests
 
             AssertShortestRouteAroundTheWall(route);
         }
+
+        [Fact]
+        public void GraphManager_FirstMove_StartsFromTheNeighbourNearerTheGoal()
+        {
+            GraphManager graph = new GraphManager(Width, Height);
+            foreach (int w in Wall)
+                graph.SetImpassableCell(w.ToString());
+            graph.GenerateNeighborhood();
+
+            List<int> route;
+            graph.GenerateMovePath(CellCentre(Start), CellCentre(Goal), true, out route);
+
+            // Of the corner's two neighbours, cell 1 (to its right) is the nearer to the goal.
+            Assert.Equal(1, route[0]);
+            Assert.Equal(Goal, route[route.Count - 1]);
+        }
     }
 }

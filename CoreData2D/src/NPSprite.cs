@@ -213,8 +213,8 @@ namespace CoreData2D
         {
             if (mAnimation.ContainsKey(name))
             {
-                // Plays forward from the start, the same as PlayAnimation.
                 mAnimController.PlayAnimation(mAnimation[name], NPAnimationController.PlayMode.Forward);
+                mAnimController.GoToLastFrame();
                 mPlayingAnimation = name;
             }
         }

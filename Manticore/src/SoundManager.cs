@@ -104,14 +104,17 @@ namespace Manticore
         public void ClearCache()
         {
             ManticoreEngine.Logger.LogMessage("Clearing Sound Cache...");
-            // Only the effects are disposed. Cached instances and the per-name counts stay, so
-            // instances made from disposed effects can still be handed out by
-            // FreeInstanceAvailable.
+            // The cached instances and the per-name counts go with their effects, so a later play
+            // makes new instances from the reloaded effect.
             foreach (var kvp in mSoundCache)
             {
-                kvp.Value.Dispose(); // call dispose on all consumed sounds
+                // dispose all consumed sounds through the content manager (which keys them with
+                // forward slashes), so a later load reads them anew
+                ManticoreEngine.ContentManager.UnloadAsset("Sound/" + kvp.Key);
             }
             mSoundCache.Clear();
+            mSoundEffectInstanceCache.Clear();
+            mSoundInstanceCount.Clear();
         }
 
         // Play a sound
@@ -181,9 +184,9 @@ namespace Manticore
             ActiveGameSound activeGameSoundInst;
             SoundEffectInstance soundInst;
             // try to reuse a sound instance
-            bool bTryFree = FreeInstanceAvailable(soundName, out activeGameSoundInst);
-            // A new instance is made only when none is free. At most SoundInstanceCap (5) are ever
-            // created per name, and the count is never lowered.
+            bool bTryFree = FreeInstanceAvailable(soundName, loop, out activeGameSoundInst);
+            // A new instance is made only when none is free. At most SoundInstanceCap (5) are
+            // created per name, and only ClearCache lowers the count.
             if (bTryFree == false)
             {
                 // only create if there hasn't been too many but keep track of instances
@@ -266,16 +269,17 @@ namespace Manticore
         }
 
         /// <summary>
-        /// Linear search for a stopped or paused instance of the same name. Paused counts as free,
-        /// so a sound paused by PauseFgSounds can be taken over and restarted by another play.
+        /// Linear search for a stopped or paused instance of the same name and looping (fixed once
+        /// an instance is made). Paused counts as free, so a sound paused by PauseFgSounds can be
+        /// taken over and restarted by another play.
         /// </summary>
-        private bool FreeInstanceAvailable(string soundName, out ActiveGameSound sound)
+        private bool FreeInstanceAvailable(string soundName, bool loop, out ActiveGameSound sound)
         {
             for (int i = 0; i < mSoundEffectInstanceCache.Count; ++i)
             {
                 ActiveGameSound gameSoundInst = mSoundEffectInstanceCache[i];
 
-                if (gameSoundInst.Name == soundName)
+                if (gameSoundInst.Name == soundName && gameSoundInst.Sound.IsLooped == loop)
                 {
                     if (gameSoundInst.Sound.State == SoundState.Stopped || gameSoundInst.Sound.State == SoundState.Paused)
                     {
@@ -311,6 +315,12 @@ namespace Manticore
                 || mSecondaryBgMusic != null && mSecondaryBgMusic.Name == soundName)
             { 
                 return; // don't do anything
+            }
+
+            // a track still fading in is replaced, so stop it
+            if (mSecondaryBgMusic != null)
+            {
+                mSecondaryBgMusic.Sound.Stop();
             }
 
             // play it!
@@ -427,6 +437,19 @@ namespace Manticore
             else // we are fading the music via two controlled instances
             {
                 UpdateMusicFade(gameTime);
+            }
+
+            // resume the fg sounds a PauseFg sound paused, once every pausing sound has stopped
+            List<ActiveGameSound> fgPausingSoundsCleared;
+            bool allFgPausingSoundsStopped = false;
+            ProcessFgPausingSounds(out fgPausingSoundsCleared, out allFgPausingSoundsStopped);
+            if (allFgPausingSoundsStopped && fgPausingSoundsCleared.Count > 0)
+            {
+                foreach (var fgActiveSoundInstance in mFgSounds)
+                {
+                    if (fgActiveSoundInstance.Sound.State == SoundState.Paused)
+                        fgActiveSoundInstance.Sound.Resume();
+                }
             }
         }
 

@@ -336,8 +336,8 @@ namespace Manticore.Movement
 			ClampCellVal(ref cellX, ref cellY);  
 			nodeId = cellY * NumNodesHorizontally + cellX;
 
-			// On a first move, moves the start to whichever of NeighborIds[1], [2] and [4] is
-			// passable and nearer the end, so the route begins in the better direction.
+			// On a first move, moves the start to whichever neighbour of its cell is passable and
+			// nearer the end, so the route begins in the better direction.
 			if (firstMove)
 			{
 				
@@ -345,13 +345,12 @@ namespace Manticore.Movement
 
 				float bestDistance = Vector2.Distance (residing.MetadataRegion.NodePoint, end);
 				
-				// Index 4 requires a fifth entry, which NeighborIds never has with four edge
-				// directions.
-				var nextNodes = new int[]{ 1, 2, 4};
+				// The start cell's own neighbours, read before residing moves on.
+				var nextNodes = residing.NeighborIds;
 
 				for (int i = 0; i < nextNodes.Length; i++)
 				{
-					var id = residing.NeighborIds[nextNodes[i]];
+					var id = nextNodes[i];
 					var node = mNodes[id];
 					if (node.Passable)
 					{

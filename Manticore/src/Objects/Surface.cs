@@ -172,8 +172,6 @@ namespace Manticore.Objects
             this()
         {
             mCollisionWrapper = new CollisionPhysics(null, collisionBox);
-            // The collision box is rebased at the origin inside the wrapper.
-            mCollisionWrapper.BoundingBox.SetPosition(0, 0);
             this.mSurfaceDef = SurfaceDefinition.Box;
             // A 64-unit inflated copy is built for box surfaces only; line surfaces leave
             // InflatedBoundingBox null.

@@ -37,6 +37,7 @@ namespace Manticore.Objects.System
 			mIntegerValue = 0;
 			mTargetHost = null;
 			mTargetProperty = null;
+			mIsDynamicVar = false;
 		}
 
 		public void SetTargetProperty(string targetEntity, string propertyName)

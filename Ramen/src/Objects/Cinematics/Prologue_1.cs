@@ -161,14 +161,13 @@ namespace Ramen.Objects.Cinematics
             mBG_Scene.Sprite.FadeIn(1F);
 
             ManticoreEngine.Sound.PlaySound(FireSound);
+            ManticoreEngine.Sound.PlaySound(HeliSound);
             mCurrentState = State.FadeIn;
         }
 
         private void DoFadeIn(GameTime gameTime)
         {
             mBG_Scene.Update(gameTime);
-            // Plays the helicopter sound on every frame of this state, not once.
-            ManticoreEngine.Sound.PlaySound(HeliSound);
             ManticoreEngine.Renderer.DisplayList.AddObject(mBG_Scene, Manticore.Graphics.DisplayList.Layer.BG0);
         }
 

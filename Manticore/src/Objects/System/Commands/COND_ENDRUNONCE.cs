@@ -36,9 +36,7 @@ namespace Manticore.Objects.System.Commands
 
         public ScriptCommandDispatcher.CmdType CommandType
         {
-            // Registered as Conditional_Else, not Conditional_End, so the processor treats it as
-            // the point where execution starts or ends for the RUNONCE block.
-            get { return ScriptCommandDispatcher.CmdType.Conditional_Else; }
+            get { return ScriptCommandDispatcher.CmdType.Conditional_End; }
         }
 
         #endregion

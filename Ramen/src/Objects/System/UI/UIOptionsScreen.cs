@@ -150,8 +150,10 @@ namespace Ramen.Objects.System.UI
             mFgVolumeLabel.Text = Math.Round(mFgVolumeControl.Volume * 100.0f).ToString();
 
  
-            // Only the title label is queued here, and it is queued again every frame.
+            // The labels are queued again every frame.
             ManticoreEngine.Renderer.DisplayList.AddObject(mOptionsScreenLabel, Layer.HUD);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mBgVolumeLabel, Layer.HUD);
+            ManticoreEngine.Renderer.DisplayList.AddObject(mFgVolumeLabel, Layer.HUD);
             base.Update(gameTime);
         }
         #endregion
