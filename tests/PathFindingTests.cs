@@ -83,13 +83,20 @@ namespace Ramen.Tests
             Assert.Equal(new[] { -1 }, route);
         }
 
-        [Fact]
-        public void GraphManager_MovePath_TakesTheShortestRouteAroundAWall()
+        /// <summary>The grid with the wall's cells impassable, then its neighbours generated.</summary>
+        private static GraphManager WalledGraph()
         {
             GraphManager graph = new GraphManager(Width, Height);
             foreach (int w in Wall)
                 graph.SetImpassableCell(w.ToString());
             graph.GenerateNeighborhood();
+            return graph;
+        }
+
+        [Fact]
+        public void GraphManager_MovePath_TakesTheShortestRouteAroundAWall()
+        {
+            GraphManager graph = WalledGraph();
 
             List<int> route;
             graph.GenerateMovePath(CellCentre(Start), CellCentre(Goal), out route);
@@ -100,10 +107,7 @@ namespace Ramen.Tests
         [Fact]
         public void GraphManager_FirstMove_StartsFromTheNeighbourNearerTheGoal()
         {
-            GraphManager graph = new GraphManager(Width, Height);
-            foreach (int w in Wall)
-                graph.SetImpassableCell(w.ToString());
-            graph.GenerateNeighborhood();
+            GraphManager graph = WalledGraph();
 
             List<int> route;
             graph.GenerateMovePath(CellCentre(Start), CellCentre(Goal), true, out route);
